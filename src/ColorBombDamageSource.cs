@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Damage comes from the caller; Interrupt has no effect.
+/// </summary>
+public class ColorBombDamageSource : IDamageSource
+{
+    private int damage;
+
+    public ColorBombDamageSource(int damage)
+    {
+        this.damage = damage;
+    }
+
+    public int GetDamage()
+    {
+        return damage;
+    }
+
+    public void Interrupt()
+    {
+    }
+}

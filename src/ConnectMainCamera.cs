@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component kept only as a type.
+/// </summary>
+public class ConnectMainCamera : MonoBehaviour
+{
+
+}

@@ -1,0 +1,5 @@
+using StateMachine;
+
+public class EditorFakeLoadStateEvent : IStateMachineEvent
+{
+}

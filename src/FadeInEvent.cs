@@ -1,0 +1,11 @@
+using EventSystem;
+using StateMachine;
+using UnityEngine;
+
+/// <summary>
+/// Carries no data; its type alone is the signal.
+/// </summary>
+public class FadeInEvent : IStateMachineEvent, IMultipurposeEvent
+{
+    public FadeInEvent() { }
+}

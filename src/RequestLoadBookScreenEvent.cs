@@ -1,0 +1,6 @@
+using StateMachine;
+using UnityEngine;
+
+public class RequestLoadBookScreenEvent : IStateMachineEvent
+{
+}

@@ -1,0 +1,12 @@
+using StateMachine;
+
+public class RequestLoadSceneEvent : IStateMachineEvent
+{
+    public SceneName LoadSceneName;
+    public SceneName OverlayScreenName;
+    public RequestLoadSceneEvent(SceneName loadSceneName, SceneName overlayScreenName)
+    {
+        this.LoadSceneName = loadSceneName;
+        this.OverlayScreenName = overlayScreenName;
+    }
+}

@@ -1,0 +1,6 @@
+using StateMachine;
+
+public class RequestRestartGameplayEvent : IStateMachineEvent
+{
+
+}

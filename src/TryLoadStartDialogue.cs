@@ -1,0 +1,41 @@
+using System.Linq;
+using StateMachine;
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "TryLoadStartDialogue", menuName = "ScriptableObjects/SceneStateMachine/Operations/TryLoadStartDialogue", order = 1)]
+public class TryLoadStartDialogue : Operation
+{
+    public override bool DoesAcceptEvent(IStateMachineEvent stateMachineEvent)
+    {
+        return stateMachineEvent is SceneLoadedEvent;
+    }
+
+    public override void Execute(StateSwitcherImplementation stateSwitcher, IStateMachineEvent stateMachineEvent, IStateArgsProvider defaultStateArgsProvider,
+        IStateArgsProvider overrideStateArgsProvider = null)
+    {
+        var historyStateSwither = stateSwitcher as HistoryStateSwither;
+        // allDialogues and userData are computed but never read; the move below happens
+        // unconditionally.
+        var allDialogues = (stateSwitcher as HistoryStateSwither).SuspendedStates.Select(x => (x as SceneState).GetArgsOfType<SceneStateArgs>().SceneDefaultName);
+        
+        var userData = GlobalPlayerDataProvider.getInstance().globalUserData;
+        TryLoadStartDialogueArgs args = defaultStateArgsProvider.GetArgsOfType<TryLoadStartDialogueArgs>();
+        
+        // Always moves to StartDialogueState with a DemoDialogue load request, whatever dialogues
+        // are suspended.
+        historyStateSwither.MoveToState(args.StartDialogueState, 
+            new RequestLoadSceneEvent(SceneName.DemoDialogue));
+    }
+
+    public override System.Collections.Generic.HashSet<System.Type> GetRequiredArgTypes()
+    {
+        return new System.Collections.Generic.HashSet<System.Type>()
+        {
+            typeof(TryLoadStartDialogueArgs),
+        };
+    }
+}
+public class TryLoadStartDialogueArgs:IStateArgs
+{
+    public SceneState StartDialogueState;
+}

@@ -1,0 +1,8 @@
+using EventSystem;
+using StateMachine;
+using UnityEngine;
+
+public class UnloadedAllSuspendedScenesEvent : IStateMachineEvent
+{
+
+}
