@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Ookii.Dialogs;
 using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;

@@ -25,7 +25,7 @@ public class ActivateColorBomb : Operation
     {
         ActivateEvent activateEvent = MaybeCastEventToType<ActivateEvent>(stateMachineEvent);
 
-        if (activateEvent.ActivationType == ActivationType.Manual || activateEvent.ActivationType == ActivationType.Combined) { 
+        if (activateEvent.ActivationType == ActivationType.DoubleTap || activateEvent.ActivationType == ActivationType.Combined) { 
             IGridElement self = MaybeCastOwnerToType<IGridElement>(stateSwitcher.Owner);
         
             // No colour is passed, so the effect has no target colour.

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Sirenix.OdinInspector;
 using UnityEngine;
 
 [CreateAssetMenu(fileName = "BackCellTypesConfig", menuName = "ScriptableObjects/Configs/BackCellTypesConfig", order = 1)]

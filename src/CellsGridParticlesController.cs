@@ -23,7 +23,7 @@ public class CellsGridParticlesController : MonoBehaviour, IEventListener
         }
 
         this.cellsGrid = cellsGrid;
-        cellsGrid.SubscribeForEvents(this, typeof(RequestSpawnParticleEvent));
+        cellsGrid.SubscribeForEvents(this, new[] { typeof(RequestSpawnParticleEvent) });
     }
     
     public void SpawnParticle(Vector3 startPos, Vector3 finalPos, int particleId, System.Action callBack, float despawnDelay, Color color = default)

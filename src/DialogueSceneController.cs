@@ -15,6 +15,7 @@ using System;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using AnimationBetweenLevels;
+using Helper = AnimationBetweenLevels.Helper;
 
 #pragma warning disable IDE0051 // Удалите неиспользуемый закрытый член
 
@@ -84,7 +85,7 @@ public class DialogueSceneController : MonoBehaviour
         string path = string.Empty;
         try
         {
-            if (GlobalPlayerDataProvider.getInstance().DialogueMode == DialogueMode.Start) // if we are on first scene
+            if (GlobalPlayerDataProvider.getInstance().DialogueMode == DialogueMode.PreLevel) // if we are on first scene
             {
                 path = string.Format(startDialogueAddressableAssetPath, userData.levelIndex);
             }

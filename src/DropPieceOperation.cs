@@ -36,7 +36,7 @@ public class DropPieceOperation : StateMachine.Operation {
             movementLogic.StartMoving(
                 () =>
                 {
-                    stateSwitcher.ReceiveEvent(new MovementCompleteEvent(type: RouteMovementDefintion.RouteMovementType.Drop));
+                    stateSwitcher.ReceiveEvent(new MovementCompleteEvent(movementType: RouteMovementDefintion.RouteMovementType.Drop));
                     // The sound only plays when the sender supplied a callback, never on a plain
                     // drop.
                     if (moveEvent.completeCallback != null)

@@ -49,7 +49,7 @@ public static class EncodeMP3
     {
         MemoryStream stream = new MemoryStream();
 
-        var rdr = new NAudio.Wave.BRIRERA.WaveFileReader(new MemoryStream(wavFile));
+        var rdr = new NAudio.Wave.WaveFileReader(new MemoryStream(wavFile));
         var wtr = new NAudio.Lame.LameMP3FileWriter(stream, rdr.WaveFormat, bitRate);
 
         // The writer is never disposed, so final frames may still be buffered when the stream is

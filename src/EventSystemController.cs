@@ -5,9 +5,9 @@ using UnityEngine.EventSystems;
 
 public class EventSystemController : MonoBehaviour
 {
-    public EventSystem EventSystem
+    public UnityEngine.EventSystems.EventSystem EventSystem
     {
-        get { return GetComponent<EventSystem>(); }
+        get { return GetComponent<UnityEngine.EventSystems.EventSystem>(); }
     }
 
     private static EventSystemController instance;
@@ -20,7 +20,7 @@ public class EventSystemController : MonoBehaviour
             {
                 instance = new GameObject("EventSystemController",
                     typeof(EventSystemController),
-                    typeof(EventSystem),
+                    typeof(UnityEngine.EventSystems.EventSystem),
                     typeof(StandaloneInputModule))
                     .GetComponent<EventSystemController>();
 

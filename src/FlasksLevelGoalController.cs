@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using EventSystem;
-using UI;
 using UnityEngine;
 
 /// <summary>
@@ -241,7 +240,7 @@ public class FlasksLevelGoalController : LevelGoalsController
             duplicateGridPreviewImage.gameObject.SetActive(true);
             duplicateBackCellsGrid.gameObject.SetActive(false);
             duplicateGridAnimator.SetTrigger("Hide");
-            eventSender.SendEventToListeners(new LevelCompleteEvent(isWin: true));
+            eventSender.SendEventToListeners(new LevelCompleteEvent(isPlayerWin: true));
         }
     }
 

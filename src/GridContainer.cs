@@ -83,7 +83,7 @@ public class GridContainer<T> where T : MonoBehaviour
     /// </summary>
     public GridPosition WorldToCellPosition(Vector3 worldPosition)
     {
-        Vector2 localPosition = this.transform.InverseTransformPoint(worldPosition)
+        Vector2 localPosition = (Vector2)this.transform.InverseTransformPoint(worldPosition)
             - topLeftLocalPosition;
 
         int rowIndex = -(int)(localPosition.y / itemSize.y);

@@ -51,7 +51,7 @@ public class HintAnimationSceneController : HintSceneController
 		var arrowPos = ClaculateDragAreaArrowPos(screenPos);
 		var arrowPositions = new Vector3[] { arrowPos };
 
-		var evemt = new RequestShowHintEvent(0, 0, Vector3.zero, false, 0, (hint) => { spawnedHint = hint; spawnedHint.transform.SetParent(transform); }, Camera.main, screenPos, arrowPositions: arrowPositions);
+		var evemt = new RequestShowHintEvent(0, 0, Vector3.zero, false, 0, (hint) => { spawnedHint = hint; spawnedHint.transform.SetParent(transform); }, Camera.main, screenPos, targetArrowPositions: arrowPositions);
 		hintsSpawner.ReceiveEvent(evemt);
 	}
 

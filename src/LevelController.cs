@@ -211,7 +211,7 @@ public class LevelController:Suspendable,EventSystem.IEventListener
     {
         // Cascades still running when the event fires can change the board, so the ending waits
         // for the grid to be idle.
-        while (cellsGrid.ActiveState!=CellsGrid.GridState.WaitForInput)
+        while (cellsGrid.ActiveState!=CellsGrid.State.WaitForSwap)
         {
             yield return new WaitForEndOfFrame();
         }
@@ -232,7 +232,7 @@ public class LevelController:Suspendable,EventSystem.IEventListener
             while (cellsGrid.DestroyAllBonuses())
             {
                 yield return new WaitForEndOfFrame();
-                while (cellsGrid.ActiveState != CellsGrid.GridState.WaitForInput)
+                while (cellsGrid.ActiveState != CellsGrid.State.WaitForSwap)
                 {
                     yield return new WaitForEndOfFrame();
                 }

@@ -37,7 +37,7 @@ public class MatchFinder
     /// so longer or higher-value patterns must be listed earlier. Cells already marked are skipped,
     /// so each cell belongs to at most one match.
     /// </summary>
-    public Match[] FindMatches(GridColorsState gridState, Swap swap)
+    public Match[] FindMatches(GridColorsState gridState, Swap swap = null)
     {
         // Resets the marks from any previous run; without this, stale marks would block matches.
         gridState.ClearMatchFlags();

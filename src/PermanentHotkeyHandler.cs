@@ -62,7 +62,7 @@ public class PermanentHotkeyHandler : MonoBehaviour
         
         // Any mode other than the main game counts as a level in progress, so Escape from settings
         // and help screens goes back to gameplay.
-        var hasActiveLevel = userData.gameType != UserData.GameType.MainGame;
+        var hasActiveLevel = userData.gameType != UserData.GameType.Undefined;
         SceneName? scNameToLoad = null;
         switch (scene)
         {

@@ -227,7 +227,7 @@ public class PictureLevelGoalController : LevelGoalsController
       {
             foreach (var partPicture in partPictures)
             {
-                  partPicture.SetState(partPicture.IsGoalPos ? PartPicture.State.Disabled : PartPicture.State.NonSelected);
+                  partPicture.SetState(partPicture.IsGoalPos ? PartPicture.State.Disabled : PartPicture.State.Available);
             }
       }
 
@@ -238,13 +238,13 @@ public class PictureLevelGoalController : LevelGoalsController
       private void TrySwapPictures(BackgroundCellsGrid backgroundCellsGrid, Swap swap, List<PartPicture> partPictures, PartPicture selectedPartPicture)
       {
             PartPicture availablePartPicture =
-            partPictures.FirstOrDefault(x => x.IsAvailable && x.ComparePos(swap.to));
+            partPictures.FirstOrDefault(x => x.IsAvailable && x.ComparePos(new[] { swap.to }));
             
             // Falls back to the "from" cell when no available part covers the matched cell.
             if (availablePartPicture == null)
             {
                   availablePartPicture = 
-                        partPictures.FirstOrDefault(x => x.IsAvailable && x.ComparePos(swap.from));
+                        partPictures.FirstOrDefault(x => x.IsAvailable && x.ComparePos(new[] { swap.from }));
             }
 
             if (availablePartPicture == null)
@@ -261,8 +261,8 @@ public class PictureLevelGoalController : LevelGoalsController
             var two = availablePartPicture.centerBackCell;
 
             backgroundCellsGrid.SwapBackCells(one, two);
-            selectedPartPicture.SetState(selectedPartPicture.IsGoalPos ? PartPicture.State.Disabled : PartPicture.State.NonSelected);
-            availablePartPicture.SetState(availablePartPicture.IsGoalPos ? PartPicture.State.Disabled : PartPicture.State.NonSelected);
+            selectedPartPicture.SetState(selectedPartPicture.IsGoalPos ? PartPicture.State.Disabled : PartPicture.State.Available);
+            availablePartPicture.SetState(availablePartPicture.IsGoalPos ? PartPicture.State.Disabled : PartPicture.State.Available);
       }
 
       private Texture2D[] GetPartPicturesByTexture(Texture2D texture2D)

@@ -23,7 +23,7 @@ public class PlayAnimationRequestedEvent : IStateMachineEvent, IMultipurposeEven
     /// </summary>
     public PlayAnimationRequestedEvent(
         GameElementAnimationRequest request, 
-        Action<GameElementAnimationResponse> responseCallback
+        Action<GameElementAnimationResponse> responseCallback = null
     )
     {
         Request = request;

@@ -100,7 +100,7 @@ public class PlayerSettingsController : MonoBehaviour
     public void OnPressedFirstSetProfile(TextMeshProUGUI text)
     {
         var result = userDataConfig.CreateNewUserData(text.text);
-        if (result == UserDataConfig.CreateUserDataResult.Ok)
+        if (result == UserDataConfig.CreateUserDataResult.Success)
         {
             UpdateUserDataList(); 
             // This assumes CreateNewUserData appends, so the last entry is the new profile, and it
@@ -131,7 +131,7 @@ public class PlayerSettingsController : MonoBehaviour
     public void OnPressedSaveProfile(TextMeshProUGUI text)
     {
         var result = userDataConfig.CreateNewUserData(text.text);
-        if (result == UserDataConfig.CreateUserDataResult.Ok)
+        if (result == UserDataConfig.CreateUserDataResult.Success)
         {
             UpdateUserDataList();
             OnReturnToFrameScreen();

@@ -14,7 +14,7 @@ public class ReplacePieceEvent : IGridEvent, IStateMachineEvent, EventSystem.IMu
 
 	public GridPosition GridPosition => position;
 
-	public ReplacePieceEvent(GridPosition position, Nullable<int> pieceColor, bool flip)
+	public ReplacePieceEvent(GridPosition position, Nullable<int> pieceColor, bool flip = false)
 	{
 		this.position = position;
 		this.pieceColor = pieceColor;

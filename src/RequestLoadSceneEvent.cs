@@ -4,7 +4,7 @@ public class RequestLoadSceneEvent : IStateMachineEvent
 {
     public SceneName LoadSceneName;
     public SceneName OverlayScreenName;
-    public RequestLoadSceneEvent(SceneName loadSceneName, SceneName overlayScreenName)
+    public RequestLoadSceneEvent(SceneName loadSceneName, SceneName overlayScreenName = SceneName.Undefined)
     {
         this.LoadSceneName = loadSceneName;
         this.OverlayScreenName = overlayScreenName;

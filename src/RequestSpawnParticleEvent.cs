@@ -30,7 +30,7 @@ public class RequestSpawnParticleEvent : IGridEvent, StateMachine.IStateMachineE
     /// <summary>
     /// The default Color() is all zeros. Callers that leave it out get a fully transparent black.
     /// </summary>
-    public RequestSpawnParticleEvent(Vector3 startPos, Vector3 finalPos, int particleId, Action callBack, float despawnDelay, Color particleColor = new Color())
+    public RequestSpawnParticleEvent(Vector3 startPos, Vector3 finalPos, int particleId, Action callBack, float despawnDelay = 0f, Color particleColor = new Color())
     {
         this.startPos = startPos;
         this.finalPos = finalPos;

@@ -48,7 +48,7 @@ public class SceneLoadEventSender : MonoBehaviour
     {
         // Campaign players go to the main menu first; any other game type goes straight to
         // gameplay.
-        if (userData.gameType == UserData.GameType.Campaign)
+        if (userData.gameType == UserData.GameType.Adventure)
         {
             stateMachine.ReceiveEvent(new RequestLoadSceneEvent(SceneName.MainMenu, SceneName.Undefined));
         }
@@ -65,7 +65,7 @@ public class SceneLoadEventSender : MonoBehaviour
         LoadScene(SceneName.GameplayScene, SceneName.Undefined);
     }
 
-    public void LoadScene(SceneName loadSceneName, SceneName overlayScreenName)
+    public void LoadScene(SceneName loadSceneName, SceneName overlayScreenName = SceneName.Undefined)
     {
         stateMachine.ReceiveEvent(new RequestLoadSceneEvent(loadSceneName, overlayScreenName));
     }

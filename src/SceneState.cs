@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using StateMachine;
-using State;
 using UnityEngine.SceneManagement;
 
 [CreateAssetMenu(fileName = "SceneState", menuName = "ScriptableObjects/SceneStateMachine/SceneState", order = 1)]

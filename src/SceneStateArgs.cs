@@ -1,4 +1,3 @@
-using Game.GlobalPersistentData;
 using StateMachine;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -36,7 +35,7 @@ public class SceneStateArgs : IStateArgs
     public SceneStateArgs(
         SceneName sceneName,
         SceneStateController sceneStateController,
-        SceneName overlaySceneName = SceneName.Undefined, 
+        SceneName overlaySceneName = global::SceneName.Undefined, 
         Scene? overlayScene = null,
         bool isConsideringLevel = false,
         bool isBackgroundState = false)

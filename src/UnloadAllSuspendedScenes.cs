@@ -2,7 +2,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using StateMachine;
-using Game.GlobalPersistentData;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,0 +1,6 @@
+/// <summary>
+/// A piece's report that its state has changed.
+/// </summary>
+public interface IGridElementStateUpdate : IEventOriginatingFromPiece
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A shape kept in BuildingBlocks' inventory.
+/// </summary>
+public interface IShape
+{
+}

@@ -1,0 +1,9 @@
+namespace StateMachine
+{
+    /// <summary>
+    /// Whatever a state machine runs for; operations cast it to the type they work on.
+    /// </summary>
+    public interface IStateMachineOwner
+    {
+    }
+}
