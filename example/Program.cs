@@ -1,13 +1,301 @@
+using System;
+using System.Globalization;
+using System.IO;
+using Path = System.IO.Path;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using SFB;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityRawInput;
+
 namespace Example
 {
     /// <summary>
-    /// The host's part: the engine's player. The start issue fills it in.
+    /// The host's part, as the engine's player would do it: the data folder, the build list and
+    /// the prefabs, the frame loop, and the commands on standard input.
     /// </summary>
     public static class Program
     {
+        public const float FrameTime = 1f / 60f;
+
         public static int Main(string[] args)
         {
+            var stdout = new StreamWriter(Console.OpenStandardOutput(), new UTF8Encoding(false)) { AutoFlush = true };
+            Console.SetOut(stdout);
+            Start();
+            string line;
+            while ((line = Console.ReadLine()) != null && !Application.quitRequested)
+            {
+                try
+                {
+                    Command(line.Trim());
+                }
+                catch (Exception e) when (e is ArgumentException || e is FormatException || e is InvalidOperationException)
+                {
+                    Console.WriteLine("! " + e.Message);
+                }
+            }
+            if (Application.quitRequested)
+            {
+                Console.WriteLine("Quit");
+            }
             return 0;
+        }
+
+        /// <summary>Points the engine at the data folder and the assets, and plays the bootstrap scene's first frame.</summary>
+        public static void Start()
+        {
+            string data = Environment.GetEnvironmentVariable("PROGRAM_DATA");
+            if (string.IsNullOrEmpty(data))
+            {
+                data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".program-data");
+            }
+            Directory.CreateDirectory(data);
+            string assets = FindAssets();
+            UnityEngine.Assets.Root = assets;
+            Application.dataPath = assets;
+            Application.streamingAssetsPath = Path.Combine(assets, "StreamingAssets");
+            Application.persistentDataPath = Path.Combine(data, "LocalLow", "Company", "Program");
+            Directory.CreateDirectory(Application.persistentDataPath);
+            PlayerPrefs.FilePath = Path.Combine(data, "PlayerPrefs.json");
+            Debug.Output = Console.Out;
+            SynchronizationContext.SetSynchronizationContext(Runtime.MainThread);
+
+            Scenes.Register();
+            var game = new[] { typeof(SceneStateController).Assembly };
+            Runtime.RunInitializers(game, false);
+            SceneManager.LoadScene(0);
+            Runtime.Frame(FrameTime);
+            Runtime.RunInitializers(game, true);
+            Runtime.Frame(FrameTime);
+        }
+
+        private static string FindAssets()
+        {
+            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                string candidate = Path.Combine(dir.FullName, "Assets");
+                if (Directory.Exists(Path.Combine(candidate, "Resources")))
+                {
+                    return candidate;
+                }
+            }
+            throw new DirectoryNotFoundException("No Assets folder above " + AppDomain.CurrentDomain.BaseDirectory);
+        }
+
+        public static void Play(float seconds)
+        {
+            int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
+            for (int i = 0; i < frames && !Application.quitRequested; i++)
+            {
+                Runtime.Frame(FrameTime);
+            }
+        }
+
+        public static void Command(string line)
+        {
+            string[] parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0 || parts[0].StartsWith("#"))
+            {
+                return;
+            }
+            string rest = line.Substring(parts[0].Length).Trim();
+            switch (parts[0])
+            {
+                case "wait":
+                    Play(float.Parse(rest, CultureInfo.InvariantCulture));
+                    break;
+                case "click":
+                    Click(Find(rest));
+                    Play(FrameTime);
+                    break;
+                case "tap":
+                    Board.Tap(int.Parse(parts[1]), int.Parse(parts[2]));
+                    break;
+                case "swipe":
+                    string[] swipe = rest.Split(' ');
+                    Board.Swipe(int.Parse(swipe[0]), int.Parse(swipe[1]), swipe[2]);
+                    break;
+                case "key":
+                    Key(rest);
+                    break;
+                case "type":
+                    Type(Find(parts[1]), parts.Length > 2 ? parts[2] : "");
+                    Play(FrameTime);
+                    break;
+                case "choose":
+                    StandaloneFileBrowser.Choose(rest);
+                    break;
+                case "focus":
+                    Application.SetFocus(rest == "on");
+                    Play(FrameTime);
+                    break;
+                case "show":
+                    Show();
+                    break;
+                case "quit":
+                    Application.Quit();
+                    break;
+                default:
+                    throw new ArgumentException("Unknown command: " + line);
+            }
+        }
+
+        /// <summary>
+        /// An active object by its name or by the end of its path; "Name[2]" is the second of
+        /// several that match.
+        /// </summary>
+        public static GameObject Find(string nameOrPath)
+        {
+            int index = 1;
+            int bracket = nameOrPath.LastIndexOf('[');
+            if (bracket > 0 && nameOrPath.EndsWith("]"))
+            {
+                index = int.Parse(nameOrPath.Substring(bracket + 1, nameOrPath.Length - bracket - 2));
+                nameOrPath = nameOrPath.Substring(0, bracket);
+            }
+            Func<GameObject, string> path = go => PathOf(go).Replace("(Clone)", "");
+            GameObject found = AllObjects().Where(go => go.activeInHierarchy && (path(go) == nameOrPath || path(go).EndsWith("/" + nameOrPath)))
+                .Skip(index - 1).FirstOrDefault();
+            return found ?? throw new ArgumentException("No active object " + nameOrPath);
+        }
+
+        private static System.Collections.Generic.IEnumerable<GameObject> AllObjects()
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>(true).Select(t => t.gameObject);
+        }
+
+        public static string PathOf(GameObject go)
+        {
+            string path = go.name;
+            for (Transform t = go.transform.parent; t != null; t = t.parent)
+            {
+                path = t.name + "/" + path;
+            }
+            return path;
+        }
+
+        private static void Click(GameObject target)
+        {
+            var data = new PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = Input.mousePosition, pointerPress = target };
+            ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown((PointerEventData)d));
+            ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp((PointerEventData)d));
+            ExecuteEvents.ExecuteHierarchy<IPointerClickHandler>(target, data, (h, d) => h.OnPointerClick((PointerEventData)d));
+        }
+
+        private static void Key(string name)
+        {
+            var key = (KeyCode)Enum.Parse(typeof(KeyCode), name);
+            bool raw = Enum.TryParse(name, out RawKey rawKey);
+            Input.Queue(key, true);
+            if (raw)
+            {
+                RawKeyInput.Press(rawKey);
+            }
+            Play(FrameTime);
+            Input.Queue(key, false);
+            if (raw)
+            {
+                RawKeyInput.Release(rawKey);
+            }
+            Play(FrameTime);
+        }
+
+        private static void Type(GameObject target, string text)
+        {
+            var tmp = target.GetComponentInChildren<TMP_InputField>();
+            if (tmp != null)
+            {
+                tmp.text = text;
+                return;
+            }
+            var field = target.GetComponentInChildren<InputField>();
+            if (field == null)
+            {
+                throw new ArgumentException(target.name + " has no input field");
+            }
+            field.text = text;
+        }
+
+        /// <summary>Each active object's path, with what it shows.</summary>
+        public static void Show()
+        {
+            Console.WriteLine("== show");
+            foreach (Scene scene in Enumerable.Range(0, SceneManager.sceneCount).Select(SceneManager.GetSceneAt))
+            {
+                foreach (GameObject root in scene.GetRootGameObjects())
+                {
+                    ShowTree(root.transform);
+                }
+            }
+            Board.Show();
+            Console.WriteLine("== end");
+        }
+
+        private static string SpriteName(Sprite sprite) => sprite.name.Length > 0 ? sprite.name : sprite.rect.width + "x" + sprite.rect.height;
+
+        private static void ShowTree(Transform t)
+        {
+            if (!t.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            var line = new StringBuilder(PathOf(t.gameObject));
+            foreach (Component c in t.gameObject.GetComponents<Component>())
+            {
+                if (c is Graphic graphic && !graphic.enabled)
+                {
+                    line.Append(" hidden");
+                    continue;
+                }
+                switch (c)
+                {
+                    case TMP_InputField input:
+                        line.Append(" input=\"").Append(input.text).Append('"');
+                        break;
+                    case InputField input:
+                        line.Append(" input=\"").Append(input.text).Append('"');
+                        break;
+                    case TMP_Text text:
+                        line.Append(" text=\"").Append(text.text).Append('"');
+                        break;
+                    case Text text:
+                        line.Append(" text=\"").Append(text.text).Append('"');
+                        break;
+                    case Image image when image.sprite != null:
+                        line.Append(" sprite=").Append(SpriteName(image.sprite));
+                        break;
+                    case SpriteRenderer renderer when renderer.sprite != null:
+                        line.Append(" sprite=").Append(SpriteName(renderer.sprite));
+                        break;
+                    case Slider slider:
+                        line.Append(" value=").Append(slider.value.ToString(CultureInfo.InvariantCulture));
+                        break;
+                    case Toggle toggle:
+                        line.Append(" on=").Append(toggle.isOn ? "true" : "false");
+                        break;
+                    case Selectable selectable when !selectable.interactable:
+                        line.Append(" interactable=false");
+                        break;
+                    case Canvas canvas when !canvas.enabled:
+                        line.Append(" canvas=off");
+                        break;
+                }
+            }
+            if (UnityEngine.EventSystems.EventSystem.current?.currentSelectedGameObject == t.gameObject)
+            {
+                line.Append(" selected");
+            }
+            Console.WriteLine(line);
+            foreach (Transform child in t)
+            {
+                ShowTree(child);
+            }
         }
     }
 }

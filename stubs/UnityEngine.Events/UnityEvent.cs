@@ -12,29 +12,71 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
+    /// <summary>
+    /// A call set up in the editor: a method of an object by name, with a fixed object or string
+    /// argument, or else the event's own arguments. Instantiate points its target at the copy.
+    /// </summary>
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+        public Object objectArgument;
+        public string stringArgument;
+    }
+
     public abstract class UnityEventBase
     {
+        [SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
         protected readonly List<Delegate> listeners = new List<Delegate>();
 
-        /// <summary>Listeners that the host's scene code adds stand for the ones set in the editor.</summary>
-        public int GetPersistentEventCount() => listeners.Count;
+        public int GetPersistentEventCount() => m_PersistentCalls.Count;
 
-        public string GetPersistentMethodName(int index) => listeners[index].Method.Name;
+        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].methodName;
+
+        /// <summary>The host's part: a call as the editor would set it up in a scene or prefab.</summary>
+        public void AddPersistentListener(Object target, string methodName, Object objectArgument = null, string stringArgument = null)
+        {
+            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, objectArgument = objectArgument, stringArgument = stringArgument });
+        }
 
         public void RemoveAllListeners() => listeners.Clear();
 
         protected void InvokeAll(params object[] args)
         {
+            foreach (PersistentCall call in m_PersistentCalls.ToList())
+            {
+                if (!Object.IsAlive(call.target))
+                {
+                    continue;
+                }
+                object[] callArgs = call.objectArgument != null ? new object[] { call.objectArgument }
+                    : call.stringArgument != null ? new object[] { call.stringArgument } : args;
+                var method = call.target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)
+                    .FirstOrDefault(m => m.Name == call.methodName && m.GetParameters().Length == callArgs.Length
+                        && m.GetParameters().Select((p, i) => callArgs[i] == null || p.ParameterType.IsInstanceOfType(callArgs[i])).All(ok => ok));
+                if (method == null)
+                {
+                    Debug.LogError("Method " + call.methodName + " not found on " + call.target);
+                    continue;
+                }
+                Call(() => method.Invoke(call.target, callArgs));
+            }
             foreach (Delegate d in listeners.ToList())
             {
-                try
-                {
-                    d.DynamicInvoke(args);
-                }
-                catch (System.Reflection.TargetInvocationException e)
-                {
-                    Runtime.Report(e.InnerException);
-                }
+                Call(() => d.DynamicInvoke(args));
+            }
+        }
+
+        private static void Call(Action call)
+        {
+            try
+            {
+                call();
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                Runtime.Report(e.InnerException);
             }
         }
     }

@@ -145,6 +145,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Serializer.FillNulls(so);
             Runtime.CallMessage(so, "Awake");
             Runtime.CallMessage(so, "OnEnable");
             return so;

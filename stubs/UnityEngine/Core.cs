@@ -154,9 +154,12 @@ namespace UnityEngine
     {
         public RuntimeInitializeLoadType loadType { get; }
 
+        internal bool namesNoPhase { get; }
+
         public RuntimeInitializeOnLoadMethodAttribute()
         {
             loadType = RuntimeInitializeLoadType.AfterSceneLoad;
+            namesNoPhase = true;
         }
 
         public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType)

@@ -125,6 +125,7 @@ namespace UnityEngine
                 }
             }
             var c = (Component)Activator.CreateInstance(componentType, true);
+            Serializer.FillNulls(c);
             c.Attach(this);
             components.Add(c);
             return c;
@@ -163,12 +164,13 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
+        /// <summary>The object's own components count even while it is inactive; its children's only while they are active.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var found = new List<T>();
             foreach (Transform t in transform.SelfAndDescendants())
             {
-                if (includeInactive || t.gameObject.activeInHierarchy)
+                if (includeInactive || t == transform || t.gameObject.activeInHierarchy)
                 {
                     found.AddRange(t.gameObject.GetComponents<T>());
                 }
@@ -222,12 +224,15 @@ namespace UnityEngine
                 .Select(t => t.gameObject).Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         }
 
+        private bool destroying;
+
         internal override void DestroyNow()
         {
-            if (destroyed)
+            if (destroyed || destroying)
             {
                 return;
             }
+            destroying = true;
             if (activeInHierarchy)
             {
                 Runtime.Deactivating(this);
@@ -236,10 +241,11 @@ namespace UnityEngine
             {
                 child.gameObject.DestroyNow();
             }
-            foreach (Component c in components.ToList())
+            foreach (Component c in components.Where(c => !(c is Transform)).ToList())
             {
                 c.DestroyNow();
             }
+            transform.destroyed = true;
             transform.Detach();
             MoveToScene((SceneData)null);
             base.DestroyNow();

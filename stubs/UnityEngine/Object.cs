@@ -343,14 +343,13 @@ namespace UnityEngine
             {
                 return done;
             }
-            object result = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+            object result = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true)
+                : System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
             mapping[value] = result;
-            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+            foreach (FieldInfo f in Serializer.Fields(type))
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    f.SetValue(result, IsSerialized(f) ? CopyValue(f.GetValue(value), mapping) : f.GetValue(value));
-                }
+                f.SetValue(result, CopyValue(f.GetValue(value), mapping));
             }
             return result;
         }

@@ -38,6 +38,7 @@ namespace UnityEngine
         private static readonly List<Invocation> invocations = new List<Invocation>();
         private static readonly List<(Object target, float time)> pendingDestroy = new List<(Object, float)>();
         private static readonly MainThreadContext context = new MainThreadContext();
+        private static readonly List<Animator> animators = new List<Animator>();
 
         /// <summary>Set while the host builds a scene: components wake when the scene is done.</summary>
         internal static int buildingScene;
@@ -107,6 +108,10 @@ namespace UnityEngine
             if (b.destroyed || !b.gameObject.activeInHierarchy)
             {
                 return;
+            }
+            if (b is Animator animator && !animators.Contains(animator))
+            {
+                animators.Add(animator);
             }
             if (awoken.Add(b) && b is MonoBehaviour mb)
             {
@@ -387,6 +392,45 @@ namespace UnityEngine
             return invocations.Any(i => i.owner == owner && (method == null || i.method == method));
         }
 
+        /// <summary>
+        /// Runs the static methods marked [RuntimeInitializeOnLoadMethod] for one phase: the host
+        /// runs the methods of BeforeSceneLoad, and those that name no phase, before the first
+        /// scene wakes, and those of AfterSceneLoad after it, in the game's assemblies.
+        /// </summary>
+        public static void RunInitializers(IEnumerable<Assembly> assemblies, bool afterSceneLoad)
+        {
+            foreach (Assembly assembly in assemblies)
+            {
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types.Where(t => t != null).ToArray();
+                }
+                foreach (Type type in types.Where(t => !t.IsGenericTypeDefinition))
+                {
+                    foreach (MethodInfo m in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        var attribute = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+                        if (attribute != null && (attribute.loadType == RuntimeInitializeLoadType.AfterSceneLoad && !attribute.namesNoPhase) == afterSceneLoad)
+                        {
+                            try
+                            {
+                                m.Invoke(null, null);
+                            }
+                            catch (TargetInvocationException e)
+                            {
+                                Report(e.InnerException);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
         /// <summary>Plays one frame of deltaTime seconds.</summary>
         public static void Frame(float deltaTime)
         {
@@ -423,6 +467,11 @@ namespace UnityEngine
             RunRoutines(false);
             SceneManagement.SceneManager.Update();
             context.Pump();
+            animators.RemoveAll(a => a.destroyed);
+            foreach (Animator animator in animators.ToList())
+            {
+                animator.Tick(Time.deltaTime);
+            }
             SendToAll("LateUpdate");
             RunRoutines(true);
             foreach (var entry in pendingDestroy.Where(d => d.time <= Time.time).ToList())

@@ -160,6 +160,30 @@ namespace UnityEngine
             return obj;
         }
 
+        /// <summary>
+        /// Gives each serialized field that is null and holds a list, an array or a serializable
+        /// class an empty value, as Unity's serializer does for a new component or asset.
+        /// </summary>
+        public static void FillNulls(object target) => FillNulls(target, 0);
+
+        private static void FillNulls(object target, int depth)
+        {
+            foreach (FieldInfo f in Fields(target.GetType()))
+            {
+                if (f.GetValue(target) != null || f.FieldType == typeof(string) || typeof(Object).IsAssignableFrom(f.FieldType)
+                    || f.IsDefined(typeof(SerializeReference), true) || f.FieldType.IsValueType || depth > 7)
+                {
+                    continue;
+                }
+                object value = CreateDefault(f.FieldType);
+                f.SetValue(target, value);
+                if (value != null && !(value is IList))
+                {
+                    FillNulls(value, depth + 1);
+                }
+            }
+        }
+
         private static object CreateDefault(Type type)
         {
             if (type.IsArray)
@@ -315,13 +339,17 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Loads the asset under the key as the type asked for, or null when there is none.</summary>
+        /// <summary>
+        /// Loads the asset under the key as the type asked for, or null when there is none. An asset
+        /// file is read once: every key that names it gives the same object.
+        /// </summary>
         public static Object Load(string key, Type type)
         {
-            string cacheKey = key + "|" + type.FullName;
+            string file = prefabs.ContainsKey(key) ? null : FindFile(key);
+            string cacheKey = file != null && Path.GetExtension(file) == ".asset" ? Path.GetFullPath(file) : key + "|" + type.FullName;
             if (cache.TryGetValue(cacheKey, out Object cached) && Object.IsAlive(cached))
             {
-                return cached;
+                return type.IsInstanceOfType(cached) ? cached : null;
             }
             Object result = LoadUncached(key, type);
             if (result != null)
@@ -391,14 +419,19 @@ namespace UnityEngine
             {
                 return null;
             }
-            return ReadAsset(json, actual, Path.GetFileNameWithoutExtension(file));
+            Object asset = (Object)Activator.CreateInstance(actual, true);
+            cache[Path.GetFullPath(file)] = asset;
+            return FillAsset(asset, json, Path.GetFileNameWithoutExtension(file));
         }
 
-        internal static Object ReadAsset(JObject json, Type type, string name)
+        internal static Object ReadAsset(JObject json, Type type, string name) => FillAsset((Object)Activator.CreateInstance(type, true), json, name);
+
+        /// <summary>The asset is cached before its fields are read, so that assets that refer to each other get the same objects.</summary>
+        private static Object FillAsset(Object asset, JObject json, string name)
         {
-            var asset = (Object)Activator.CreateInstance(type, true);
             asset.name = json.TryGetValue("m_Name", out JToken n) ? n.ToString() : name;
             Serializer.Fill(asset, json, (k, ty) => Load(k, ty) ?? throw new FileNotFoundException("Asset '" + k + "' is missing"));
+            Serializer.FillNulls(asset);
             if (asset is ScriptableObject)
             {
                 Runtime.CallMessage(asset, "Awake");

@@ -1,0 +1,154 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Localization.Components;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using static Example.Ui;
+
+namespace Example
+{
+    /// <summary>
+    /// The build list and the prefabs, each scene built with just the objects, components and
+    /// field values that its scripts use.
+    /// </summary>
+    public static class Scenes
+    {
+        public const string MainTextDatabase = "MainTextDatabase";
+
+        public static void Register()
+        {
+            SceneManager.AddToBuildList("Bootstrap", Bootstrap);
+            SceneManager.AddToBuildList(nameof(SceneName.MainMenu), MainMenu);
+            SceneManager.AddToBuildList(nameof(SceneName.PlayerSettingsScreen), PlayerSettingsScreen);
+            SceneManager.AddToBuildList(nameof(SceneName.ExitScreen), ExitScreen);
+
+            UnityEngine.Assets.RegisterPrefab("Prefabs/PlayerObject", PlayerObject);
+            UnityEngine.Assets.RegisterPrefab("Prefabs/ConfirmationPopup", ConfirmationPopup);
+        }
+
+        public static T Load<T>(string key) where T : Object => (T)UnityEngine.Assets.Load(key, typeof(T));
+
+        public static T Prefab<T>(string key) where T : Component => Load<GameObject>(key).GetComponent<T>();
+
+        /// <summary>The root of a scene that the scene state machine shows and hides.</summary>
+        private static GameObject SceneRoot(string name)
+        {
+            var root = new GameObject(name);
+            root.Add<SceneStateController>();
+            return root;
+        }
+
+        private static void Bootstrap(Scene scene)
+        {
+            var root = new GameObject("Bootstrap");
+            Canvas canvas = Canvas("SplashCanvas", root.transform);
+            var image = Node("SplashScreen", canvas.transform).Add<Image>();
+            var animator = canvas.gameObject.Add<Animator>();
+            animator.runtimeAnimatorController = Load<RuntimeAnimatorController>("Assets/Animations/SplashScreens.asset");
+            var splash = canvas.gameObject.Add<SplashScreensDisplay>(("splashScreen", image), ("animator", animator));
+            root.Add<RestartStatesController>(("splashScreensDisplay", splash));
+        }
+
+        private static void MainMenu(Scene scene)
+        {
+            GameObject root = SceneRoot("MainMenu");
+            Canvas canvas = Canvas("Canvas", root.transform);
+            GameObject types = Node("GameTypes", canvas.transform);
+            var infos = new List<GameTypeInfo>
+            {
+                GameType("Adventure", types.transform, UserData.GameType.Adventure, SceneName.LevelSelection),
+                GameType("Puzzle", types.transform, UserData.GameType.Puzzle, SceneName.PuzzleFakeLevelSelection),
+                GameType("Infinity", types.transform, UserData.GameType.InfinityMode, SceneName.GameplayScene)
+            };
+            types.SetActive(false);
+            root.Add<GameTypesManager>(("gameTypeInfosRoot", types.transform), ("gameTypeInfos", infos));
+
+            SceneButton("ProfileButton", canvas.transform, SceneName.PlayerSettingsScreen);
+            SceneButton("SettingsButton", canvas.transform, SceneName.GameSettingsScreen);
+            SceneButton("StatisticsButton", canvas.transform, SceneName.PlayerStatisticScreen);
+            SceneButton("AuthorsButton", canvas.transform, SceneName.AuthorsNamesScreen);
+            SceneButton("ContentButton", canvas.transform, SceneName.DownloadableContentScreen);
+            SceneButton("BugReportButton", canvas.transform, SceneName.PopupBugReportScreen);
+            SceneButton("ExitButton", canvas.transform, SceneName.ExitScreen);
+        }
+
+        private static GameTypeInfo GameType(string name, Transform parent, UserData.GameType type, SceneName scene)
+        {
+            Button button = Button(name, parent);
+            SceneLoadEventSender sender = Sender(button.gameObject, scene);
+            button.onClick.AddPersistentListener(sender, type == UserData.GameType.InfinityMode ? "LoadInfinityMode" : "LoadScene");
+            var disabled = Node("Disabled", button.transform).Add<Image>();
+            return button.gameObject.Add<GameTypeInfo>(("gameType", type), ("button", button), ("disableImage", disabled));
+        }
+
+        private static void PlayerSettingsScreen(Scene scene)
+        {
+            GameObject root = SceneRoot("PlayerSettingsScreen");
+            var settings = root.Add<PlayerSettingsController>(
+                ("playerObjectPrefab", Prefab<PlayerObjectController>("Prefabs/PlayerObject")),
+                ("confirmationPopupPrefab", Prefab<ConfirmationPopup>("Prefabs/ConfirmationPopup")));
+
+            settings.FirstNameScreen = Canvas("FirstNameScreen", root.transform);
+            LocalizedText("Title", settings.FirstNameScreen.transform, MainTextDatabase, "ENTER_NAME");
+            TMP_InputField firstName = Input("NameInput", settings.FirstNameScreen.transform);
+            Button("OkButton", settings.FirstNameScreen.transform, settings, "OnPressedFirstSetProfile", firstName.textComponent);
+
+            settings.FrameScreen = Canvas("FrameScreen", root.transform);
+            Ui.Set(settings, "verticalLayoutGroup", Node("Profiles", settings.FrameScreen.transform).Add<VerticalLayoutGroup>());
+            Button("CreateButton", settings.FrameScreen.transform, settings, "OnPressedCreate");
+            Button("RemoveButton", settings.FrameScreen.transform, settings, "OnPressedRemove");
+            Button("OkButton", settings.FrameScreen.transform, settings, "OnPressedOk");
+
+            settings.EnterNameScreen = Canvas("EnterNameScreen", root.transform);
+            LocalizedText("Title", settings.EnterNameScreen.transform, MainTextDatabase, "ENTER_NAME");
+            TMP_InputField newName = Input("NameInput", settings.EnterNameScreen.transform);
+            Button("SaveButton", settings.EnterNameScreen.transform, settings, "OnPressedSaveProfile", newName.textComponent);
+            Button("BackButton", settings.EnterNameScreen.transform, settings, "OnReturnToFrameScreen");
+
+            settings.EnterPopUpScreen = Canvas("EnterPopUpScreen", root.transform);
+
+            settings.DeleteProfileScreen = Canvas("DeleteProfileScreen", root.transform);
+            LocalizedText("Message", settings.DeleteProfileScreen.transform, MainTextDatabase, "DELETE_PROFILE");
+            Button("DeleteButton", settings.DeleteProfileScreen.transform, settings, "OnPressedDeleteProfile");
+            Button("BackButton", settings.DeleteProfileScreen.transform, settings, "OnReturnToFrameScreen");
+
+            settings.DeletePopUpScreen = Canvas("DeletePopUpScreen", root.transform);
+            LocalizedText("Message", settings.DeletePopUpScreen.transform, MainTextDatabase, "CANT_DELETE_LAST");
+            Button("OkButton", settings.DeletePopUpScreen.transform, settings, "OnReturnToFrameScreen");
+        }
+
+        private static void ExitScreen(Scene scene)
+        {
+            GameObject root = SceneRoot("ExitScreen");
+            Canvas canvas = Canvas("Canvas", root.transform);
+            LocalizedText("Message", canvas.transform, MainTextDatabase, "EXIT_QUESTION");
+            Button exit = Button("ExitButton", canvas.transform);
+            exit.onClick.AddPersistentListener(exit.gameObject.Add<ExitScreenController>(), "OnPressedExit");
+            SceneButton("CancelButton", canvas.transform, SceneName.MainMenu);
+        }
+
+        private static GameObject PlayerObject()
+        {
+            Button button = Button("PlayerObject", null);
+            button.gameObject.Add<PlayerObjectController>(("button", button), ("nameText", Text("Name", button.transform)));
+            return button.gameObject;
+        }
+
+        private static GameObject ConfirmationPopup()
+        {
+            GameObject go = Node("ConfirmationPopup", null);
+            var popup = go.Add<ConfirmationPopup>();
+            popup.popupBackground = go.Add<Image>();
+            popup.oneButtonImage = Load<Sprite>("Assets/Sprites/UI/PopupOneButton.png");
+            popup.twoButtonsImage = Load<Sprite>("Assets/Sprites/UI/PopupTwoButtons.png");
+            popup.text = Text("Text", go.transform);
+            popup.localizeTextEvent = popup.text.gameObject.Add<LocalizeStringEvent>();
+            popup.localizeTextEvent.StringReference.TableReference = MainTextDatabase;
+            popup.localizeTextEvent.OnUpdateString.AddPersistentListener(popup, "set_LocalizedText");
+            popup.okButton = Button("OkButton", go.transform, popup, "OnOkPressed");
+            popup.cancelButton = Button("CancelButton", go.transform, popup, "OnCancelPressed");
+            return go;
+        }
+    }
+}
