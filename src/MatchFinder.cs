@@ -57,11 +57,13 @@ public class MatchFinder
                 var candidates = new List<GridPosition>();
                 candidates.Add(checkPosition);
 
-                GridPosition typeBonusPos = checkPosition;
-                int oldestTimestamp = checkState.timestamp;
-
                 foreach (var pattern in config.patterns)
                 {
+                    // The bonus place starts at the origin for each pattern, so a pattern that
+                    // fails part way leaves no place outside the match that follows.
+                    GridPosition typeBonusPos = checkPosition;
+                    int oldestTimestamp = checkState.timestamp;
+
                     // Evaluated before trimming, while candidates still holds only the origin
                     // cell, so it checks whether the origin took part in the swap.
                     var containsSwap = swap != null && (candidates[0] == swap.from || candidates[0] == swap.to);

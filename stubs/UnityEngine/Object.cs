@@ -343,9 +343,7 @@ namespace UnityEngine
             {
                 return done;
             }
-            object result = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(type, true)
-                : System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+            object result = Serializer.Create(type);
             mapping[value] = result;
             foreach (FieldInfo f in Serializer.Fields(type))
             {

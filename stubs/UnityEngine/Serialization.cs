@@ -35,7 +35,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            object target = Activator.CreateInstance(type, true);
+            object target = Serializer.Create(type);
             Serializer.Fill(target, JObject.Parse(json), null);
             return target;
         }
@@ -194,14 +194,17 @@ namespace UnityEngine
             {
                 return null;
             }
-            try
+            return Create(type);
+        }
+
+        /// <summary>A new object as Unity's serializer makes it: through its parameterless constructor, or without one when it has none.</summary>
+        public static object Create(Type type)
+        {
+            if (type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
                 return Activator.CreateInstance(type, true);
             }
-            catch (MissingMethodException)
-            {
-                return null;
-            }
+            return System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
         }
 
         /// <summary>Sets the object's fields from the JSON object; fields it doesn't name keep their values.</summary>
@@ -282,7 +285,7 @@ namespace UnityEngine
             {
                 return existing;
             }
-            object target = existing != null && existing.GetType() == actual && !actual.IsValueType ? existing : Activator.CreateInstance(actual, true);
+            object target = existing != null && existing.GetType() == actual && !actual.IsValueType ? existing : Create(actual);
             if (actual.IsValueType)
             {
                 object boxed = target;
