@@ -1,16 +1,88 @@
 using System;
+using System.Linq;
+using System.Text;
+using UnityEngine;
 
 namespace Example
 {
-    /// <summary>The board's commands: they need a level on the board.</summary>
+    /// <summary>The board's commands: the mouse on a cell through the camera, and the board as rows of piece ids.</summary>
     public static class Board
     {
-        public static void Tap(int col, int row) => throw new InvalidOperationException("No board is loaded");
+        private static CellsGrid Grid => UnityEngine.Object.FindObjectOfType<CellsGrid>() ?? throw new InvalidOperationException("No board is loaded");
 
-        public static void Swipe(int col, int row, string direction) => throw new InvalidOperationException("No board is loaded");
+        private static Vector3 ScreenPoint(CellsGrid grid, int col, int row)
+        {
+            var position = new GridPosition(col, row);
+            if (!position.WithinBounds(grid.CellsContainer.Size))
+            {
+                throw new ArgumentException("No cell " + col + " " + row);
+            }
+            return Camera.main.WorldToScreenPoint(grid.CellsContainer.CellToWorldPosition(position));
+        }
 
+        public static void Tap(int col, int row)
+        {
+            Vector3 point = ScreenPoint(Grid, col, row);
+            Input.Queue(KeyCode.Mouse0, true, point);
+            Program.Play(Program.FrameTime);
+            Input.Queue(KeyCode.Mouse0, false, point);
+            Program.Play(Program.FrameTime);
+        }
+
+        /// <summary>A press on the cell, a drag toward its neighbour and the release there.</summary>
+        public static void Swipe(int col, int row, string direction)
+        {
+            CellsGrid grid = Grid;
+            Vector3 start = ScreenPoint(grid, col, row);
+            Vector3 cell = ScreenPoint(grid, col + 1, row) - start;
+            float step = Math.Abs(cell.x);
+            Vector3 offset;
+            switch (direction)
+            {
+                case "left": offset = new Vector3(-step, 0f); break;
+                case "right": offset = new Vector3(step, 0f); break;
+                case "up": offset = new Vector3(0f, step); break;
+                case "down": offset = new Vector3(0f, -step); break;
+                default: throw new ArgumentException("No direction " + direction);
+            }
+            Input.Queue(KeyCode.Mouse0, true, start);
+            Program.Play(Program.FrameTime);
+            Input.Queue(KeyCode.None, true, start + offset * 0.5f);
+            Program.Play(Program.FrameTime);
+            Input.Queue(KeyCode.Mouse0, false, start + offset);
+            Program.Play(Program.FrameTime);
+        }
+
+        /// <summary>
+        /// A row of piece ids per board row, top first; '.' is an empty cell, and a piece that is
+        /// moving or being destroyed has a '*'.
+        /// </summary>
         public static void Show()
         {
+            CellsGrid grid = UnityEngine.Object.FindObjectOfType<CellsGrid>();
+            if (grid == null || grid.CellsContainer == null)
+            {
+                return;
+            }
+            GridPosition size = grid.CellsContainer.Size;
+            Console.WriteLine("board " + grid.ActiveState);
+            for (int row = 0; row < size.Row; row++)
+            {
+                var line = new StringBuilder("board");
+                for (int col = 0; col < size.Column; col++)
+                {
+                    Piece piece = grid.GetCell(new GridPosition(col, row)).AssignedPiece;
+                    if (piece == null)
+                    {
+                        line.Append("  .");
+                        continue;
+                    }
+                    GridElementStatus status = piece.State.Status;
+                    bool busy = status.IsSwapping || status.IsDropping || status.IsDestroying;
+                    line.Append(' ').Append(piece.GetDefinitionData().DefintionId.ToString().PadLeft(busy ? 1 : 2)).Append(busy ? "*" : "");
+                }
+                Console.WriteLine(line);
+            }
         }
     }
 }

@@ -64,6 +64,10 @@ namespace Example
             Directory.CreateDirectory(Application.persistentDataPath);
             PlayerPrefs.FilePath = Path.Combine(data, "PlayerPrefs.json");
             Debug.Output = Console.Out;
+            if (int.TryParse(Environment.GetEnvironmentVariable("PROGRAM_SEED"), out int seed))
+            {
+                UnityEngine.Random.InitState(seed);
+            }
             SynchronizationContext.SetSynchronizationContext(Runtime.MainThread);
 
             Scenes.Register();

@@ -25,6 +25,7 @@ namespace Example
 
             UnityEngine.Assets.RegisterPrefab("Prefabs/PlayerObject", PlayerObject);
             UnityEngine.Assets.RegisterPrefab("Prefabs/ConfirmationPopup", ConfirmationPopup);
+            Gameplay.Register();
         }
 
         public static T Load<T>(string key) where T : Object => (T)UnityEngine.Assets.Load(key, typeof(T));

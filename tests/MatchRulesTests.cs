@@ -37,15 +37,15 @@ namespace Program.Tests
         {
             Match five = matchFinder.FindMatches(Board("AAAAA", "BCBCB")).Single();
             Assert.Equal(5, five.matchCells.Length);
-            Assert.Equal(13, five.bonusId);
+            Assert.Equal(10, five.bonusId);
             Assert.Equal(At(2, 0), five.bonusPosition);
 
             Match corner = matchFinder.FindMatches(Board("ABC", "ACB", "AAA")).Single();
-            Assert.Equal(10, corner.bonusId);
+            Assert.Equal(11, corner.bonusId);
             Assert.Equal(At(0, 2), corner.bonusPosition);
 
             Match four = matchFinder.FindMatches(Board("B", "A", "A", "A", "A")).Single();
-            Assert.Equal(12, four.bonusId);
+            Assert.Equal(13, four.bonusId);
 
             Match three = matchFinder.FindMatches(Board("AAAB")).Single();
             Assert.Null(three.bonusId);
@@ -69,7 +69,7 @@ namespace Program.Tests
             Match four = matchFinder.FindMatches(board, new Swap(At(3, 1), At(3, 0))).Single();
 
             Assert.True(four.causedBySwap);
-            Assert.Equal(11, four.bonusId);
+            Assert.Equal(13, four.bonusId);
             Assert.Equal(At(3, 0), four.bonusPosition);
             Assert.Contains(four.bonusPosition, four.matchCells);
         }

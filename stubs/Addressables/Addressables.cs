@@ -45,7 +45,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
                 catch (Exception e)
                 {
                     box.error = e;
-                    Debug.LogException(e);
+                    Debug.LogError(e.GetType().Name + ": " + e.Message);
                 }
             }
             return box;

@@ -273,17 +273,19 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Copies a component's serialized fields; the engine's own components, whose state the
+        /// engine copies natively, have all their fields copied but those that their constructor
+        /// makes.
+        /// </summary>
         public static void CopyFields(object from, object to, Dictionary<object, object> mapping)
         {
-            for (Type t = from.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            for (Type t = from.GetType(); t != null && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
+                bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly && f.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false))
-                    {
-                        continue;
-                    }
-                    if (!IsSerialized(f))
+                    if (engine ? f.IsInitOnly && !f.FieldType.IsValueType : !IsSerialized(f))
                     {
                         continue;
                     }

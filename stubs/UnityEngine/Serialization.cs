@@ -37,12 +37,14 @@ namespace UnityEngine
             }
             object target = Serializer.Create(type);
             Serializer.Fill(target, JObject.Parse(json), null);
+            Serializer.FillNulls(target);
             return target;
         }
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             Serializer.Fill(objectToOverwrite, JObject.Parse(json), null);
+            Serializer.FillNulls(objectToOverwrite);
         }
     }
 
@@ -74,7 +76,7 @@ namespace UnityEngine
         {
             if (t.IsArray)
             {
-                return Serializable(t.GetElementType());
+                return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
@@ -170,14 +172,28 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in Fields(target.GetType()))
             {
-                if (f.GetValue(target) != null || f.FieldType == typeof(string) || typeof(Object).IsAssignableFrom(f.FieldType)
-                    || f.IsDefined(typeof(SerializeReference), true) || f.FieldType.IsValueType || depth > 7)
+                if (f.FieldType == typeof(string) || typeof(Object).IsAssignableFrom(f.FieldType) || f.IsDefined(typeof(SerializeReference), true)
+                    || f.FieldType.IsValueType || depth > 7)
                 {
                     continue;
                 }
-                object value = CreateDefault(f.FieldType);
-                f.SetValue(target, value);
-                if (value != null && !(value is IList))
+                object value = f.GetValue(target);
+                if (value == null)
+                {
+                    value = CreateDefault(f.FieldType);
+                    f.SetValue(target, value);
+                }
+                if (value is IList list)
+                {
+                    foreach (object item in list)
+                    {
+                        if (item != null && !(item is Object) && !item.GetType().IsValueType && !(item is string))
+                        {
+                            FillNulls(item, depth + 1);
+                        }
+                    }
+                }
+                else if (value != null)
                 {
                     FillNulls(value, depth + 1);
                 }

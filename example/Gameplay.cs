@@ -1,0 +1,229 @@
+using System.Collections.Generic;
+using Spine.Unity;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using static Example.Scenes;
+using static Example.Ui;
+
+namespace Example
+{
+    /// <summary>
+    /// The gameplay scene and the prefabs of the board: pieces, cells, particles, effects and the
+    /// collect-pieces goal.
+    /// </summary>
+    public static class Gameplay
+    {
+        private const string States = "Assets/Pieces/States/";
+        private static readonly int[] NormalPieces = { 2, 3, 4, 5, 6, 7, 8 };
+
+        public static void Register()
+        {
+            SceneManager.AddToBuildList(nameof(SceneName.GameplayScene), GameplayScene);
+            foreach (int id in NormalPieces)
+            {
+                int pieceId = id;
+                UnityEngine.Assets.RegisterPrefab("Pieces/Piece_" + id, () => Piece(pieceId, "Normal", null, -1));
+            }
+            UnityEngine.Assets.RegisterPrefab("Pieces/Piece_10", () => Piece(10, "ColorBomb", null, -1));
+            UnityEngine.Assets.RegisterPrefab("Pieces/Piece_11", () => Piece(11, "Bonus", "Assets/Pieces/AreaDamage.asset", 1));
+            UnityEngine.Assets.RegisterPrefab("Pieces/Piece_13", () => Piece(13, "Bonus", "Assets/Pieces/LineDamage.asset", 0));
+            UnityEngine.Assets.RegisterPrefab("Cells/Cell", Cell);
+            UnityEngine.Assets.RegisterPrefab("Particles/CellsGridParticle", Particle);
+            UnityEngine.Assets.RegisterPrefab("Effects/Effect", () => new GameObject("Effect").Add<Effect>().gameObject);
+            UnityEngine.Assets.RegisterPrefab("LevelGoals/CollectPieces", CollectPiecesGoal);
+            foreach (GameLevel level in Load<LevelConfig>("Assets/Configs/LevelConfig.asset").levels)
+            {
+                int id = level.id;
+                UnityEngine.Assets.RegisterPrefab("Level_" + id + "/DraggableField.prefab", () => GoalPicture(id));
+            }
+        }
+
+        private static GameObject Piece(int id, string kind, string damage, int effect)
+        {
+            var go = new GameObject("Piece_" + id);
+            var visualObject = new GameObject("Visual");
+            visualObject.transform.SetParent(go.transform, false);
+            visualObject.Add<SpriteRenderer>().sprite = Load<Sprite>("Assets/Sprites/Pieces/Piece_" + id + ".png");
+            var animator = visualObject.Add<Animator>();
+            animator.runtimeAnimatorController = Load<RuntimeAnimatorController>("Assets/Pieces/PieceAnimator.asset");
+            var visual = visualObject.Add<PieceVisual>();
+            visual.animator = animator;
+            visual.data = Load<GameElementVisualPaths>("Assets/Pieces/PieceVisualPaths.asset");
+            var piece = go.Add<Piece>(
+                ("stateMachine", go.Add<PieceStateMachine>(("permanentState", Load<StateMachine.State>(States + kind + "Permanent.asset")))),
+                ("visual", visual),
+                ("damageableComponent", go.Add<DamageableGridElement>(("maxHealth", 1), ("currentHealth", 1))),
+                ("movementLogic", go.Add<RouteMovementLogic>(("movementConfig", Load<RouteMovementConfig>("Assets/Configs/RouteMovementConfig.asset")))));
+            if (damage != null)
+            {
+                piece.damageEffectDefinition = Load<DamageEffectDefinition>(damage);
+            }
+            piece.damageVisualEffectIndex = effect;
+            return go;
+        }
+
+        private static GameObject Cell()
+        {
+            var go = new GameObject("Cell");
+            go.Add<SpriteRenderer>().sprite = Load<Sprite>("Assets/Sprites/Cell.png");
+            go.Add<Cell>();
+            return go;
+        }
+
+        private static GameObject Particle()
+        {
+            var go = new GameObject("CellsGridParticle");
+            go.Add<CellsGridParticle>();
+            go.Add<RouteBezierMovementLogic>(("movementConfig", Load<RouteMovementConfig>("Assets/Configs/RouteMovementConfig.asset")));
+            return go;
+        }
+
+        private static GameObject GoalPicture(int levelId)
+        {
+            var go = new GameObject("DraggableField");
+            var picture = new GameObject("Picture");
+            picture.transform.SetParent(go.transform, false);
+            picture.Add<SpriteRenderer>().sprite = Load<Sprite>("Assets/Sprites/Levels/Level_" + levelId + ".png");
+            return go;
+        }
+
+        private static TextMeshPro Label(string name, Transform parent)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            return go.Add<TextMeshPro>();
+        }
+
+        private static T Renderer<T>(string name, Transform parent) where T : UnityEngine.Renderer
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            return go.Add<T>();
+        }
+
+        private static GameObject CollectPiecesGoal()
+        {
+            var root = new GameObject("CollectPiecesGoal");
+            var panel = new GameObject("LeftGamePanel");
+            panel.transform.SetParent(root.transform, false);
+
+            var moves = new GameObject("Moves");
+            moves.transform.SetParent(panel.transform, false);
+            var moveCounter = moves.Add<MoveCounterController>();
+            moveCounter.movesCountText = Label("MovesCount", moves.transform);
+            moveCounter.endlessMovesText = Renderer<SpriteRenderer>("EndlessMoves", moves.transform);
+
+            var score = new GameObject("Score");
+            score.transform.SetParent(panel.transform, false);
+            var defaultScore = new GameObject("DefaultScore");
+            defaultScore.transform.SetParent(score.transform, false);
+            var defaultIndicator = defaultScore.Add<DefaultScoreIndicator>(("scoreCountLabel", Label("ScoreCount", defaultScore.transform)));
+            var puzzleScore = new GameObject("PuzzleScore");
+            puzzleScore.transform.SetParent(score.transform, false);
+            var puzzleIndicator = puzzleScore.Add<PuzzleScoreIndicator>(("scoreCountLabel", Label("ScoreCount", puzzleScore.transform)));
+            var scoreCounter = score.Add<ScoreCounterController>(
+                ("gameplayScoreConfig", Load<GameplayScoreConfig>("Assets/Configs/GameplayScoreConfig.asset")),
+                ("defaultScoreIndicator", defaultIndicator), ("puzzleScoreIndicator", puzzleIndicator));
+
+            var spirit = new GameObject("SpiritBonusIndicator");
+            spirit.transform.SetParent(panel.transform, false);
+            var spiritIndicator = spirit.Add<SpiritBonusIndicator>(("progressBar", Renderer<SpriteRenderer>("ProgressBar", spirit.transform)));
+
+            var manager = panel.Add<LeftGamePanelManager>(("moveCounterController", moveCounter), ("scoreCounterController", scoreCounter),
+                ("spiritBonusIndicator", spiritIndicator));
+
+            Canvas bar = Canvas("GoalBar", root.transform);
+            var progress = bar.gameObject.Add<LevelProgressController>();
+            progress.progressBar = Node("ProgressBar", bar.transform).Add<Image>();
+            progress.typeIconImage = Node("TypeIcon", bar.transform).Add<Image>();
+            progress.countLabel = Text("Count", bar.transform);
+
+            var frame = new GameObject("GoalFrame");
+            frame.transform.SetParent(root.transform, false);
+            var grayscale = frame.Add<GrayscaleLevelGoalImage>(
+                ("goalSprite", Renderer<SpriteRenderer>("Goal", frame.transform)),
+                ("goalSpriteProgressBar", Renderer<SpriteRenderer>("GoalProgress", frame.transform)),
+                ("goalSpriteProgressBarMask", Renderer<SpriteMask>("GoalProgressMask", frame.transform)));
+
+            var goal = root.Add<CollectPiecesLevelGoal>(("leftGamePanelManager", manager), ("particleId", 1),
+                ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")));
+            goal.progressController = progress;
+            goal.levelGoalFrame = grayscale;
+            return root;
+        }
+
+        private static void GameplayScene(Scene scene)
+        {
+            GameObject root = new GameObject(nameof(SceneName.GameplayScene));
+            root.Add<SceneStateController>();
+
+            var mainCamera = new GameObject("MainCamera") { tag = "MainCamera" };
+            mainCamera.transform.SetParent(root.transform, false);
+            mainCamera.transform.position = new Vector3(0f, 0f, -10f);
+            var main = mainCamera.Add<Camera>();
+            var gridCameraObject = new GameObject("GridCamera");
+            gridCameraObject.transform.SetParent(root.transform, false);
+            var gridCamera = gridCameraObject.Add<Camera>();
+            var gridCamAnimator = gridCameraObject.Add<Animator>();
+
+            var board = new GameObject("Board");
+            board.transform.SetParent(root.transform, false);
+            var pieces = new GameObject("Pieces");
+            pieces.transform.SetParent(board.transform, false);
+            var selected = new GameObject("SelectedCell");
+            selected.transform.SetParent(board.transform, false);
+            var selectedVisual = new GameObject("Visual");
+            selectedVisual.transform.SetParent(selected.transform, false);
+            var selection = selected.Add<SelectedCellVisualController>(("visual", selectedVisual.Add<Animator>()));
+            var reshuffle = new GameObject("Reshuffle");
+            reshuffle.transform.SetParent(board.transform, false);
+            var reshuffleAnimation = new GameObject("ReshuffleAnimation");
+            reshuffleAnimation.transform.SetParent(reshuffle.transform, false);
+            var reshuffleSkeleton = reshuffleAnimation.Add<SkeletonAnimation>();
+            reshuffleSkeleton.skeletonDataAsset = Load<SkeletonDataAsset>("Assets/Spine/Reshuffle.asset");
+            reshuffle.SetActive(false);
+
+            var spawner = board.Add<GridElementSpawner>();
+            spawner.cellPrefab = Prefab<Cell>("Cells/Cell");
+            spawner.piecesConfig = Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset");
+            spawner.combineBonusesConfig = Load<CombineBonusesConfig>("Assets/Configs/CombineBonusesConfig.asset");
+            var grid = board.Add<CellsGrid>(
+                ("selectedCellVisualController", selection),
+                ("config", Load<CellsConfig>("Assets/Configs/CellsConfig.asset")),
+                ("prioritiesConfig", Load<EventQueuePriorities>("Assets/Configs/EventQueuePriorities.asset")),
+                ("matchPatterns", Load<MatchPatternsConfig>("Assets/Configs/MatchPatternsConfig.asset")),
+                ("swapPatterns", Load<SwapPatternsConfig>("Assets/Configs/SwapPatternsConfig.asset")),
+                ("piecesRoot", pieces.transform), ("reshuffleAnim", reshuffleSkeleton), ("gridCamAnimator", gridCamAnimator));
+            grid.spawner = spawner;
+            board.Add<ClickDetector>();
+            board.Add<SwipeDetector>();
+            board.Add<GridISuspendableObject>();
+
+            var particles = new GameObject("Particles");
+            particles.transform.SetParent(root.transform, false);
+            var particlesController = particles.Add<CellsGridParticlesController>();
+            particlesController.config = Load<CellsGridParticleConfig>("Assets/Configs/CellsGridParticleConfig.asset");
+
+            var goalPosition = new GameObject("GoalPosition");
+            goalPosition.transform.SetParent(root.transform, false);
+            var goalBarPosition = new GameObject("GoalBarPosition");
+            goalBarPosition.transform.SetParent(root.transform, false);
+            var sceneCanvas = Canvas("SceneCanvas", root.transform);
+
+            var loader = root.Add<LevelLoader>(("levelConfig", Load<LevelConfig>("Assets/Configs/LevelConfig.asset")),
+                ("defaultLevel", Load<TextAsset>("Assets/Levels/Level_8.json")));
+            var level = root.Add<LevelController>(
+                ("positionForLevelGoalTransform", goalPosition.transform), ("positionForLevelGoalBarTransform", goalBarPosition.transform),
+                ("cellsGrid", grid), ("gameStatisticHandler", root.Add<GameStatisticHandler>()), ("particlesController", particlesController),
+                ("hintSwapController", root.Add<HintSwapController>()), ("specialHintGameplayController", root.Add<SpecialHintGameplayController>()),
+                ("gameplayAchievementEventHandler", root.Add<GameplayAchievementEventHandler>(("levelData", Load<LevelData>("Assets/Configs/LevelData.asset")))),
+                ("playlistConfig", Load<LevelPlaylistConfig>("Assets/Configs/LevelPlaylistConfig.asset")), ("sceneStateCanvas", sceneCanvas.gameObject));
+            level.levelGoalsConfig = Load<LevelGoalsConfig>("Assets/Configs/LevelGoalsConfig.asset");
+            level.levelLoader = loader;
+            level.mainCamera = main;
+            level.gridCamera = gridCamera;
+        }
+    }
+}
