@@ -21,6 +21,9 @@ namespace Example
         public static void Register()
         {
             SceneManager.AddToBuildList(nameof(SceneName.GameplayScene), GameplayScene);
+            SceneManager.AddToBuildList(nameof(SceneName.WinScene), scene => GameEndScene<WinScreenController>(SceneName.WinScene, "ContinueButton", "continueButton"));
+            SceneManager.AddToBuildList(nameof(SceneName.LoseScene), scene => GameEndScene<LoseScreenController>(SceneName.LoseScene, "RestartButton", "restartButton", "ReturnButton", "returnButton"));
+            SceneManager.AddToBuildList(nameof(SceneName.AdditivePopUpScreen), scene => new GameObject(nameof(SceneName.AdditivePopUpScreen)).Add<SceneStateController>());
             foreach (int id in NormalPieces)
             {
                 int pieceId = id;
@@ -29,6 +32,11 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("Pieces/Piece_10", () => Piece(10, "ColorBomb", null, -1));
             UnityEngine.Assets.RegisterPrefab("Pieces/Piece_11", () => Piece(11, "Bonus", "Assets/Pieces/AreaDamage.asset", 1));
             UnityEngine.Assets.RegisterPrefab("Pieces/Piece_13", () => Piece(13, "Bonus", "Assets/Pieces/LineDamage.asset", 0));
+            foreach (int id in new[] { 1100, 1313, 1311, 1112, 1010, 1310, 1011 })
+            {
+                int attachmentId = id;
+                UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_" + id, () => Attachment(attachmentId));
+            }
             UnityEngine.Assets.RegisterPrefab("Cells/Cell", Cell);
             UnityEngine.Assets.RegisterPrefab("Particles/CellsGridParticle", Particle);
             UnityEngine.Assets.RegisterPrefab("Effects/Effect", () => new GameObject("Effect").Add<Effect>().gameObject);
@@ -61,6 +69,15 @@ namespace Example
                 piece.damageEffectDefinition = Load<DamageEffectDefinition>(damage);
             }
             piece.damageVisualEffectIndex = effect;
+            return go;
+        }
+
+        /// <summary>A bonus combination's attachment: it passes the piece's events on and widens or swallows its blast.</summary>
+        private static GameObject Attachment(int id)
+        {
+            var go = new GameObject("Attachment_" + id);
+            var stateMachine = go.Add<PieceStateMachine>(("permanentState", Load<StateMachine.State>(States + "Attachment_" + id + ".asset")));
+            go.Add<GridElementAttachment>().stateMachine = stateMachine;
             return go;
         }
 
@@ -152,6 +169,24 @@ namespace Example
             goal.progressController = progress;
             goal.levelGoalFrame = grayscale;
             return root;
+        }
+
+        /// <summary>The screen at a level's end: its animation plays, then its statistics and buttons show.</summary>
+        private static void GameEndScene<T>(SceneName name, params string[] buttons) where T : GameEndScreenController
+        {
+            GameObject root = new GameObject(name.ToString());
+            root.Add<SceneStateController>();
+            var animationObject = new GameObject("Animation");
+            animationObject.transform.SetParent(root.transform, false);
+            var skeleton = animationObject.Add<SkeletonAnimation>(("_animationName", "animation"));
+            skeleton.skeletonDataAsset = Load<SkeletonDataAsset>("Assets/Spine/GameEnd.asset");
+            Canvas statistics = Canvas("Statistics", root.transform);
+            var controller = root.Add<T>(("animObject", skeleton), ("statisticCanvas", statistics));
+            for (int i = 0; i < buttons.Length; i += 2)
+            {
+                Ui.Set(controller, buttons[i + 1], Button(buttons[i], statistics.transform));
+            }
+            statistics.gameObject.SetActive(false);
         }
 
         private static void GameplayScene(Scene scene)

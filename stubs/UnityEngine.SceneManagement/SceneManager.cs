@@ -159,14 +159,17 @@ namespace UnityEngine.SceneManagement
             go.MoveToScene(scene.data);
         }
 
-        private static int IndexOf(string sceneName)
+        private static int IndexOf(string sceneName) => buildList.FindIndex(s => s.name == sceneName || SceneUtility.PathOf(s.name) == sceneName);
+
+        /// <summary>As Unity does, a scene outside the build list is an error and no load starts.</summary>
+        private static bool InBuildList(int index)
         {
-            int index = buildList.FindIndex(s => s.name == sceneName || SceneUtility.PathOf(s.name) == sceneName);
-            if (index < 0)
+            if (index >= 0 && index < buildList.Count)
             {
-                throw new ArgumentException("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
+                return true;
             }
-            return index;
+            Debug.LogError("Scene with build index " + index + " couldn't be loaded because it has not been added to the build settings.");
+            return false;
         }
 
         public static void LoadScene(string sceneName) => LoadScene(IndexOf(sceneName), LoadSceneMode.Single);
@@ -177,6 +180,10 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
         {
+            if (!InBuildList(sceneBuildIndex))
+            {
+                return;
+            }
             var op = new AsyncOperation();
             pending.Add((op, () => Load(sceneBuildIndex, mode, op)));
         }
@@ -189,6 +196,10 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
         {
+            if (!InBuildList(sceneBuildIndex))
+            {
+                return null;
+            }
             var op = new AsyncOperation();
             pending.Add((op, () => Load(sceneBuildIndex, mode, op)));
             return op;
