@@ -8,7 +8,20 @@ namespace Program.Tests
     /// <summary>Runs the start command, the host under mono, on a data folder with commands on its standard input.</summary>
     public sealed class Host : IDisposable
     {
-        public string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "program-tests-" + Path.GetRandomFileName());
+        public Host()
+            : this(Path.Combine(Path.GetTempPath(), "program-tests-" + Path.GetRandomFileName()))
+        {
+        }
+
+        public Host(string dataFolder)
+        {
+            DataFolder = dataFolder;
+        }
+
+        public string DataFolder { get; }
+
+        /// <summary>The seed of the engine's random numbers, so that the pieces that fall in are the same each run.</summary>
+        public int? Seed { get; set; }
 
         public string Run(params string[] commands)
         {
@@ -21,6 +34,10 @@ namespace Program.Tests
                 UseShellExecute = false
             };
             start.EnvironmentVariables["PROGRAM_DATA"] = DataFolder;
+            if (Seed.HasValue)
+            {
+                start.EnvironmentVariables["PROGRAM_SEED"] = Seed.ToString();
+            }
             using (Process process = Process.Start(start))
             {
                 var error = process.StandardError.ReadToEndAsync();
@@ -41,6 +58,32 @@ namespace Program.Tests
         }
 
         public int ExitCode { get; private set; }
+
+        /// <summary>The board's rows in the last `show`, as piece ids; '.' for an empty cell, and '*' after a piece that is busy.</summary>
+        public static string[][] Board(string output) => LastShow(output).Where(l => l.StartsWith("board ") && !char.IsLetter(l.Substring(5).Trim()[0]))
+            .Select(l => l.Substring(5).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
+
+        /// <summary>The board's state in the last `show`: WaitForSwap, Swap, FakeSwap, Destroy or Move.</summary>
+        public static string BoardState(string output) => LastShow(output).Single(l => l.StartsWith("board ") && char.IsLetter(l.Substring(5).Trim()[0])).Substring(6);
+
+        /// <summary>The text that an object shows in the last `show`.</summary>
+        public static string Text(string output, string pathEnd)
+        {
+            string line = LastShow(output).Last(l => l.Contains(pathEnd + " text=\""));
+            int start = line.IndexOf(" text=\"", StringComparison.Ordinal) + 7;
+            return line.Substring(start, line.Length - start - 1);
+        }
+
+        /// <summary>The output up to each `show`'s end, one a show.</summary>
+        public static string[] Shows(string output)
+        {
+            var shows = new System.Collections.Generic.List<string>();
+            for (int end = output.IndexOf("== end", StringComparison.Ordinal); end >= 0; end = output.IndexOf("== end", end + 1, StringComparison.Ordinal))
+            {
+                shows.Add(output.Substring(0, end + 6));
+            }
+            return shows.ToArray();
+        }
 
         /// <summary>The lines of the last `show` in the output.</summary>
         public static string[] LastShow(string output)
