@@ -55,7 +55,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public bool IsDone => Run().done;
         public float PercentComplete => IsDone ? 1f : 0f;
         public AsyncOperationStatus Status => Run().error == null ? AsyncOperationStatus.Succeeded : AsyncOperationStatus.Failed;
-        public Exception OperationException => Run().error;
         public Task<TObject> Task => System.Threading.Tasks.Task.FromResult(Result);
 
         public TObject WaitForCompletion() => Result;

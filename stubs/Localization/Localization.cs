@@ -38,8 +38,6 @@ namespace UnityEngine.Localization
             set { m_Identifier = value; }
         }
 
-        public string LocaleName => name;
-
         public static Locale CreateLocale(string code)
         {
             Locale locale = CreateInstance<Locale>();
@@ -194,12 +192,6 @@ namespace UnityEngine.Localization.Settings
 
         public AsyncOperationHandle<string> GetLocalizedStringAsync(TableReference table, TableEntryReference entry, Locale locale) => GetLocalizedStringAsync(table, entry);
 
-        public AsyncOperationHandle<StringTable> GetTableAsync(TableReference table)
-        {
-            StringTable t = Table(table.TableCollectionName);
-            return new AsyncOperationHandle<StringTable>(() => t);
-        }
-
         public AsyncOperationHandle PreloadTables(TableReference tableReference)
         {
             StringTable t = Table(tableReference.TableCollectionName);
@@ -253,7 +245,6 @@ namespace UnityEngine.Localization.Settings
             SelectedLocaleChanged?.Invoke(locale);
         }
 
-        public Locale GetSelectedLocale() => SelectedLocale;
     }
 }
 

@@ -55,8 +55,6 @@ namespace Spine
         public float G { get; set; } = 1f;
         public float B { get; set; } = 1f;
         public float A { get; set; } = 1f;
-        public float ScaleX { get; set; } = 1f;
-        public float ScaleY { get; set; } = 1f;
 
         public void SetColor(Color color)
         {
@@ -76,7 +74,6 @@ namespace Spine
         public int TrackIndex { get; internal set; }
         public bool Loop { get; set; }
         public float TimeScale { get; set; } = 1f;
-        public float TrackTime => time;
         public float AnimationEnd => Animation?.Duration ?? 0f;
         public bool IsComplete => completed;
         public TrackEntry Next { get; internal set; }
@@ -113,8 +110,6 @@ namespace Spine
 
         public TrackEntry GetCurrent(int trackIndex) => tracks.TryGetValue(trackIndex, out TrackEntry e) ? e : null;
 
-        public ExposedList<TrackEntry> Tracks => new ExposedList<TrackEntry>(tracks.Values);
-
         private Animation Find(string animationName)
         {
             Animation animation = Data?.FindAnimation(animationName);
@@ -139,24 +134,6 @@ namespace Spine
             Start?.Invoke(entry);
             return entry;
         }
-
-        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-        {
-            TrackEntry last = GetCurrent(trackIndex);
-            if (last == null)
-            {
-                return SetAnimation(trackIndex, animationName, loop);
-            }
-            while (last.Next != null)
-            {
-                last = last.Next;
-            }
-            var entry = new TrackEntry { Animation = Find(animationName), Loop = loop, TrackIndex = trackIndex, Delay = delay };
-            last.Next = entry;
-            return entry;
-        }
-
-        public TrackEntry SetEmptyAnimation(int trackIndex, float mixDuration) => SetAnimation(trackIndex, new Animation("<empty>", 0f), false);
 
         public void ClearTrack(int trackIndex)
         {
@@ -340,7 +317,4 @@ namespace Spine.Unity
         }
     }
 
-    public class SkeletonGraphic : SkeletonAnimation
-    {
-    }
 }

@@ -7,15 +7,6 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum TextAlignmentOptions
-    {
-        TopLeft = 257,
-        Top = 258,
-        Center = 514,
-        Left = 513,
-        Right = 516
-    }
-
     public abstract class TMP_Text : MaskableGraphic
     {
         [SerializeField] private string m_text = "";
@@ -27,8 +18,6 @@ namespace TMPro
         }
 
         public float fontSize { get; set; } = 36f;
-        public TextAlignmentOptions alignment { get; set; }
-        public bool enableAutoSizing { get; set; }
 
         public void SetText(string sourceText)
         {
@@ -61,7 +50,6 @@ namespace TMPro
 
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
-        public int characterLimit { get; set; }
 
         public TMP_Text textComponent
         {
@@ -78,10 +66,6 @@ namespace TMPro
             set
             {
                 string v = value ?? "";
-                if (characterLimit > 0 && v.Length > characterLimit)
-                {
-                    v = v.Substring(0, characterLimit);
-                }
                 if (m_Text != v)
                 {
                     m_Text = v;
@@ -94,9 +78,5 @@ namespace TMPro
             }
         }
 
-        public void SetTextWithoutNotify(string input)
-        {
-            m_Text = input ?? "";
-        }
     }
 }

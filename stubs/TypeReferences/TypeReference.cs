@@ -57,6 +57,5 @@ namespace TypeReferences
 
         public Type BaseType { get; }
         public bool IncludeBaseType { get; set; }
-        public bool AllowAbstract { get; set; }
     }
 }

@@ -63,7 +63,6 @@ namespace UnityEngine.EventSystems
         }
 
         public EventSystem currentEventSystem { get; }
-        public GameObject selectedObject { get; set; }
         public bool used { get; private set; }
 
         public void Use()
@@ -79,21 +78,10 @@ namespace UnityEngine.EventSystems
         }
 
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
         public Vector2 delta { get; set; }
-        public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public int clickCount { get; set; } = 1;
         public bool dragging { get; set; }
-        public InputButton button { get; set; }
 
-        public enum InputButton
-        {
-            Left,
-            Right,
-            Middle
-        }
     }
 
     public class UIBehaviour : MonoBehaviour
@@ -124,9 +112,6 @@ namespace UnityEngine.EventSystems
         public static GameObject PointerTarget { get; set; }
 
         public GameObject currentSelectedGameObject => selected;
-        public GameObject firstSelectedGameObject { get; set; }
-        public bool sendNavigationEvents { get; set; } = true;
-        public bool alreadySelecting => false;
 
         protected virtual void OnEnable()
         {

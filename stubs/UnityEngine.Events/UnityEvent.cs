@@ -30,8 +30,6 @@ namespace UnityEngine.Events
         [SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
         protected readonly List<Delegate> listeners = new List<Delegate>();
 
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
-
         public string GetPersistentMethodName(int index) => m_PersistentCalls[index].methodName;
 
         /// <summary>The host's part: a call as the editor would set it up in a scene or prefab.</summary>

@@ -43,9 +43,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.isLoaded;
         public int handle => data?.handle ?? 0;
-        public int rootCount => data?.roots.Count ?? 0;
-
-        public bool IsValid() => data != null;
 
         public GameObject[] GetRootGameObjects() => data == null ? new GameObject[0] : data.roots.Where(r => r != null).ToArray();
 
@@ -65,10 +62,6 @@ namespace UnityEngine.SceneManagement
             return buildIndex >= 0 && buildIndex < SceneManager.buildList.Count ? PathOf(SceneManager.buildList[buildIndex].name) : "";
         }
 
-        public static int GetBuildIndexByScenePath(string scenePath)
-        {
-            return SceneManager.buildList.FindIndex(s => PathOf(s.name) == scenePath || s.name == scenePath);
-        }
     }
 
     public static class SceneManager
@@ -153,11 +146,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name || SceneUtility.PathOf(s.name) == name));
 
         public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(loaded.FirstOrDefault(s => s.buildIndex == buildIndex));
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            go.MoveToScene(scene.data);
-        }
 
         private static int IndexOf(string sceneName) => buildList.FindIndex(s => s.name == sceneName || SceneUtility.PathOf(s.name) == sceneName);
 

@@ -56,9 +56,7 @@ namespace UnityEngine
         public float length { get; internal set; }
         public bool loop { get; internal set; }
         public int shortNameHash => Animator.StringToHash(stateName ?? "");
-        public int fullPathHash => shortNameHash;
 
-        public bool IsName(string name) => stateName == name || (stateName != null && name.EndsWith("." + stateName));
     }
 
     public struct AnimatorClipInfo
@@ -106,11 +104,6 @@ namespace UnityEngine
 
         public void StopPlayback()
         {
-        }
-
-        public void Rebind()
-        {
-            current = null;
         }
 
         private static float Length(AnimatorStateEntry entry) => entry.clip != null ? entry.clip.length : 0f;

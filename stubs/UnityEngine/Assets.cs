@@ -23,18 +23,11 @@ namespace UnityEngine
         ARGB32 = 5
     }
 
-    public enum TextureWrapMode
-    {
-        Repeat,
-        Clamp
-    }
-
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public sealed class Texture2D : Texture
@@ -139,12 +132,6 @@ namespace UnityEngine
         {
         }
 
-        public bool Reinitialize(int width, int height)
-        {
-            Resize(width, height);
-            return true;
-        }
-
         private System.Drawing.Bitmap ToBitmap()
         {
             var bitmap = new System.Drawing.Bitmap(Math.Max(width, 1), Math.Max(height, 1), PixelFormat.Format32bppArgb);
@@ -201,17 +188,6 @@ namespace UnityEngine
         }
     }
 
-    public static class ImageConversion
-    {
-        public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable) => tex.LoadImage(data);
-    }
-
-    public enum RenderTextureFormat
-    {
-        ARGB32 = 0,
-        Default = 7
-    }
-
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
@@ -222,19 +198,9 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth)
-        {
-        }
-
         public void Release()
         {
         }
-    }
-
-    public enum SpriteMeshType
-    {
-        FullRect,
-        Tight
     }
 
     public sealed class Sprite : Object
@@ -252,10 +218,6 @@ namespace UnityEngine
             return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
         }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
-        {
-            return Create(texture, rect, pivot, pixelsPerUnit);
-        }
     }
 
     public class TextAsset : Object
@@ -286,7 +248,6 @@ namespace UnityEngine
     {
         public static Shader Find(string name) => new Shader { name = name };
 
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     public class Material : Object
@@ -295,7 +256,6 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public Material(Shader shader)
         {
@@ -318,13 +278,9 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => properties[name] = value;
         public Color GetColor(string name) => Get(name, Color.white);
         public void SetVector(string name, Vector4 value) => properties[name] = value;
-        public Vector4 GetVector(string name) => Get(name, Vector4.zero);
         public void SetTexture(string name, Texture value) => properties[name] = value;
         public Texture GetTexture(string name) => Get<Texture>(name, null);
         public void SetTextureOffset(string name, Vector2 value) => properties[name + "_ST_offset"] = value;
-        public Vector2 GetTextureOffset(string name) => Get(name + "_ST_offset", Vector2.zero);
         public void SetTextureScale(string name, Vector2 value) => properties[name + "_ST_scale"] = value;
-        public Vector2 GetTextureScale(string name) => Get(name + "_ST_scale", Vector2.one);
-        public bool HasProperty(string name) => properties.ContainsKey(name);
     }
 }

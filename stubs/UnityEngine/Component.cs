@@ -102,8 +102,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine) => Runtime.StartCoroutine(this, routine);
 
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -124,8 +122,6 @@ namespace UnityEngine
         public void StopAllCoroutines() => Runtime.StopAllCoroutines(this);
 
         public void Invoke(string methodName, float time) => Runtime.Invoke(this, methodName, time, -1f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Runtime.Invoke(this, methodName, time, repeatRate);
 
         public void CancelInvoke() => Runtime.CancelInvoke(this, null);
 
@@ -176,10 +172,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -190,39 +182,4 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            until = Time.realtimeSinceStartup + time;
-        }
-
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => predicate();
-    }
 }

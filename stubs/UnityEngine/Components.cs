@@ -13,22 +13,13 @@ namespace UnityEngine
         VisibleOutsideMask
     }
 
-    public enum SpriteDrawMode
-    {
-        Simple,
-        Sliced,
-        Tiled
-    }
-
     public class Renderer : Component
     {
         private Material material_;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
         public Material sharedMaterial { get; set; }
 
         public Material material
@@ -55,10 +46,7 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
         public Vector2 size { get; set; } = Vector2.one;
-        public SpriteDrawMode drawMode { get; set; }
         public SpriteMaskInteraction maskInteraction { get; set; }
     }
 
@@ -71,14 +59,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
     }
 
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     /// <summary>
     /// An orthographic camera that maps screen points to world points and back; rendering draws nothing.
     /// </summary>
@@ -89,16 +69,11 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public bool orthographic { get; set; } = true;
         public float depth { get; set; }
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.SolidColor;
         public int cullingMask { get; set; } = -1;
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
-        public float aspect => pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight;
 
         public static Camera main
         {
@@ -107,8 +82,6 @@ namespace UnityEngine
                 return FindObjectsOfType<Camera>().Where(c => c.CompareTag("MainCamera")).OrderBy(c => c.depth).FirstOrDefault();
             }
         }
-
-        public static Camera[] allCameras => FindObjectsOfType<Camera>();
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
@@ -129,8 +102,6 @@ namespace UnityEngine
 
         public Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
 
-        public Vector3 ViewportToWorldPoint(Vector3 position) => ScreenToWorldPoint(ViewportToScreenPoint(position));
-
         public Vector3 WorldToViewportPoint(Vector3 position) => ScreenToViewportPoint(WorldToScreenPoint(position));
 
         public void Render()
@@ -138,27 +109,13 @@ namespace UnityEngine
         }
     }
 
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
-    }
-
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public bool overrideSorting { get; set; }
         public float scaleFactor { get; set; } = 1f;
-        public float planeDistance { get; set; } = 100f;
-        public Canvas rootCanvas => GetComponentsInParent<Canvas>().LastOrDefault() ?? this;
 
-        public static void ForceUpdateCanvases()
-        {
-        }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -188,17 +145,9 @@ namespace UnityEngine
         }
     }
 
-    public sealed class CircleCollider2D : Collider2D
-    {
-        public float radius { get; set; } = 0.5f;
-
-        public override bool OverlapPoint(Vector2 point) => ((Vector2)transform.position + offset - point).magnitude <= radius * transform.lossyScale.x;
-    }
-
     public sealed class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
-        public float gravityScale { get; set; } = 1f;
         public bool isKinematic { get; set; }
     }
 
@@ -272,7 +221,6 @@ namespace UnityEngine
 
         public MainModule main => new MainModule { system = this };
         public bool isPlaying => loop ? startedAt > float.NegativeInfinity : Time.time - startedAt < duration + startLifetime.constant;
-        public bool isStopped => !isPlaying;
 
         public void Play()
         {
@@ -330,9 +278,7 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
 
         public bool isPlaying
@@ -367,12 +313,6 @@ namespace UnityEngine
         public void Play()
         {
             startedAt = Time.time;
-            pausedAt = float.NaN;
-        }
-
-        public void PlayDelayed(float delay)
-        {
-            startedAt = Time.time + delay;
             pausedAt = float.NaN;
         }
 

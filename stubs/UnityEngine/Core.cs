@@ -51,16 +51,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class TooltipAttribute : PropertyAttribute
-    {
-        public readonly string tooltip;
-
-        public TooltipAttribute(string tooltip)
-        {
-            this.tooltip = tooltip;
-        }
-    }
-
     public sealed class RangeAttribute : PropertyAttribute
     {
         public readonly float min;
@@ -130,16 +120,6 @@ namespace UnityEngine
     {
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteAlways : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
-    {
-    }
-
     public enum RuntimeInitializeLoadType
     {
         AfterSceneLoad = 0,
@@ -176,10 +156,8 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float timeSinceLevelLoad => time;
 
         /// <summary>The host plays frames of fixed time, so real time follows the frames played.</summary>
         public static float realtimeSinceStartup => unscaledTime;
@@ -200,19 +178,11 @@ namespace UnityEngine
         ForceSoftware
     }
 
-    public enum CursorLockMode
-    {
-        None,
-        Locked,
-        Confined
-    }
-
     public static class Cursor
     {
         public static Texture2D texture { get; private set; }
         public static Vector2 hotspot { get; private set; }
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
 
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
         {
@@ -242,11 +212,9 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static float dpi { get; set; } = 96f;
         public static bool fullScreen { get; set; } = true;
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static Resolution[] resolutions => new[] { currentResolution };
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -263,29 +231,15 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform
-    {
-        WindowsPlayer = 2,
-        LinuxPlayer = 13,
-        WindowsEditor = 7
-    }
-
     public static class Application
     {
         public static string dataPath { get; set; } = "";
         public static string persistentDataPath { get; set; } = "";
         public static string streamingAssetsPath { get; set; } = "";
-        public static string temporaryCachePath { get; set; } = Path.GetTempPath();
         public static int targetFrameRate { get; set; } = -1;
         public static bool isPlaying => true;
-        public static bool isEditor => false;
         public static bool isFocused { get; internal set; } = true;
-        public static bool runInBackground { get; set; }
         public static string version { get; set; } = "1.0";
-        public static string productName { get; set; } = "Program";
-        public static string companyName { get; set; } = "";
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
 
         /// <summary>Set by Quit: the host stops playing frames.</summary>
         public static bool quitRequested { get; private set; }
@@ -318,13 +272,6 @@ namespace UnityEngine
         internal static void RaiseLog(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
     }
 
-    public enum SystemLanguage
-    {
-        English = 10,
-        Russian = 30,
-        Unknown = 42
-    }
-
     public enum LogType
     {
         Error,
@@ -353,9 +300,6 @@ namespace UnityEngine
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
 
         public static void Assert(bool condition)
         {
@@ -385,9 +329,6 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
     }
 
     public static class Random
@@ -405,15 +346,6 @@ namespace UnityEngine
 
         public static int Range(int minInclusive, int maxExclusive) => maxExclusive <= minInclusive ? minInclusive : random.Next(minInclusive, maxExclusive);
 
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double angle = random.NextDouble() * Math.PI * 2;
-                double r = Math.Sqrt(random.NextDouble());
-                return new Vector2((float)(Math.Cos(angle) * r), (float)(Math.Sin(angle) * r));
-            }
-        }
     }
 
     public static class LayerMask
@@ -430,7 +362,6 @@ namespace UnityEngine
             return layers.IndexOf(layerName);
         }
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < layers.Count ? layers[layer] : "";
     }
 
     /// <summary>Immediate-mode GUI: nothing is drawn headless.</summary>
@@ -515,18 +446,12 @@ namespace UnityEngine
         private static readonly Queue<(KeyCode key, bool pressed, Vector3? position)> queued = new Queue<(KeyCode, bool, Vector3?)>();
 
         public static Vector3 mousePosition { get; set; }
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
-        public static bool touchSupported => false;
-        public static int touchCount => 0;
 
         /// <summary>The host's part: a key or mouse button goes down or up at the next frame.</summary>
         public static void Queue(KeyCode key, bool pressed, Vector3? position = null)
         {
             queued.Enqueue((key, pressed, position));
         }
-
-        public static bool HasQueued => queued.Count > 0;
 
         internal static void BeginFrame()
         {
@@ -561,7 +486,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);

@@ -50,7 +50,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => activeSelf_;
         public bool activeInHierarchy => !destroyed && activeSelf_ && (transform.parent == null ? sceneData == null || sceneData.isLoaded : transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
 
         public Scene scene
         {
@@ -215,8 +214,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {

@@ -69,7 +69,6 @@ namespace UnityEngine
             float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
             return d < 1e-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
         }
-        public static float SignedAngle(Vector2 from, Vector2 to) => Angle(from, to) * Math.Sign(from.x * to.y - from.y * to.x);
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -164,7 +163,6 @@ namespace UnityEngine
         public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
         public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
         public static Vector3 Normalize(Vector3 v) => v.normalized;
-        public static Vector3 ClampMagnitude(Vector3 v, float maxLength) => v.sqrMagnitude > maxLength * maxLength ? v.normalized * maxLength : v;
         public static float Angle(Vector3 from, Vector3 to)
         {
             float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
@@ -331,8 +329,6 @@ namespace UnityEngine
             return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => Lerp(a, b, t);
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
@@ -411,11 +407,7 @@ namespace UnityEngine
             return m;
         }
         public static float Floor(float f) => (float)Math.Floor(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
@@ -424,18 +416,6 @@ namespace UnityEngine
         public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
         public static float MoveTowards(float current, float target, float maxDelta) => Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Math.Abs(t - length);
-        }
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = -2f * t * t * t + 3f * t * t;
-            return to * t + from * (1f - t);
-        }
-        public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
     }
 
     [Serializable]
@@ -462,13 +442,9 @@ namespace UnityEngine
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color clear => new Color(0f, 0f, 0f, 0f);
         public static Color red => new Color(1f, 0f, 0f, 1f);
-        public static Color green => new Color(0f, 1f, 0f, 1f);
         public static Color blue => new Color(0f, 0f, 1f, 1f);
         public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color grey => gray;
-        public static Color cyan => new Color(0f, 1f, 1f, 1f);
-        public static Color magenta => new Color(1f, 0f, 1f, 1f);
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -545,7 +521,6 @@ namespace UnityEngine
 
         public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
         public bool Contains(Vector3 point) => Contains(new Vector2(point.x, point.y));
-        public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
 
         public static bool operator ==(Rect a, Rect b) => a.Equals(b);
         public static bool operator !=(Rect a, Rect b) => !a.Equals(b);

@@ -23,8 +23,6 @@ namespace UnityEngine
             set { SetName(value); }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         internal virtual string GetName() => objectName;
 
         internal virtual void SetName(string value)
@@ -156,20 +154,6 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 
     /// <summary>

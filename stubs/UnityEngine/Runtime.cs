@@ -370,10 +370,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (!(state.waitingFor is WaitForFixedUpdate) || !endOfFrame)
-                {
-                    Advance(state);
-                }
+                Advance(state);
             }
         }
 

@@ -30,7 +30,6 @@ namespace UnityEngine
 
         public Transform root => parent_ == null ? this : parent_.root;
         public int childCount => children.Count;
-        public bool hasChanged { get; set; }
 
         public Vector3 position
         {
@@ -78,8 +77,6 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-
         private static float Divide(float a, float b) => b == 0f ? 0f : a / b;
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
@@ -107,12 +104,6 @@ namespace UnityEngine
         }
 
         public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
 
         public void SetParent(Transform p) => SetParent(p, true);
 
@@ -174,20 +165,6 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
 
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.parent_)
-            {
-                if (t == parent)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public Transform Find(string n)
         {
             Transform current = this;
@@ -200,14 +177,6 @@ namespace UnityEngine
                 }
             }
             return current;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in children.ToList())
-            {
-                child.SetParent(null);
-            }
         }
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
@@ -236,30 +205,10 @@ namespace UnityEngine
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
-        }
-
-        public enum Edge
-        {
-            Left,
-            Right,
-            Top,
-            Bottom
-        }
-
         public Vector2 anchoredPosition
         {
             get { return new Vector2(localPosition.x, localPosition.y); }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { return localPosition; }
-            set { localPosition = value; }
         }
 
         public Vector2 offsetMin
@@ -295,14 +244,6 @@ namespace UnityEngine
                 }
                 return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 parentSize = parent is RectTransform p ? p.rect.size : Vector2.zero;
-            Vector2 d = sizeDelta;
-            d[(int)axis] = size - parentSize[(int)axis] * (anchorMax[(int)axis] - anchorMin[(int)axis]);
-            sizeDelta = d;
         }
 
         public void GetLocalCorners(Vector3[] fourCornersArray)
