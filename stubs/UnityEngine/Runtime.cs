@@ -445,6 +445,7 @@ namespace UnityEngine
                 }
             }
             Input.BeginFrame();
+            SendMouseMessages();
             SendToAll("Update");
             foreach (Invocation i in invocations.Where(i => i.time <= Time.time).ToList())
             {
@@ -480,6 +481,31 @@ namespace UnityEngine
                 }
             }
             Input.EndFrame();
+        }
+
+        private static GameObject mouseTarget;
+
+        /// <summary>OnMouseDown, OnMouseDrag and OnMouseUp go to the object whose 2D collider is under the mouse when the button goes down.</summary>
+        private static void SendMouseMessages()
+        {
+            if (Input.GetMouseButtonDown(0) && Camera.main != null)
+            {
+                Vector2 point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                mouseTarget = Object.FindObjectsOfType<Collider2D>().FirstOrDefault(c => c.OverlapPoint(point))?.gameObject;
+                if (mouseTarget != null)
+                {
+                    SendMessage(mouseTarget, "OnMouseDown", null);
+                }
+            }
+            else if (Input.GetMouseButton(0) && Object.IsAlive(mouseTarget))
+            {
+                SendMessage(mouseTarget, "OnMouseDrag", null);
+            }
+            if (Input.GetMouseButtonUp(0) && Object.IsAlive(mouseTarget))
+            {
+                SendMessage(mouseTarget, "OnMouseUp", null);
+                mouseTarget = null;
+            }
         }
 
         private static void SendToAll(string message)
