@@ -221,16 +221,13 @@ namespace UnityEngine.SceneManagement
         {
             foreach (var entry in pending.ToList())
             {
-                if (entry.op.allowSceneActivation || entry.op.progress < 0.9f)
+                if (!entry.op.allowSceneActivation)
                 {
-                    if (!entry.op.allowSceneActivation)
-                    {
-                        entry.op.progress = 0.9f;
-                        continue;
-                    }
-                    pending.Remove(entry);
-                    entry.run();
+                    entry.op.progress = 0.9f;
+                    continue;
                 }
+                pending.Remove(entry);
+                entry.run();
             }
         }
 

@@ -193,9 +193,6 @@ namespace UnityEngine
             }
             result.name = sourceObject.name + "(Clone)";
             Transform rt = result.transform;
-            rt.localPosition = sourceObject.transform.localPosition;
-            rt.localRotation = sourceObject.transform.localRotation;
-            rt.localScale = sourceObject.transform.localScale;
             if (parent != null)
             {
                 rt.SetParent(parent, worldPositionStays);

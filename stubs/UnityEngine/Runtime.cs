@@ -34,6 +34,8 @@ namespace UnityEngine
         private static readonly HashSet<Behaviour> awoken = new HashSet<Behaviour>();
         private static readonly List<MonoBehaviour> live = new List<MonoBehaviour>();
         private static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
+        private static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
+        private static readonly HashSet<MonoBehaviour> enabledNow = new HashSet<MonoBehaviour>();
         private static readonly List<RoutineState> routines = new List<RoutineState>();
         private static readonly List<Invocation> invocations = new List<Invocation>();
         private static readonly List<(Object target, float time)> pendingDestroy = new List<(Object, float)>();
@@ -123,9 +125,6 @@ namespace UnityEngine
                 Enable(m);
             }
         }
-
-        private static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
-        private static readonly HashSet<MonoBehaviour> enabledNow = new HashSet<MonoBehaviour>();
 
         private static void Enable(MonoBehaviour mb)
         {
