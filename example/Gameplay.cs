@@ -41,6 +41,7 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("Particles/CellsGridParticle", Particle);
             UnityEngine.Assets.RegisterPrefab("Effects/Effect", () => new GameObject("Effect").Add<Effect>().gameObject);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/CollectPieces", CollectPiecesGoal);
+            UnityEngine.Assets.RegisterPrefab("UI/PuzzleScoreGoal", () => new GameObject("PuzzleScoreGoal").Add<PuzzleScoreCounterGoalImage>().gameObject);
             foreach (GameLevel level in Load<LevelConfig>("Assets/Configs/LevelConfig.asset").levels)
             {
                 int id = level.id;
@@ -139,7 +140,17 @@ namespace Example
             var defaultIndicator = defaultScore.Add<DefaultScoreIndicator>(("scoreCountLabel", Label("ScoreCount", defaultScore.transform)));
             var puzzleScore = new GameObject("PuzzleScore");
             puzzleScore.transform.SetParent(score.transform, false);
-            var puzzleIndicator = puzzleScore.Add<PuzzleScoreIndicator>(("scoreCountLabel", Label("ScoreCount", puzzleScore.transform)));
+            var scoreBar = new GameObject("ProgressBar");
+            scoreBar.transform.SetParent(puzzleScore.transform, false);
+            var fill = scoreBar.Add<Image>();
+            fill.sprite = Load<Sprite>("Assets/Sprites/UI/PuzzleScoreFill.png");
+            fill.fillAmount = 0f;
+            var goalArea = new GameObject("Goals");
+            goalArea.transform.SetParent(scoreBar.transform, false);
+            var puzzleProgress = scoreBar.Add<PuzzleScoreCounterProgressBar>(("fillImage", fill), ("goalArea", goalArea.transform),
+                ("goalImagePrefab", Prefab<PuzzleScoreCounterGoalImage>("UI/PuzzleScoreGoal")), ("goalImages", new List<PuzzleScoreCounterGoalImage>()));
+            var puzzleIndicator = puzzleScore.Add<PuzzleScoreIndicator>(("scoreCountLabel", Label("ScoreCount", puzzleScore.transform)),
+                ("puzzleScoreCounterProgressBar", puzzleProgress));
             var scoreCounter = score.Add<ScoreCounterController>(
                 ("gameplayScoreConfig", Load<GameplayScoreConfig>("Assets/Configs/GameplayScoreConfig.asset")),
                 ("defaultScoreIndicator", defaultIndicator), ("puzzleScoreIndicator", puzzleIndicator));
@@ -259,6 +270,7 @@ namespace Example
             level.levelLoader = loader;
             level.mainCamera = main;
             level.gridCamera = gridCamera;
+            root.Add<BugReportController>(("levelController", level));
         }
     }
 }

@@ -59,7 +59,8 @@ namespace Example
             string assets = FindAssets();
             UnityEngine.Assets.Root = assets;
             Application.dataPath = assets;
-            Application.streamingAssetsPath = Path.Combine(assets, "StreamingAssets");
+            Application.streamingAssetsPath = Path.Combine(data, "StreamingAssets");
+            CopyFolder(Path.Combine(assets, "StreamingAssets"), Application.streamingAssetsPath);
             Application.persistentDataPath = Path.Combine(data, "LocalLow", "Company", "Program");
             Directory.CreateDirectory(Application.persistentDataPath);
             PlayerPrefs.FilePath = Path.Combine(data, "PlayerPrefs.json");
@@ -77,6 +78,20 @@ namespace Example
             Runtime.Frame(FrameTime);
             Runtime.RunInitializers(game, true);
             Runtime.Frame(FrameTime);
+        }
+
+        /// <summary>A built player's copy of StreamingAssets, so that what the game writes there stays out of Assets/.</summary>
+        private static void CopyFolder(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+            {
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)), true);
+            }
+            foreach (string folder in Directory.GetDirectories(from))
+            {
+                CopyFolder(folder, Path.Combine(to, Path.GetFileName(folder)));
+            }
         }
 
         private static string FindAssets()
@@ -285,6 +300,9 @@ namespace Example
                         break;
                     case Selectable selectable when !selectable.interactable:
                         line.Append(" interactable=false");
+                        break;
+                    case Animator animator:
+                        line.Append(animator.GetBool("locked") ? " locked=true" : "").Append(animator.GetBool("selected") ? " selected=true" : "");
                         break;
                     case Canvas canvas when !canvas.enabled:
                         line.Append(" canvas=off");

@@ -26,6 +26,7 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("Prefabs/PlayerObject", PlayerObject);
             UnityEngine.Assets.RegisterPrefab("Prefabs/ConfirmationPopup", ConfirmationPopup);
             Gameplay.Register();
+            Menus.Register();
         }
 
         public static T Load<T>(string key) where T : Object => (T)UnityEngine.Assets.Load(key, typeof(T));
@@ -33,7 +34,7 @@ namespace Example
         public static T Prefab<T>(string key) where T : Component => Load<GameObject>(key).GetComponent<T>();
 
         /// <summary>The root of a scene that the scene state machine shows and hides.</summary>
-        private static GameObject SceneRoot(string name)
+        public static GameObject SceneRoot(string name)
         {
             var root = new GameObject(name);
             root.Add<SceneStateController>();
@@ -65,7 +66,11 @@ namespace Example
             types.SetActive(false);
             root.Add<GameTypesManager>(("gameTypeInfosRoot", types.transform), ("gameTypeInfos", infos));
 
-            SceneButton("ProfileButton", canvas.transform, SceneName.PlayerSettingsScreen);
+            Button profile = SceneButton("ProfileButton", canvas.transform, SceneName.PlayerSettingsScreen);
+            var playerName = profile.gameObject.Add<PlayerNameHandler>(("text", Text("PlayerName", profile.transform)));
+            var welcome = profile.gameObject.Add<LocalizeStringEvent>();
+            welcome.StringReference.SetReference(MainTextDatabase, "WELCOME");
+            welcome.OnUpdateString.AddPersistentListener(playerName, "set_WelcomeText");
             SceneButton("SettingsButton", canvas.transform, SceneName.GameSettingsScreen);
             SceneButton("StatisticsButton", canvas.transform, SceneName.PlayerStatisticScreen);
             SceneButton("AuthorsButton", canvas.transform, SceneName.AuthorsNamesScreen);
@@ -78,7 +83,15 @@ namespace Example
         {
             Button button = Button(name, parent);
             SceneLoadEventSender sender = Sender(button.gameObject, scene);
-            button.onClick.AddPersistentListener(sender, type == UserData.GameType.InfinityMode ? "LoadInfinityMode" : "LoadScene");
+            if (type == UserData.GameType.InfinityMode)
+            {
+                button.onClick.AddPersistentListener(button.gameObject.Add<InfinityModeButton>(("playEventSender", sender),
+                    ("loadSavedGameScreen", Menus.LoadSavedGameScreen(parent.parent))), "OnButtonClicked");
+            }
+            else
+            {
+                button.onClick.AddPersistentListener(sender, "LoadScene");
+            }
             var disabled = Node("Disabled", button.transform).Add<Image>();
             return button.gameObject.Add<GameTypeInfo>(("gameType", type), ("button", button), ("disableImage", disabled));
         }

@@ -24,6 +24,8 @@ public class CollectPiecesLevelGoal : LevelGoalsController
     public override void SetLevelGoalParameters(string[] value)
     {
         collectedCount = Int32.Parse(value[0]);
+        progressController.SetGoalProgress(collectedCount, requiredCount);
+        levelGoalFrame.SetGoalProgress(collectedCount, requiredCount);
     }
 
     public override void Init(LevelLoader.LevelDefinition levelDefinition, GameData savedGameData, bool isLiteAdventureMode)

@@ -136,8 +136,33 @@ public class LevelController:Suspendable,EventSystem.IEventListener
             SavedLevelDataProvider.Instance.SavedLevelData = value;
         }
     }
+    /// <summary>
+    /// Saves what Start reads back: the board as the definition's pieces layer, and the moves,
+    /// score, spirit charge and goal progress. A finished level keeps no save.
+    /// </summary>
     private void SaveLevelData()
     {
+        if (isGameOver || levelDefinition == null)
+        {
+            return;
+        }
+        GridPosition size = cellsGrid.CellsContainer.Size;
+        var pieces = new int[size.Column * size.Row];
+        cellsGrid.CellsContainer.IterateItems(cell =>
+        {
+            // An empty cell reads back as 1, a random piece.
+            pieces[cell.Position.Column + cell.Position.Row * size.Column] = cell.IsHole ? 0 : cell.AssignedPiece?.GetDefinitionData().DefintionId ?? 1;
+        });
+        levelDefinition.InstallLayerData(LevelLoader.LevelDefinition.PiecesLayerName, pieces);
+        var gameData = new GameData
+        {
+            remainingMoveCount = levelGoalsController.MoveCounterController?.CurrentMovesCount ?? 0,
+            currentScoreCount = levelGoalsController.ScoreCounterController.ScoreCount,
+            currentSpiritId = SpiritBonusIndicator.CurrentSpirit != null ? SpiritBonusIndicator.SpiritsLevelConfig.CurrentSpiritID : 0,
+            currentSpiritCount = SpiritBonusIndicator.CurrentCount,
+            levelGoalParameters = levelGoalsController.GetLevelGoalParameters()
+        };
+        SavedLevelData = new SavedLevelData(userData.CurrentLevelIndex, gameData, levelDefinition);
     }
 
     /// <summary>

@@ -74,7 +74,12 @@ public class PopupGameplayMenuController : MonoBehaviour
             confirmationPopup = GameObject.Instantiate(confirmationPopupPrefab);
             confirmationPopup.transform.SetParent(transform, true);
         }
-        confirmationPopup.Init("CONFIRM_QUIT", "", () => levelSelectionButton.GetComponent<SceneLoadEventSender>().LoadScene(), true, () => canvas.gameObject.SetActive(true));
+        // The book screen event leads to the book or to the islands, as the game type says.
+        confirmationPopup.Init("CONFIRM_QUIT", "", () =>
+        {
+            LevelController.SaveLevelDataAction();
+            levelSelectionButton.GetComponent<SceneLoadEventSender>().SendEvent();
+        }, true, () => canvas.gameObject.SetActive(true));
         canvas.gameObject.SetActive(false);
     }
 
@@ -87,7 +92,7 @@ public class PopupGameplayMenuController : MonoBehaviour
         {
             confirmationPopup = GameObject.Instantiate(confirmationPopupPrefab);
         }
-        confirmationPopup.Init("CONFIRM_QUIT", "", () => mainMenuButton.GetComponent<SceneLoadEventSender>().LoadScene(), true, () => canvas.gameObject.SetActive(true));
+        confirmationPopup.Init("CONFIRM_QUIT", "", () => mainMenuButton.GetComponent<SceneLoadEventSender>().LoadScene(LevelController.SaveLevelDataAction), true, () => canvas.gameObject.SetActive(true));
         canvas.gameObject.SetActive(false);
     }
 }

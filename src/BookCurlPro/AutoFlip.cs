@@ -1,3 +1,4 @@
+// Stand-in for the page-curl book package's AutoFlip: a timed flip with no animation.
 using System;
 using System.Collections;
 using UnityEngine;

@@ -133,9 +133,10 @@ namespace BookCurlPro {
         {
             flippingPage = true;
             // Paper indexes are shifted only in the completion callback, after the flip animation
-            // ends.
+            // ends; then the book takes the next choice.
             autoFlip.FlipPage(flipDirection, delegate {
                 ShiftPaperIndexes(flipDirection);
+                flippingPage = false;
             });
         }
 

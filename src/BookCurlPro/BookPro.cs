@@ -1,3 +1,5 @@
+// Stand-in for the page-curl book package's BookPro and Paper: the book's sheets and its open
+// spread, with no page rendering.
 using System;
 using UnityEngine;
 
@@ -21,5 +23,15 @@ namespace BookCurlPro
     {
         public Paper[] papers;
         public int currentPaper;
+
+        /// <summary>Only the open spread's two pages are shown.</summary>
+        private void LateUpdate()
+        {
+            for (int i = 0; i < papers.Length; i++)
+            {
+                papers[i].Back.gameObject.SetActive(i == currentPaper - 1);
+                papers[i].Front.gameObject.SetActive(i == currentPaper);
+            }
+        }
     }
 }

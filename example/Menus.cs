@@ -1,0 +1,199 @@
+using System.Collections.Generic;
+using BookCurlPro;
+using TypeReferences;
+using UnityEngine;
+using UnityEngine.Localization.Components;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using static Example.Scenes;
+using static Example.Ui;
+
+namespace Example
+{
+    /// <summary>
+    /// The scenes between the menu and a level: the adventure book, the puzzle islands, the pause
+    /// menu, the loading screen and the authors.
+    /// </summary>
+    public static class Menus
+    {
+        public static void Register()
+        {
+            SceneManager.AddToBuildList(nameof(SceneName.LevelSelection), LevelSelection);
+            SceneManager.AddToBuildList(nameof(SceneName.PuzzleFakeLevelSelection), PuzzleFakeLevelSelection);
+            SceneManager.AddToBuildList(nameof(SceneName.PopupGameplayMenu), PopupGameplayMenu);
+            SceneManager.AddToBuildList(nameof(SceneName.LoadingScene), scene => Canvas("Loading", SceneRoot(nameof(SceneName.LoadingScene)).transform));
+            SceneManager.AddToBuildList(nameof(SceneName.AuthorsNamesScreen), AuthorsNamesScreen);
+        }
+
+        /// <summary>The prompt that offers to resume the saved level; its choice loads the gameplay scene.</summary>
+        public static RectTransform LoadSavedGameScreen(Transform parent)
+        {
+            GameObject screen = Node("LoadSavedGameScreen", parent);
+            var blurred = screen.Add<Image>();
+            blurred.material = Load<Material>("Assets/Materials/Blur.mat");
+            var controller = screen.Add<LoadSavedGameScreenController>(("blurredImage", blurred),
+                ("sceneLoadEventSender", Sender(screen, SceneName.GameplayScene)));
+            LocalizedText("Message", screen.transform, MainTextDatabase, "LOAD_SAVED_GAME");
+            Button("OkButton", screen.transform, controller, "OnOkPressed");
+            Button("CancelButton", screen.transform, controller, "OnCancelPressed");
+            screen.SetActive(false);
+            return (RectTransform)screen.transform;
+        }
+
+        private static void LevelSelection(Scene scene)
+        {
+            GameObject root = SceneRoot(nameof(SceneName.LevelSelection));
+            Canvas canvas = Canvas("Book", root.transform);
+            var manager = root.Add<BookManager>();
+
+            var bookPro = Node("Pages", canvas.transform).Add<BookPro>();
+            bookPro.papers = new Paper[4];
+            for (int i = 0; i < bookPro.papers.Length; i++)
+            {
+                var left = Node("LeftPage", bookPro.transform).Add<LeftPage>();
+                left.largeIcon = Node("LargeIcon", left.transform).Add<Image>();
+                var right = Node("RightPage", bookPro.transform).Add<RightPage>();
+                right.descriptionLevel = Node("Description", right.transform).Add<Text>();
+                right.bookManager = manager;
+                Button("PlayButton", right.transform, right, "OnPlayButtonClicked");
+                bookPro.papers[i] = new Paper { Front = right, Back = left };
+            }
+            bookPro.currentPaper = 2;
+
+            GameObject chaptersNode = Node("Chapters", canvas.transform);
+            var chapterManager = chaptersNode.Add<ChapterManager>(("bookManager", manager));
+            var chapters = new List<ChapterButton>();
+            for (int id = 1; id <= 6; id++)
+            {
+                Button button = Button("Chapter" + id, chaptersNode.transform);
+                var chapter = button.gameObject.Add<ChapterButton>(("chapterManager", chapterManager), ("animator", button.gameObject.Add<Animator>()),
+                    ("number", Text("Number", button.transform, id.ToString())));
+                chapter.levelId = id;
+                chapter.stateImage = button.GetComponent<Image>();
+                button.onClick.AddPersistentListener(chapter, "OnClicked");
+                chapters.Add(chapter);
+            }
+            Set(chapterManager, "chapters", chapters);
+
+            GameObject levelsNode = Node("Levels", canvas.transform);
+            var levelManager = levelsNode.Add<LevelManager>(("bookManager", manager));
+            levelManager.edgeImage = (RectTransform)Node("Edge", levelsNode.transform).transform;
+            var levels = new List<LevelButton>();
+            for (int slot = 1; slot <= 12; slot++)
+            {
+                Button button = Button("Level" + slot, levelsNode.transform);
+                var level = button.gameObject.Add<LevelButton>(("levelManager", levelManager), ("stateAnimator", button.gameObject.Add<Animator>()));
+                level.stateImage = button.GetComponent<Image>();
+                button.onClick.AddPersistentListener(level, "OnClicked");
+                levels.Add(level);
+            }
+            Set(levelManager, "levelButtons", levels);
+
+            Button("LeftButton", canvas.transform, manager, "OnLeftButtonClicked");
+            Button("RightButton", canvas.transform, manager, "OnRightButtonClicked");
+
+            Set(manager, "autoFlip", root.Add<AutoFlip>(("controledBook", bookPro)));
+            Set(manager, "bookPro", bookPro);
+            Set(manager, "updatePages", root.Add<UpdatePages>());
+            Set(manager, "levelData", Load<LevelData>("Assets/Configs/LevelData.asset"));
+            Set(manager, "levelManager", levelManager);
+            Set(manager, "chapterManager", chapterManager);
+            Set(manager, "playEventSender", Sender(Node("Play", root.transform), SceneName.GameplayScene));
+            Set(manager, "loadSavedGameScreen", LoadSavedGameScreen(canvas.transform));
+        }
+
+        private static void PuzzleFakeLevelSelection(Scene scene)
+        {
+            GameObject root = SceneRoot(nameof(SceneName.PuzzleFakeLevelSelection));
+            Canvas canvas = Canvas("Islands", root.transform);
+            var selector = root.Add<PuzzleModeIslandSelector>();
+            selector.levelLoader = root.Add<LevelLoader>(("levelConfig", Load<LevelConfig>("Assets/Configs/LevelConfig.asset")),
+                ("defaultLevel", Load<TextAsset>("Assets/Levels/Level_8.json")));
+            SceneLoadEventSender play = Sender(Node("Play", root.transform), SceneName.GameplayScene);
+            RectTransform savedGame = LoadSavedGameScreen(canvas.transform);
+            GameObject bar = Node("BottomBar", canvas.transform);
+            selector.islands = new IslandObject[4];
+            for (int id = 1; id <= selector.islands.Length; id++)
+            {
+                GameObject islandNode = Node("Island" + id, canvas.transform);
+                var island = islandNode.Add<PuzzleModeIsland>(("loadSavedGameScreen", savedGame));
+                island.id = id;
+                island.animator = islandNode.Add<Animator>();
+                island.eventSender = play;
+                for (int levelId = 993 + id * 8; levelId < 1001 + id * 8; levelId++)
+                {
+                    Button button = Button("Level" + levelId, islandNode.transform);
+                    GameObject frameNode = Node("Frame", button.transform);
+                    var frame = frameNode.Add<ButtonFrameManager>(("normalFrame", Hidden("Normal", frameNode.transform)),
+                        ("completeFrame", Hidden("Complete", frameNode.transform)));
+                    var levelButton = button.gameObject.Add<PuzzleModeButton>(("starsManager", Stars(button.transform, 3)), ("frameManager", frame),
+                        ("disableImage", Node("Disabled", button.transform).Add<Image>()), ("levelNumber", Text("Number", button.transform, (levelId - 1000).ToString())));
+                    levelButton.levelId = levelId;
+                    button.onClick.AddPersistentListener(levelButton, "OnClick");
+                }
+                Button menuButton = Button("Island" + id, bar.transform);
+                var barButton = menuButton.gameObject.Add<IslandBottomBarButtonManager>(("starsManager", Stars(menuButton.transform, 8)),
+                    ("freezeImage", Node("Freeze", menuButton.transform).Add<Image>()));
+                barButton.islandMenuButton = menuButton;
+                barButton.outlineImage = Hidden("Outline", menuButton.transform);
+                selector.islands[id - 1] = new IslandObject { puzzleModeIsland = island, islandMenuButton = barButton };
+            }
+            Button("PreviousButton", canvas.transform, selector, "ShowPrevious");
+            Button("NextButton", canvas.transform, selector, "ShowNext");
+        }
+
+        private static Image Hidden(string name, Transform parent)
+        {
+            var image = Node(name, parent).Add<Image>();
+            image.enabled = false;
+            return image;
+        }
+
+        /// <summary>Star images, each hidden until a rank lights it.</summary>
+        private static ButtonStarsManager Stars(Transform parent, int count)
+        {
+            GameObject stars = Node("Stars", parent);
+            var images = new List<Image>();
+            for (int i = 1; i <= count; i++)
+            {
+                images.Add(Hidden("Star" + i, stars.transform));
+            }
+            return stars.Add<ButtonStarsManager>(("starImages", images));
+        }
+
+        private static void PopupGameplayMenu(Scene scene)
+        {
+            GameObject root = SceneRoot(nameof(SceneName.PopupGameplayMenu));
+            Canvas canvas = Canvas("Canvas", root.transform);
+            var menu = root.Add<PopupGameplayMenuController>();
+            menu.canvas = canvas;
+            menu.confirmationPopupPrefab = Prefab<ConfirmationPopup>("Prefabs/ConfirmationPopup");
+
+            Button restart = Button("RestartButton", canvas.transform, menu, "OnRestartPressed");
+            restart.gameObject.Add<SceneLoadEventSender>().sendEvent = new TypeReference(typeof(RequestRestartGameplayEvent));
+            Button levelSelection = Button("LevelSelectionButton", canvas.transform, menu, "OnBackPressed");
+            LocalizedText("Text", levelSelection.transform, MainTextDatabase, "TO_BOOK");
+            levelSelection.gameObject.Add<SceneLoadEventSender>().sendEvent = new TypeReference(typeof(RequestLoadBookScreenEvent));
+            Button mainMenu = Button("MainMenuButton", canvas.transform, menu, "OnMenuPressed");
+            Sender(mainMenu.gameObject, SceneName.MainMenu);
+            SceneButton("ResumeButton", canvas.transform, SceneName.GameplayScene);
+            Set(menu, "restartButton", restart);
+            Set(menu, "levelSelectionButton", levelSelection);
+            Set(menu, "mainMenuButton", mainMenu);
+        }
+
+        private static void AuthorsNamesScreen(Scene scene)
+        {
+            GameObject root = SceneRoot(nameof(SceneName.AuthorsNamesScreen));
+            Canvas canvas = Canvas("Canvas", root.transform);
+            GameObject column = Node("Authors", canvas.transform);
+            var names = new List<LocalizeStringEvent>();
+            for (int i = 1; i <= 2; i++)
+            {
+                names.Add(LocalizedText("Name" + i, column.transform, "AuthorsDatabase", "NAME_" + i).GetComponent<LocalizeStringEvent>());
+            }
+            column.Add<AuthorsVerticalBlock>(("header", LocalizedText("Header", column.transform, "AuthorsDatabase", "HEADER").GetComponent<LocalizeStringEvent>()),
+                ("names", names));
+        }
+    }
+}

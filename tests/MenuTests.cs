@@ -1,0 +1,201 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The way from the main menu into a level and back, through the host: the book, the islands,
+    /// the endless mode, the pause menu, the end screens, resuming a saved level and the authors.
+    /// The profile has seen the first-start story, which is its own issue.
+    /// </summary>
+    public class MenuTests
+    {
+        private static string Run(Action<UserData> setup, params string[] commands)
+        {
+            InProcess.Use();
+            UserDataConfig config = UserDataConfig.Instance;
+            foreach (UserData data in config.userDatas.ToList())
+            {
+                config.userDatas.Remove(data);
+                data.Remove();
+            }
+            string streamingAssets = System.IO.Path.Combine(InProcess.DataFolder, "StreamingAssets");
+            foreach (string save in System.IO.Directory.Exists(streamingAssets) ? System.IO.Directory.GetFiles(streamingAssets, "SavedLevelData*") : new string[0])
+            {
+                System.IO.File.Delete(save);
+            }
+            config.CreateNewUserData("Player");
+            UserData player = config.userDatas.Single();
+            player.isFirstStartAdventureMode = false;
+            setup(player);
+            player.Save();
+            return new Host(InProcess.DataFolder) { Seed = 1 }.Run(new[] { "wait 3" }.Concat(commands).Append("show").ToArray());
+        }
+
+        private static UserData Saved()
+        {
+            var reread = new UserDataConfig();
+            reread.Init();
+            return reread.userDatas.Single();
+        }
+
+        private static void Unlocked(UserData player, int level)
+        {
+            player.levelIndex = level;
+            player.lastUnlockedLevelIndex = level;
+        }
+
+        private static bool Shows(string show, string pathEnd) => Host.LastShow(show).Any(l => l.EndsWith(pathEnd) || l.Contains(pathEnd + " "));
+
+        private static string Line(string show, string pathEnd) => Host.LastShow(show).Single(l => l.EndsWith(pathEnd) || l.Contains(pathEnd + " "));
+
+        private static readonly string[] WinLevelOne = { "click PlayButton", "wait 3", "swipe 2 3 down", "wait 10" };
+
+        [Fact]
+        public void TheBookPlaysLevelOneAndItsWinUnlocksLevelTwo()
+        {
+            string output = Run(player => { }, new[] { "click Adventure", "wait 2", "show", "click Level2", "click RightButton", "click Chapter2", "wait 2", "show" }
+                .Concat(WinLevelOne).Concat(new[] { "show", "click ContinueButton", "wait 2" }).ToArray());
+
+            string[] shows = Host.Shows(output);
+            Assert.Equal("Chapter 1, level 1", Host.Text(shows[0], "RightPage/Description"));
+            Assert.Contains(" locked=true", Line(shows[0], "Levels/Level2"));
+            Assert.Contains(" locked=true", Line(shows[0], "Chapters/Chapter2"));
+            Assert.Equal("Chapter 1, level 1", Host.Text(shows[1], "RightPage/Description"));
+            Assert.Contains(" selected=true", Line(shows[1], "Levels/Level1"));
+            Assert.True(Shows(shows[2], "WinScene/Statistics/ContinueButton"));
+            UserData saved = Saved();
+            Assert.Equal(2, saved.lastUnlockedLevelIndex);
+            Assert.Equal(2, saved.levelIndex);
+        }
+
+        [Fact]
+        public void TheBooksButtonsStepThroughLevelsAndChapters()
+        {
+            string output = Run(player => { player.levelIndex = 1; player.lastUnlockedLevelIndex = 14; },
+                "click Adventure", "wait 2", "click Level5", "wait 1.5", "show", "click RightButton", "wait 1.5", "show",
+                "click Level12", "wait 1.5", "click RightButton", "wait 1.5", "show", "click LeftButton", "wait 1.5", "show",
+                "click RightButton", "wait 1.5", "click RightButton", "wait 1.5", "click RightButton", "wait 1.5", "show",
+                "click Chapter1", "wait 1.5", "show", "click Chapter3", "wait 1.5", "show");
+
+            string[] shows = Host.Shows(output);
+            Assert.Equal("Chapter 1, level 5", Host.Text(shows[0], "RightPage/Description"));
+            Assert.Equal("Chapter 1, level 6", Host.Text(shows[1], "RightPage/Description"));
+            // Past a chapter's last level the next chapter opens at its first level.
+            Assert.Equal("Chapter 2, level 13", Host.Text(shows[2], "RightPage/Description"));
+            Assert.Contains(" selected=true", Line(shows[2], "Chapters/Chapter2"));
+            Assert.Equal("Chapter 1, level 12", Host.Text(shows[3], "RightPage/Description"));
+            // Never past the last unlocked level.
+            Assert.Equal("Chapter 2, level 14", Host.Text(shows[4], "RightPage/Description"));
+            Assert.Equal("Chapter 1, level 12", Host.Text(shows[5], "RightPage/Description"));
+            // A locked chapter can't be chosen.
+            Assert.Equal("Chapter 1, level 12", Host.Text(shows[6], "RightPage/Description"));
+            Assert.Contains(" locked=true", Line(shows[6], "Chapters/Chapter3"));
+        }
+
+        [Fact]
+        public void TheIslandsPlayAPuzzleLevelAndShowItsStarsAfterAWin()
+        {
+            string output = Run(player => player.gameModesData.AddMode(UserData.GameType.Puzzle),
+                "click Puzzle", "wait 2", "show", "click Level1001", "wait 3", "swipe 2 3 down", "wait 10", "show", "click ContinueButton", "wait 2");
+
+            string[] shows = Host.Shows(output);
+            Assert.Contains("interactable=false", Line(shows[0], "Island1/Level1002"));
+            Assert.Equal(3, Host.LastShow(shows[0]).Count(l => l.Contains("Island1/Level1001/Stars/Star") && l.Contains("hidden")));
+            int score = int.Parse(Host.Text(shows[1], "ScoreCount"));
+            int stars = new[] { 100, 400, 1500 }.Count(goal => goal <= score);
+            Assert.Equal(stars, Host.LastShow(output).Count(l => l.Contains("Island1/Level1001/Stars/Star") && !l.Contains("hidden")));
+            Assert.DoesNotContain("interactable=false", Line(output, "Island1/Level1002"));
+            Assert.DoesNotContain("hidden", Line(output, "BottomBar/Island1/Stars/Star1"));
+            Assert.Equal(1002, Saved().puzzleLevelIndex);
+        }
+
+        [Fact]
+        public void TheEndlessButtonStartsLevelTenThousand()
+        {
+            string output = Run(player => player.gameModesData.AddMode(UserData.GameType.InfinityMode), "click Infinity", "wait 3");
+
+            Assert.Equal("999", Host.Text(output, "MovesCount"));
+            Assert.Equal(7, Host.Board(output).Length);
+        }
+
+        [Fact]
+        public void ThePauseMenuAsksBeforeRestartingOrLeavingAndCancelReturns()
+        {
+            string output = Run(player => { }, "click Adventure", "wait 2", "click PlayButton", "wait 3", "swipe 2 2 right", "wait 2",
+                "key Escape", "wait 1", "click RestartButton", "show", "click CancelButton", "show", "key Escape", "wait 1", "show",
+                "key Escape", "wait 1", "click RestartButton", "click OkButton", "wait 4", "show",
+                "key Escape", "wait 1", "click MainMenuButton", "show", "click OkButton", "wait 2");
+
+            string[] shows = Host.Shows(output);
+            Assert.Equal("Restart the level?", Host.Text(shows[0], "ConfirmationPopup(Clone)/Text"));
+            Assert.False(Shows(shows[0], "PopupGameplayMenu/Canvas"));
+            Assert.True(Shows(shows[1], "PopupGameplayMenu/Canvas/LevelSelectionButton"));
+            Assert.False(Shows(shows[2], "PopupGameplayMenu"));
+            Assert.Equal("9", Host.Text(shows[2], "MovesCount"));
+            Assert.False(Shows(shows[3], "PopupGameplayMenu"));
+            Assert.Equal("10", Host.Text(shows[3], "MovesCount"));
+            Assert.Equal("WaitForSwap", Host.BoardState(shows[3]));
+            Assert.Equal("Leave the level?", Host.Text(shows[4], "ConfirmationPopup(Clone)/Text"));
+            Assert.True(Shows(output, "MainMenu/Canvas/ProfileButton"));
+            Assert.False(Shows(output, "GameplayScene"));
+        }
+
+        [Fact]
+        public void LosingOffersRestartAndReturnToTheBook()
+        {
+            string[] lose = { "click PlayButton", "wait 3", "swipe 2 3 down", "wait 10" };
+            string output = Run(player => Unlocked(player, 20), new[] { "click Adventure", "wait 2" }.Concat(lose)
+                .Concat(new[] { "click RestartButton", "wait 4", "show", "swipe 2 3 down", "wait 10", "click ReturnButton", "wait 3" }).ToArray());
+
+            string[] shows = Host.Shows(output);
+            Assert.Equal("1", Host.Text(shows[0], "MovesCount"));
+            Assert.False(Shows(shows[0], "LoseScene"));
+            Assert.Equal("Chapter 2, level 20", Host.Text(output, "RightPage/Description"));
+            Assert.False(Shows(output, "GameplayScene"));
+        }
+
+        [Fact]
+        public void ALevelLeftThroughThePauseMenuResumesOrStartsAfresh()
+        {
+            string[] leave = { "key Escape", "wait 1", "click LevelSelectionButton", "click OkButton", "wait 3" };
+            string output = Run(player => Unlocked(player, 8), new[] { "click Adventure", "wait 2", "click PlayButton", "wait 3", "swipe 2 3 down", "wait 3", "show" }
+                .Concat(leave).Concat(new[] { "click PlayButton", "show", "click OkButton", "wait 3", "show" })
+                .Concat(leave).Concat(new[] { "click PlayButton", "click CancelButton", "wait 3" }).ToArray());
+
+            string[] shows = Host.Shows(output);
+            Assert.True(Shows(shows[1], "LoadSavedGameScreen/OkButton"));
+            Assert.Equal("19", Host.Text(shows[2], "MovesCount"));
+            Assert.Equal("3/10", Host.Text(shows[2], "GoalBar/Count").Replace(" ", ""));
+            Assert.Equal(Host.Text(shows[0], "ScoreCount"), Host.Text(shows[2], "ScoreCount"));
+            Assert.Equal(Host.Board(shows[0]).Select(row => string.Join(" ", row)), Host.Board(shows[2]).Select(row => string.Join(" ", row)));
+            Assert.Equal("20", Host.Text(output, "MovesCount"));
+            Assert.Equal("0/10", Host.Text(output, "GoalBar/Count").Replace(" ", ""));
+        }
+
+        [Fact]
+        public void TheEndlessModeResumesFromTheMainMenu()
+        {
+            string output = Run(player => player.gameModesData.AddMode(UserData.GameType.InfinityMode),
+                "click Infinity", "wait 3", "swipe 1 0 right", "wait 3", "show",
+                "key Escape", "wait 1", "click MainMenuButton", "click OkButton", "wait 2", "click Infinity", "show", "click OkButton", "wait 3");
+
+            string[] shows = Host.Shows(output);
+            Assert.True(Shows(shows[1], "LoadSavedGameScreen/OkButton"));
+            Assert.Equal("998", Host.Text(shows[0], "MovesCount"));
+            Assert.Equal("998", Host.Text(output, "MovesCount"));
+            Assert.Equal(Host.Text(shows[0], "ScoreCount"), Host.Text(output, "ScoreCount"));
+        }
+
+        [Fact]
+        public void TheAuthorsScreenOpensFromTheMenuAndEscapeClosesIt()
+        {
+            string output = Run(player => { }, "click AuthorsButton", "wait 1", "show", "key Escape", "wait 1");
+
+            Assert.Equal("Made by", Host.Text(Host.Shows(output)[0], "Authors/Header"));
+            Assert.False(Shows(output, "AuthorsNamesScreen"));
+            Assert.True(Shows(output, "MainMenu/Canvas/AuthorsButton"));
+        }
+    }
+}
