@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Program.Tests
@@ -124,7 +125,7 @@ namespace Program.Tests
         public void ThePauseMenuAsksBeforeRestartingOrLeavingAndCancelReturns()
         {
             string output = Run(player => { }, "click Adventure", "wait 2", "click PlayButton", "wait 3", "swipe 2 2 right", "wait 2",
-                "key Escape", "wait 1", "click RestartButton", "show", "click CancelButton", "show", "key Escape", "wait 1", "show",
+                "focus off", "wait 1", "focus on", "click RestartButton", "show", "click CancelButton", "show", "key Escape", "wait 1", "show",
                 "key Escape", "wait 1", "click RestartButton", "click OkButton", "wait 4", "show",
                 "key Escape", "wait 1", "click MainMenuButton", "show", "click OkButton", "wait 2");
 
@@ -172,6 +173,36 @@ namespace Program.Tests
             Assert.Equal(Host.Board(shows[0]).Select(row => string.Join(" ", row)), Host.Board(shows[2]).Select(row => string.Join(" ", row)));
             Assert.Equal("20", Host.Text(output, "MovesCount"));
             Assert.Equal("0/10", Host.Text(output, "GoalBar/Count").Replace(" ", ""));
+        }
+
+        [Fact]
+        public void ASavedLevelReadsBackForItsPlayerAndGameTypeOnly()
+        {
+            InProcess.Use();
+            Application.streamingAssetsPath = System.IO.Path.Combine(InProcess.DataFolder, "StreamingAssets");
+            System.IO.Directory.CreateDirectory(Application.streamingAssetsPath);
+            UserDataConfig.Instance.CreateNewUserData("Saver");
+            UserData player = GlobalPlayerDataProvider.getInstance().globalUserData;
+            player.gameType = UserData.GameType.Adventure;
+            var definition = JsonUtility.FromJson<LevelLoader.LevelDefinition>(System.IO.File.ReadAllText(System.IO.Path.Combine(UnityEngine.Assets.Root, "Levels", "Level_8.json")));
+            int[] board = Enumerable.Range(0, 25).Select(i => 2 + i % 4).ToArray();
+            definition.InstallLayerData(LevelLoader.LevelDefinition.PiecesLayerName, board);
+            var game = new GameData { remainingMoveCount = 7, currentScoreCount = 340, levelGoalParameters = "4" };
+
+            SavedLevelDataProvider.Instance.SavedLevelData = new SavedLevelData(8, game, definition);
+            SavedLevelData read = SavedLevelDataProvider.Instance.SavedLevelData;
+            read.levelDefinition.SetData();
+
+            Assert.Equal(8, read.levelId);
+            Assert.Equal(new[] { 7, 340 }, new[] { read.gameData.remainingMoveCount, read.gameData.currentScoreCount });
+            Assert.Equal("4", read.gameData.levelGoalParameters);
+            Assert.Equal(board[7], read.levelDefinition.piecesData[1, 2]);
+            Assert.Equal(20, read.levelDefinition.movesCount);
+            player.gameType = UserData.GameType.Puzzle;
+            Assert.Null(SavedLevelDataProvider.Instance.SavedLevelData);
+            player.gameType = UserData.GameType.Adventure;
+            SavedLevelDataProvider.Instance.SavedLevelData = null;
+            Assert.Null(SavedLevelDataProvider.Instance.SavedLevelData);
         }
 
         [Fact]
