@@ -140,6 +140,10 @@ namespace Example
                     string[] swipe = rest.Split(' ');
                     Board.Swipe(int.Parse(swipe[0]), int.Parse(swipe[1]), swipe[2]);
                     break;
+                case "drag":
+                    string[] drag = rest.Split(' ');
+                    Drag(Find(drag[0]), float.Parse(drag[1], CultureInfo.InvariantCulture), float.Parse(drag[2], CultureInfo.InvariantCulture));
+                    break;
                 case "key":
                     Key(rest);
                     break;
@@ -205,6 +209,19 @@ namespace Example
             ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown((PointerEventData)d));
             ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp((PointerEventData)d));
             ExecuteEvents.ExecuteHierarchy<IPointerClickHandler>(target, data, (h, d) => h.OnPointerClick((PointerEventData)d));
+        }
+
+        /// <summary>The mouse pressed on an object, moved to a world point and released there, through the main camera.</summary>
+        private static void Drag(GameObject target, float x, float y)
+        {
+            Vector3 from = Camera.main.WorldToScreenPoint(target.transform.position);
+            Vector3 to = Camera.main.WorldToScreenPoint(new Vector3(x, y, target.transform.position.z));
+            Input.Queue(KeyCode.Mouse0, true, from);
+            Play(FrameTime);
+            Input.Queue(KeyCode.None, true, to);
+            Play(FrameTime);
+            Input.Queue(KeyCode.Mouse0, false, to);
+            Play(FrameTime);
         }
 
         private static void Key(string name)

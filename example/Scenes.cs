@@ -27,6 +27,7 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("Prefabs/ConfirmationPopup", ConfirmationPopup);
             Gameplay.Register();
             Menus.Register();
+            Story.Register();
         }
 
         public static T Load<T>(string key) where T : Object => (T)UnityEngine.Assets.Load(key, typeof(T));

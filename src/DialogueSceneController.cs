@@ -338,6 +338,10 @@ public class DialogueSceneController : MonoBehaviour
             countCompletedEndAnimation++;
             if (countCompletedEndAnimation == waitingTriggersCount)
             {
+                // The next speech's animations must not count as this speech's end.
+                manager.TriggerSystemsInScene.ForEach(triggerSystem =>
+                    triggerSystem.AnimationState.Complete -= CompletedEndAnimation
+                );
                 EndedSpeech();
             }
         }

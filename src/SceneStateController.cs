@@ -215,8 +215,10 @@ public class SceneStateController : Suspendable, ITransitionEnabledScene, IState
 			if (value)
 			{
 				// The scene is made active before the resume event goes out, because Unity places
-				// newly created objects in the active scene.
+				// newly created objects in the active scene; its objects are shown first too, so
+				// that a coroutine they start on resuming can run.
 				SceneManager.SetActiveScene(base.gameObject.scene);
+				base.gameObject.SetActive(true);
 				ReceiveEvent(new RequestChangeSuspendStateEvent(suspend: false, ISuspendable.SuspendType.Show));
 			}
 			else

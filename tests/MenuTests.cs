@@ -51,7 +51,8 @@ namespace Program.Tests
 
         private static string Line(string show, string pathEnd) => Host.LastShow(show).Single(l => l.EndsWith(pathEnd) || l.Contains(pathEnd + " "));
 
-        private static readonly string[] WinLevelOne = { "click PlayButton", "wait 3", "swipe 2 3 down", "wait 10" };
+        /// <summary>Level 1 opens with its start dialogue, skipped here.</summary>
+        private static readonly string[] WinLevelOne = { "click PlayButton", "wait 3", "click SkipButton", "wait 2", "swipe 2 3 down", "wait 10" };
 
         [Fact]
         public void TheBookPlaysLevelOneAndItsWinUnlocksLevelTwo()
@@ -124,7 +125,7 @@ namespace Program.Tests
         [Fact]
         public void ThePauseMenuAsksBeforeRestartingOrLeavingAndCancelReturns()
         {
-            string output = Run(player => { }, "click Adventure", "wait 2", "click PlayButton", "wait 3", "swipe 2 2 right", "wait 2",
+            string output = Run(player => { }, "click Adventure", "wait 2", "click PlayButton", "wait 3", "click SkipButton", "wait 2", "swipe 2 2 right", "wait 2",
                 "focus off", "wait 1", "focus on", "click RestartButton", "show", "click CancelButton", "show", "key Escape", "wait 1", "show",
                 "key Escape", "wait 1", "click RestartButton", "click OkButton", "wait 4", "show",
                 "key Escape", "wait 1", "click MainMenuButton", "show", "click OkButton", "wait 2");

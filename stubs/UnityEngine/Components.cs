@@ -143,6 +143,14 @@ namespace UnityEngine
             Vector2 c = (Vector2)transform.position + offset;
             return Math.Abs(point.x - c.x) <= size.x * s.x / 2f && Math.Abs(point.y - c.y) <= size.y * s.y / 2f;
         }
+
+        internal bool Overlaps(BoxCollider2D other)
+        {
+            Vector2 c = (Vector2)transform.position + offset, o = (Vector2)other.transform.position + other.offset;
+            Vector3 s = transform.lossyScale, os = other.transform.lossyScale;
+            return Math.Abs(c.x - o.x) < (Math.Abs(size.x * s.x) + Math.Abs(other.size.x * os.x)) / 2f
+                && Math.Abs(c.y - o.y) < (Math.Abs(size.y * s.y) + Math.Abs(other.size.y * os.y)) / 2f;
+        }
     }
 
     public sealed class Rigidbody2D : Component

@@ -445,6 +445,7 @@ namespace UnityEngine
             }
             Input.BeginFrame();
             SendMouseMessages();
+            SendTriggerMessages();
             SendToAll("Update");
             foreach (Invocation i in invocations.Where(i => i.time <= Time.time).ToList())
             {
@@ -505,6 +506,44 @@ namespace UnityEngine
                 SendMessage(mouseTarget, "OnMouseUp", null);
                 mouseTarget = null;
             }
+        }
+
+        private static readonly HashSet<(BoxCollider2D, BoxCollider2D)> contacts = new HashSet<(BoxCollider2D, BoxCollider2D)>();
+
+        /// <summary>
+        /// OnTriggerEnter2D and OnTriggerExit2D go to both objects when two box colliders start or
+        /// stop overlapping, one of them a trigger and one of them with a Rigidbody2D.
+        /// </summary>
+        private static void SendTriggerMessages()
+        {
+            BoxCollider2D[] boxes = Object.FindObjectsOfType<BoxCollider2D>().Where(b => b.enabled).ToArray();
+            var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
+            for (int i = 0; i < boxes.Length; i++)
+            {
+                for (int j = i + 1; j < boxes.Length; j++)
+                {
+                    BoxCollider2D a = boxes[i], b = boxes[j];
+                    if ((a.isTrigger || b.isTrigger) && (a.GetComponent<Rigidbody2D>() != null || b.GetComponent<Rigidbody2D>() != null) && a.Overlaps(b))
+                    {
+                        now.Add((a, b));
+                    }
+                }
+            }
+            foreach (var (a, b) in now.Where(pair => !contacts.Contains(pair)).ToList())
+            {
+                SendMessage(a.gameObject, "OnTriggerEnter2D", b);
+                SendMessage(b.gameObject, "OnTriggerEnter2D", a);
+            }
+            foreach (var (a, b) in contacts.Where(pair => !now.Contains(pair)).ToList())
+            {
+                if (Object.IsAlive(a) && Object.IsAlive(b))
+                {
+                    SendMessage(a.gameObject, "OnTriggerExit2D", b);
+                    SendMessage(b.gameObject, "OnTriggerExit2D", a);
+                }
+            }
+            contacts.Clear();
+            contacts.UnionWith(now);
         }
 
         private static void SendToAll(string message)
