@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine (UnityEngine): the player loop. It sends MonoBehaviour messages in
-// Unity's order, runs coroutines, Invoke and delayed Destroy, and pumps a main-thread
-// SynchronizationContext each frame. The host drives it with Runtime.Frame.
+// Unity's order (2D trigger contacts among them), runs coroutines, Invoke and delayed Destroy,
+// and pumps a main-thread SynchronizationContext each frame. The host drives it with
+// Runtime.Frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
