@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Example
 {
-    /// <summary>The board's commands: the mouse on a cell through the camera, and the board as rows of piece ids.</summary>
+    /// <summary>The board's commands: the mouse on a cell through the camera, and the board as rows of piece ids and of what covers them.</summary>
     public static class Board
     {
         private static CellsGrid Grid => UnityEngine.Object.FindObjectOfType<CellsGrid>() ?? throw new InvalidOperationException("No board is loaded");
@@ -71,7 +71,13 @@ namespace Example
                 var line = new StringBuilder("board");
                 for (int col = 0; col < size.Column; col++)
                 {
-                    Piece piece = grid.GetCell(new GridPosition(col, row)).AssignedPiece;
+                    Cell cell = grid.GetCell(new GridPosition(col, row));
+                    Piece piece = cell.AssignedPiece;
+                    if (cell.IsHole)
+                    {
+                        line.Append("  #");
+                        continue;
+                    }
                     if (piece == null)
                     {
                         line.Append("  .");
@@ -82,6 +88,33 @@ namespace Example
                     line.Append(' ').Append(piece.GetDefinitionData().DefintionId.ToString().PadLeft(busy ? 1 : 2)).Append(busy ? "*" : "");
                 }
                 Console.WriteLine(line);
+            }
+            ShowCovers(grid, size);
+        }
+
+        /// <summary>
+        /// When an attachment covers a piece, a row per board row of what covers each cell: its id
+        /// and, for one that takes damage, its health after a colon; '.' where nothing does.
+        /// </summary>
+        private static void ShowCovers(CellsGrid grid, GridPosition size)
+        {
+            var rows = new StringBuilder();
+            bool covered = false;
+            for (int row = 0; row < size.Row; row++)
+            {
+                rows.Append("cover");
+                for (int col = 0; col < size.Column; col++)
+                {
+                    GridElementAttachment top = grid.GetCell(new GridPosition(col, row)).AssignedPiece?.GetAttachments().LastOrDefault();
+                    covered |= top != null;
+                    rows.Append(' ').Append(top == null ? " ." : top.GetDefinitionData().DefintionId
+                        + (top.damageableComponent != null ? ":" + top.damageableComponent.RemainingHealth() : ""));
+                }
+                rows.AppendLine();
+            }
+            if (covered)
+            {
+                Console.Write(rows);
             }
         }
     }

@@ -37,6 +37,8 @@ namespace Example
                 int attachmentId = id;
                 UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_" + id, () => Attachment(attachmentId));
             }
+            UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_20", Ice);
+            UnityEngine.Assets.RegisterPrefab("Pieces/Piece_100", () => Piece(100, "Hole", null, -1));
             UnityEngine.Assets.RegisterPrefab("Cells/Cell", Cell);
             UnityEngine.Assets.RegisterPrefab("Particles/CellsGridParticle", Particle);
             UnityEngine.Assets.RegisterPrefab("Effects/Effect", () => new GameObject("Effect").Add<Effect>().gameObject);
@@ -49,17 +51,24 @@ namespace Example
             }
         }
 
-        private static GameObject Piece(int id, string kind, string damage, int effect)
+        /// <summary>An element's look: its sprite and the animator that plays its states.</summary>
+        private static PieceVisual Visual(GameObject go, string sprite)
         {
-            var go = new GameObject("Piece_" + id);
             var visualObject = new GameObject("Visual");
             visualObject.transform.SetParent(go.transform, false);
-            visualObject.Add<SpriteRenderer>().sprite = Load<Sprite>("Assets/Sprites/Pieces/Piece_" + id + ".png");
+            visualObject.Add<SpriteRenderer>().sprite = Load<Sprite>(sprite);
             var animator = visualObject.Add<Animator>();
             animator.runtimeAnimatorController = Load<RuntimeAnimatorController>("Assets/Pieces/PieceAnimator.asset");
             var visual = visualObject.Add<PieceVisual>();
             visual.animator = animator;
             visual.data = Load<GameElementVisualPaths>("Assets/Pieces/PieceVisualPaths.asset");
+            return visual;
+        }
+
+        private static GameObject Piece(int id, string kind, string damage, int effect)
+        {
+            var go = new GameObject("Piece_" + id);
+            PieceVisual visual = Visual(go, "Assets/Sprites/Pieces/Piece_" + id + ".png");
             var piece = go.Add<Piece>(
                 ("stateMachine", go.Add<PieceStateMachine>(("permanentState", Load<StateMachine.State>(States + kind + "Permanent.asset")))),
                 ("visual", visual),
@@ -79,6 +88,16 @@ namespace Example
             var go = new GameObject("Attachment_" + id);
             var stateMachine = go.Add<PieceStateMachine>(("permanentState", Load<StateMachine.State>(States + "Attachment_" + id + ".asset")));
             go.Add<GridElementAttachment>().stateMachine = stateMachine;
+            return go;
+        }
+
+        /// <summary>Ice over a piece, with its own health and look.</summary>
+        private static GameObject Ice()
+        {
+            GameObject go = Attachment(20);
+            var ice = go.GetComponent<GridElementAttachment>();
+            ice.damageableComponent = go.Add<DamageableGridElement>(("maxHealth", 2), ("currentHealth", 2));
+            ice.visualComponent = Visual(go, "Assets/Sprites/Pieces/Attachment_20.png");
             return go;
         }
 

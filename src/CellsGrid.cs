@@ -176,6 +176,37 @@ public class CellsGrid : MonoBehaviour, StateMachine.IStateMachineOwner, EventSy
     /// pieces, and queues the fade-in. It must run before the first Update, because Update uses
     /// currentTickQueue.
     /// </summary>
+    private LevelLoader.CellHealthData cellHealthData;
+
+    /// <summary>
+    /// Resets a cell's piece and attachments with the health that the level gives them, so that a
+    /// later reset (the fade-in at the level's start) keeps it too.
+    /// </summary>
+    private void ResetCell(Cell c)
+    {
+        GridPosition gridSize = cellsContainer.Size;
+        // The health arrays are indexed row-major as Column + Row * width. For example, on a
+        // board 8 wide, cell (2,3) reads index 26. If only the attachment array is present,
+        // the pieces array is still indexed, so both are expected to hold one entry per cell.
+        if (cellHealthData.piecesHealthData.Length != 0 || cellHealthData.attachmentsHealthData.Length != 0)
+        {
+            var healthData = cellHealthData.piecesHealthData[c.Position.Column + c.Position.Row * gridSize.Column];
+            if (cellHealthData.attachmentsHealthData.Length != 0)
+            {
+                var attachmensHealthData = cellHealthData.attachmentsHealthData[c.Position.Column + c.Position.Row * gridSize.Column];
+                c.ReceiveEvent(new ResetEvent(healthData, attachmensHealthData.attachmentDatas));
+            }
+            else
+            {
+                c.ReceiveEvent(new ResetEvent(healthData));
+            }
+        }
+        else
+        {
+            c.ReceiveEvent(new ResetEvent());
+        }
+    }
+
     public void InitWithLevelDefinition(LevelLoader.LevelDefinition levelDefinition)
     {
         var gridSize = new GridPosition(levelDefinition.width, levelDefinition.height);
@@ -259,29 +290,8 @@ public class CellsGrid : MonoBehaviour, StateMachine.IStateMachineOwner, EventSy
         movesFinder = new MovesFinder(swapPatterns);
         matchFinder = new MatchFinder(matchPatterns);
 
-        cellsContainer.IterateItems((c) =>
-        {
-            // The health arrays are indexed row-major as Column + Row * width. For example, on a
-            // board 8 wide, cell (2,3) reads index 26. If only the attachment array is present,
-            // the pieces array is still indexed, so both are expected to hold one entry per cell.
-            if (levelDefinition.cellAttachmentsHealthData.piecesHealthData.Length != 0 || levelDefinition.cellAttachmentsHealthData.attachmentsHealthData.Length != 0)
-            {
-                var healthData = levelDefinition.cellAttachmentsHealthData.piecesHealthData[c.Position.Column + c.Position.Row * gridSize.Column];
-                if (levelDefinition.cellAttachmentsHealthData.attachmentsHealthData.Length != 0)
-                {
-                    var attachmensHealthData = levelDefinition.cellAttachmentsHealthData.attachmentsHealthData[c.Position.Column + c.Position.Row * gridSize.Column];
-                    c.ReceiveEvent(new ResetEvent(healthData, attachmensHealthData.attachmentDatas));
-                }
-                else
-                {
-                    c.ReceiveEvent(new ResetEvent(healthData));
-                }
-            }
-            else
-            {
-                c.ReceiveEvent(new ResetEvent());
-            }
-        });
+        cellHealthData = levelDefinition.cellAttachmentsHealthData;
+        cellsContainer.IterateItems(ResetCell);
 
         // Make sure that there are no matches when all the levedata is processed.
         bool hasInitialMatch = true;
@@ -999,7 +1009,7 @@ public class CellsGrid : MonoBehaviour, StateMachine.IStateMachineOwner, EventSy
                 try
                 {
                     var cell = GetCell(fadeEvent.GridPosition);
-                    cell.ReceiveEvent(new ResetEvent());
+                    ResetCell(cell);
                     var piece = cell.AssignedPiece;
                     piece?.ReceiveEvent(new FadeInEvent());
                 }

@@ -59,6 +59,32 @@ namespace Program.Tests
 
         public int ExitCode { get; private set; }
 
+        /// <summary>
+        /// Runs the start command, then the commands and a last `show`, for a single profile that
+        /// has seen the first-start story, set up by the test, and with no saved level.
+        /// </summary>
+        public static string AsProfile(Action<UserData> setup, params string[] commands)
+        {
+            InProcess.Use();
+            UserDataConfig config = UserDataConfig.Instance;
+            foreach (UserData data in config.userDatas.ToList())
+            {
+                config.userDatas.Remove(data);
+                data.Remove();
+            }
+            string streamingAssets = Path.Combine(InProcess.DataFolder, "StreamingAssets");
+            foreach (string save in Directory.Exists(streamingAssets) ? Directory.GetFiles(streamingAssets, "SavedLevelData*") : new string[0])
+            {
+                File.Delete(save);
+            }
+            config.CreateNewUserData("Player");
+            UserData player = config.userDatas.Single();
+            player.isFirstStartAdventureMode = false;
+            setup(player);
+            player.Save();
+            return new Host(InProcess.DataFolder) { Seed = 1 }.Run(new[] { "wait 3" }.Concat(commands).Append("show").ToArray());
+        }
+
         /// <summary>The board's rows in the last `show`, as piece ids; '.' for an empty cell, and '*' after a piece that is busy.</summary>
         public static string[][] Board(string output) => LastShow(output).Where(l => l.StartsWith("board ") && !char.IsLetter(l.Substring(5).Trim()[0]))
             .Select(l => l.Substring(5).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();

@@ -12,27 +12,7 @@ namespace Program.Tests
     /// </summary>
     public class MenuTests
     {
-        private static string Run(Action<UserData> setup, params string[] commands)
-        {
-            InProcess.Use();
-            UserDataConfig config = UserDataConfig.Instance;
-            foreach (UserData data in config.userDatas.ToList())
-            {
-                config.userDatas.Remove(data);
-                data.Remove();
-            }
-            string streamingAssets = System.IO.Path.Combine(InProcess.DataFolder, "StreamingAssets");
-            foreach (string save in System.IO.Directory.Exists(streamingAssets) ? System.IO.Directory.GetFiles(streamingAssets, "SavedLevelData*") : new string[0])
-            {
-                System.IO.File.Delete(save);
-            }
-            config.CreateNewUserData("Player");
-            UserData player = config.userDatas.Single();
-            player.isFirstStartAdventureMode = false;
-            setup(player);
-            player.Save();
-            return new Host(InProcess.DataFolder) { Seed = 1 }.Run(new[] { "wait 3" }.Concat(commands).Append("show").ToArray());
-        }
+        private static string Run(Action<UserData> setup, params string[] commands) => Host.AsProfile(setup, commands);
 
         private static UserData Saved()
         {

@@ -1,0 +1,52 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>Obstacles on the board through the host, each on a level made for it.</summary>
+    public class ObstacleTests
+    {
+        private static string Play(int level, params string[] commands) => Host.AsProfile(player =>
+        {
+            player.levelIndex = level;
+            player.lastUnlockedLevelIndex = level;
+        }, new[] { "click Adventure", "wait 2", "click PlayButton", "wait 1", "show" }.Concat(commands).ToArray());
+
+        private static string[][] Covers(string output) => Host.LastShow(output).Where(l => l.StartsWith("cover "))
+            .Select(l => l.Substring(5).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
+
+        [Fact]
+        public void IceHoldsItsPieceTakesTheDamageOfNearbyMatchesAndCountsForTheGoalWhenItGoes()
+        {
+            // Level 21: ice at (0,2) with health 3 and at (1,2) with health 1 over the plain board.
+            string output = Play(21, "swipe 0 2 down", "swipe 2 3 down", "wait 4");
+
+            string before = Host.Shows(output)[0];
+            Assert.Equal(new[] { "20:3", "20:1", ".", ".", "." }, Covers(before)[2]);
+            Assert.Equal("9", Host.Text(output, "MovesCount"));
+            Assert.Equal("1/2", Host.Text(output, "GoalBar/Count").Replace(" ", ""));
+            string[] covered = Covers(output)[2];
+            Assert.Equal(".", covered[1]);
+            Assert.InRange(int.Parse(covered[0].Substring(3)), 1, 2);
+            // The piece in the ice stayed where it was while the row below it went.
+            Assert.Equal("5", Host.Board(output)[2][0]);
+            Assert.Equal("WaitForSwap", Host.BoardState(output));
+        }
+
+        [Fact]
+        public void AHoleHoldsNothingTakesNoSwapAndPiecesPassIt()
+        {
+            // Level 22: the plain board with a hole at (2,2).
+            string output = Play(22, "swipe 2 1 down", "tap 2 2", "tap 2 1", "wait 0.3", "show", "swipe 2 3 down", "wait 4");
+
+            string[] shows = Host.Shows(output);
+            Assert.Equal("#", Host.Board(shows[0])[2][2]);
+            Assert.Equal("10", Host.Text(shows[1], "MovesCount"));
+            Assert.Equal("9", Host.Text(output, "MovesCount"));
+            Assert.Equal("#", Host.Board(output)[2][2]);
+            Assert.DoesNotContain(".", Host.Board(output).SelectMany(row => row));
+            Assert.DoesNotContain("Exception", output.Substring(output.IndexOf("== end", StringComparison.Ordinal)));
+        }
+    }
+}
