@@ -39,6 +39,7 @@ namespace Example
             }
             UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_20", Ice);
             UnityEngine.Assets.RegisterPrefab("Pieces/Piece_100", () => Piece(100, "Hole", null, -1));
+            UnityEngine.Assets.RegisterPrefab("Pieces/Piece_98", () => Piece(98, "Drop", null, -1));
             UnityEngine.Assets.RegisterPrefab("Cells/Cell", Cell);
             UnityEngine.Assets.RegisterPrefab("Particles/CellsGridParticle", Particle);
             UnityEngine.Assets.RegisterPrefab("Effects/Effect", () => new GameObject("Effect").Add<Effect>().gameObject);

@@ -48,5 +48,18 @@ namespace Program.Tests
             Assert.DoesNotContain(".", Host.Board(output).SelectMany(row => row));
             Assert.DoesNotContain("Exception", output.Substring(output.IndexOf("== end", StringComparison.Ordinal)));
         }
+
+        [Fact]
+        public void ADropItemFallsWithThePiecesAndIsCollectedOnceAtTheBottom()
+        {
+            // Level 23: the drop item at (1,3) over a bottom row; its goal asks for two.
+            string output = Play(23, "swipe 2 4 right", "wait 4");
+
+            Assert.Equal("98", Host.Board(Host.Shows(output)[0])[3][1]);
+            Assert.Equal("1/2", Host.Text(output, "GoalBar/Count").Replace(" ", ""));
+            // At most one stands on the board at a time: the next one came in from the top.
+            Assert.Single(Host.Board(output).SelectMany(row => row), cell => cell.TrimEnd('*') == "98");
+            Assert.NotEqual("98", Host.Board(output)[4][1]);
+        }
     }
 }
