@@ -38,6 +38,12 @@ namespace Example
                 UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_" + id, () => Attachment(attachmentId));
             }
             UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_20", Ice);
+            foreach (int id in new[] { 30, 31, 32 })
+            {
+                int blockerId = id;
+                UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_" + id, () => Blocker(blockerId));
+            }
+            UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_33", () => Attachment(33));
             UnityEngine.Assets.RegisterPrefab("Pieces/Piece_100", () => Piece(100, "Hole", null, -1));
             UnityEngine.Assets.RegisterPrefab("Pieces/Piece_98", () => Piece(98, "Drop", null, -1));
             UnityEngine.Assets.RegisterPrefab("Cells/Cell", Cell);
@@ -99,6 +105,18 @@ namespace Example
             var ice = go.GetComponent<GridElementAttachment>();
             ice.damageableComponent = go.Add<DamageableGridElement>(("maxHealth", 2), ("currentHealth", 2));
             ice.visualComponent = Visual(go, "Assets/Sprites/Pieces/Attachment_20.png");
+            return go;
+        }
+
+        /// <summary>A blocker over a piece: four stages of health that collected unlockers wear down.</summary>
+        private static GameObject Blocker(int id)
+        {
+            var go = new GameObject("Attachment_" + id);
+            var stateMachine = go.Add<PieceStateMachine>(("permanentState", Load<StateMachine.State>(States + "Blocker.asset")));
+            var blocker = go.Add<GridElementAttachment>();
+            blocker.stateMachine = stateMachine;
+            blocker.damageableComponent = go.Add<DamageableGridElement>(("maxHealth", 4), ("currentHealth", 4));
+            blocker.visualComponent = Visual(go, "Assets/Sprites/Pieces/Attachment_" + id + ".png");
             return go;
         }
 

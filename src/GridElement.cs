@@ -1,7 +1,7 @@
 /// <summary>
 /// Element ids of the grid elements that have their own help entries, as the level files and the
-/// pieces config give them. They stay clear of the normal pieces (2 to 8), the attachments (30 to
-/// 39), the drop piece (98) and the help ids of goal types (101 and up).
+/// pieces config give them: the ice is 20 and the blocker of the first group 30 (its unlocker is
+/// 33). They stay clear of the normal pieces (2 to 8) and the drop piece (98).
 /// </summary>
 public static class GridElement
 {
@@ -24,5 +24,5 @@ public static class GridElement
     public const int CHEST_1 = 51;
     public const int CHEST_2 = 52;
 
-    public const int GRID_BLOCKER_COIN = 60;
+    public const int GRID_BLOCKER_COIN = 30;
 }

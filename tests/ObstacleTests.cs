@@ -47,6 +47,24 @@ namespace Program.Tests
             Assert.Equal("#", Host.Board(output)[2][2]);
             Assert.DoesNotContain(".", Host.Board(output).SelectMany(row => row));
             Assert.DoesNotContain("Exception", output.Substring(output.IndexOf("== end", StringComparison.Ordinal)));
+            // With no blockers on the level, no unlocker comes in with the new pieces.
+            Assert.DoesNotContain(output.Split('\n'), line => line.StartsWith("cover "));
+        }
+
+        [Fact]
+        public void CollectedUnlockersRemoveTheBlockersOfTheirGroup()
+        {
+            // Level 26: a blocker at (4,1) and three unlockers on the pieces of one swap's match;
+            // the group costs three unlockers and the goal asks for the blocker.
+            string output = Play(26, "swipe 2 3 down", "wait 0.2", "show", "wait 10");
+
+            string[] shows = Host.Shows(output);
+            string[][] before = Covers(shows[0]);
+            Assert.Equal("30:4", before[1][4]);
+            Assert.Equal(3, before.SelectMany(row => row).Count(cover => cover == "33"));
+            Assert.InRange(Covers(shows[1]).SelectMany(row => row).Count(cover => cover == "33"), 0, 3);
+            Assert.Equal("1/1", Host.Text(output, "GoalBar/Count").Replace(" ", ""));
+            Assert.Contains("WinScene/Statistics/ContinueButton", Host.LastShow(output));
         }
 
         [Fact]
