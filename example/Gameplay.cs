@@ -50,6 +50,7 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("Particles/CellsGridParticle", Particle);
             UnityEngine.Assets.RegisterPrefab("Effects/Effect", () => new GameObject("Effect").Add<Effect>().gameObject);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/CollectPieces", CollectPiecesGoal);
+            UnityEngine.Assets.RegisterPrefab("LevelGoals/Infinity", InfinityGoal);
             UnityEngine.Assets.RegisterPrefab("UI/PuzzleScoreGoal", () => new GameObject("PuzzleScoreGoal").Add<PuzzleScoreCounterGoalImage>().gameObject);
             foreach (GameLevel level in Load<LevelConfig>("Assets/Configs/LevelConfig.asset").levels)
             {
@@ -159,18 +160,21 @@ namespace Example
             return go.Add<T>();
         }
 
-        private static GameObject CollectPiecesGoal()
+        /// <summary>The goal's left panel: the move counter where the goal counts moves, the score and the spirit indicator.</summary>
+        private static LeftGamePanelManager LeftPanel(Transform root, bool withMoves)
         {
-            var root = new GameObject("CollectPiecesGoal");
             var panel = new GameObject("LeftGamePanel");
-            panel.transform.SetParent(root.transform, false);
+            panel.transform.SetParent(root, false);
 
-            var moves = new GameObject("Moves");
-            moves.transform.SetParent(panel.transform, false);
-            var moveCounter = moves.Add<MoveCounterController>();
-            moveCounter.movesCountText = Label("MovesCount", moves.transform);
-            moveCounter.endlessMovesText = Renderer<SpriteRenderer>("EndlessMoves", moves.transform);
-
+            MoveCounterController moveCounter = null;
+            if (withMoves)
+            {
+                var moves = new GameObject("Moves");
+                moves.transform.SetParent(panel.transform, false);
+                moveCounter = moves.Add<MoveCounterController>();
+                moveCounter.movesCountText = Label("MovesCount", moves.transform);
+                moveCounter.endlessMovesText = Renderer<SpriteRenderer>("EndlessMoves", moves.transform);
+            }
             var score = new GameObject("Score");
             score.transform.SetParent(panel.transform, false);
             var defaultScore = new GameObject("DefaultScore");
@@ -200,12 +204,25 @@ namespace Example
             var manager = panel.Add<LeftGamePanelManager>(("moveCounterController", moveCounter), ("scoreCounterController", scoreCounter),
                 ("spiritBonusIndicator", spiritIndicator));
 
-            Canvas bar = Canvas("GoalBar", root.transform);
+            return manager;
+        }
+
+        /// <summary>The goal's bar: its progress, the goal's icon and its count.</summary>
+        private static LevelProgressController GoalBar(Transform root)
+        {
+            Canvas bar = Canvas("GoalBar", root);
             var progress = bar.gameObject.Add<LevelProgressController>();
             progress.progressBar = Node("ProgressBar", bar.transform).Add<Image>();
             progress.typeIconImage = Node("TypeIcon", bar.transform).Add<Image>();
             progress.countLabel = Text("Count", bar.transform);
+            return progress;
+        }
 
+        private static GameObject CollectPiecesGoal()
+        {
+            var root = new GameObject("CollectPiecesGoal");
+            LeftGamePanelManager manager = LeftPanel(root.transform, true);
+            LevelProgressController progress = GoalBar(root.transform);
             var frame = new GameObject("GoalFrame");
             frame.transform.SetParent(root.transform, false);
             var grayscale = frame.Add<GrayscaleLevelGoalImage>(
@@ -217,6 +234,18 @@ namespace Example
                 ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")));
             goal.progressController = progress;
             goal.levelGoalFrame = grayscale;
+            return root;
+        }
+
+        /// <summary>The endless goal: no moves to run out of, a bar of destroyed elements that refills with a higher target.</summary>
+        private static GameObject InfinityGoal()
+        {
+            var root = new GameObject("InfinityGoal");
+            var goal = root.Add<InfinityLevelGoal>(("leftGamePanelManager", LeftPanel(root.transform, false)), ("particleId", 1),
+                ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")));
+            goal.progressController = GoalBar(root.transform);
+            goal.infinityLevelGoalConfig = Load<InfinityLevelGoalConfig>("Assets/Configs/InfinityLevelGoalConfig.asset");
+            goal.additionalGameElementsConfig = Load<AdditionalGameElementsConfig>("Assets/Configs/AdditionalGameElementsConfig.asset");
             return root;
         }
 

@@ -177,10 +177,12 @@ public class GridElementSpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// Checking the type spawns an object from the pool and does not return it.
+    /// Checking the type spawns an object from the pool and gives it straight back.
     /// </summary>
     public bool IsAttachment(int id)
     {
-        return this.poolManager.objectPools[id].SpawnGameObject() is GridElementAttachment;
+        var element = this.poolManager.objectPools[id].SpawnGameObject();
+        this.poolManager.objectPools[id].DespawnGameObject(element);
+        return element is GridElementAttachment;
     }
 }

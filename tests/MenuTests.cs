@@ -98,7 +98,7 @@ namespace Program.Tests
         {
             string output = Run(player => player.gameModesData.AddMode(UserData.GameType.InfinityMode), "click Infinity", "wait 3");
 
-            Assert.Equal("999", Host.Text(output, "MovesCount"));
+            Assert.Equal("0/30", Host.Text(output, "GoalBar/Count"));
             Assert.Equal(7, Host.Board(output).Length);
         }
 
@@ -195,8 +195,8 @@ namespace Program.Tests
 
             string[] shows = Host.Shows(output);
             Assert.True(Shows(shows[1], "LoadSavedGameScreen/OkButton"));
-            Assert.Equal("998", Host.Text(shows[0], "MovesCount"));
-            Assert.Equal("998", Host.Text(output, "MovesCount"));
+            Assert.NotEqual("0/30", Host.Text(shows[0], "GoalBar/Count"));
+            Assert.Equal(Host.Text(shows[0], "GoalBar/Count"), Host.Text(output, "GoalBar/Count"));
             Assert.Equal(Host.Text(shows[0], "ScoreCount"), Host.Text(output, "ScoreCount"));
         }
 
