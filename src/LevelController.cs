@@ -137,8 +137,9 @@ public class LevelController:Suspendable,EventSystem.IEventListener
         }
     }
     /// <summary>
-    /// Saves what Start reads back: the board as the definition's pieces layer, and the moves,
-    /// score, spirit charge and goal progress. A finished level keeps no save.
+    /// Saves what Start reads back: the board as the definition's pieces, attachments and blockers
+    /// layers with the health of what covers each piece, and the moves, score, spirit charge and
+    /// goal progress. A finished level keeps no save.
     /// </summary>
     private void SaveLevelData()
     {
@@ -148,12 +149,29 @@ public class LevelController:Suspendable,EventSystem.IEventListener
         }
         GridPosition size = cellsGrid.CellsContainer.Size;
         var pieces = new int[size.Column * size.Row];
+        var attachments = new int[pieces.Length];
+        var blockers = new int[pieces.Length];
+        var piecesHealth = new LevelLoader.ElementHealthData[pieces.Length];
+        var attachmentsHealth = new LevelLoader.AttachmentsHealthData[pieces.Length];
         cellsGrid.CellsContainer.IterateItems(cell =>
         {
+            int index = cell.Position.Column + cell.Position.Row * size.Column;
             // An empty cell reads back as 1, a random piece.
-            pieces[cell.Position.Column + cell.Position.Row * size.Column] = cell.IsHole ? 0 : cell.AssignedPiece?.GetDefinitionData().DefintionId ?? 1;
+            pieces[index] = cell.IsHole ? 0 : cell.AssignedPiece?.GetDefinitionData().DefintionId ?? 1;
+            piecesHealth[index] = new LevelLoader.ElementHealthData();
+            var covers = cell.IsHole || cell.AssignedPiece == null ? new List<GridElementAttachment>() : cell.AssignedPiece.GetAttachments();
+            foreach (var cover in covers)
+            {
+                int id = cover.GetDefinitionData().DefintionId;
+                (levelDefinition.layerConfig.GetLayerNameById(id) == LevelLoader.LevelDefinition.BlockersLayerName ? blockers : attachments)[index] = id;
+            }
+            attachmentsHealth[index] = new LevelLoader.AttachmentsHealthData(covers.FindAll(cover => cover.damageableComponent != null)
+                .ConvertAll(cover => new LevelLoader.ElementHealthData(cover.GetDefinitionData().DefintionId, cover.damageableComponent.RemainingHealth())).ToArray());
         });
         levelDefinition.InstallLayerData(LevelLoader.LevelDefinition.PiecesLayerName, pieces);
+        levelDefinition.InstallLayerData(LevelLoader.LevelDefinition.AttachmentsLayerName, attachments);
+        levelDefinition.InstallLayerData(LevelLoader.LevelDefinition.BlockersLayerName, blockers);
+        levelDefinition.InstallCellHealthData(piecesHealth, attachmentsHealth);
         var gameData = new GameData
         {
             remainingMoveCount = levelGoalsController.MoveCounterController?.CurrentMovesCount ?? 0,

@@ -79,5 +79,17 @@ namespace Program.Tests
             Assert.Single(Host.Board(output).SelectMany(row => row), cell => cell.TrimEnd('*') == "98");
             Assert.NotEqual("98", Host.Board(output)[4][1]);
         }
+
+        [Fact]
+        public void AResumedLevelKeepsWhatCoversItsPiecesWithTheirHealth()
+        {
+            string output = Play(21, "swipe 2 3 down", "wait 3", "show", "key Escape", "wait 1", "click LevelSelectionButton", "click OkButton", "wait 3",
+                "click PlayButton", "click OkButton", "wait 3");
+
+            string left = Host.Shows(output)[1];
+            Assert.Equal(Covers(left).Select(row => string.Join(" ", row)), Covers(output).Select(row => string.Join(" ", row)));
+            Assert.Contains("20:", string.Join(" ", Covers(output).SelectMany(row => row)));
+            Assert.Equal(Host.Text(left, "GoalBar/Count"), Host.Text(output, "GoalBar/Count"));
+        }
     }
 }
