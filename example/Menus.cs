@@ -23,6 +23,25 @@ namespace Example
             SceneManager.AddToBuildList(nameof(SceneName.PopupGameplayMenu), PopupGameplayMenu);
             SceneManager.AddToBuildList(nameof(SceneName.LoadingScene), scene => Canvas("Loading", SceneRoot(nameof(SceneName.LoadingScene)).transform));
             SceneManager.AddToBuildList(nameof(SceneName.AuthorsNamesScreen), AuthorsNamesScreen);
+            UnityEngine.Assets.RegisterPrefab("Assets/Achievements/AchievementPopupObjectPrefab.prefab", AchievementPopup);
+        }
+
+        /// <summary>The popup of a received achievement: its name, description, icon, frame and stars.</summary>
+        private static GameObject AchievementPopup()
+        {
+            Canvas canvas = Canvas("AchievementPopup", null);
+            GameObject infoObject = Node("AchievementInfo", canvas.transform);
+            var icon = Node("Icon", infoObject.transform).Add<Image>();
+            icon.material = Load<Material>("Assets/Materials/Grayscale.mat");
+            icon.gameObject.Add<MaterialInstance>();
+            var info = infoObject.Add<AchievementInfoController>(("desciptionBackplate", Node("Backplate", infoObject.transform).Add<Image>()),
+                ("nameText", Text("Name", infoObject.transform)), ("descriptionText", Text("Description", infoObject.transform)),
+                ("achievementIcon", icon), ("achievementFrame", Hidden("Frame", infoObject.transform)),
+                ("completedFrameSprites", new List<Sprite> { Load<Sprite>("Assets/Sprites/Achievements/Frame.png") }),
+                ("achievementStarsManager", Stars(infoObject.transform, 3)));
+            infoObject.SetActive(false);
+            canvas.gameObject.Add<AchievementPopupController>(("achievementInfo", info), ("animator", canvas.gameObject.Add<Animator>()));
+            return canvas.gameObject;
         }
 
         /// <summary>The prompt that offers to resume the saved level; its choice loads the gameplay scene.</summary>

@@ -53,6 +53,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheLastLevelOfAChapterEndsWithTheChaptersAchievementAndTheWinScreen()
+        {
+            string output = Run(player => Unlocked(player, 12), "click Adventure", "wait 2", "click PlayButton", "wait 1", "swipe 2 3 down", "wait 8");
+
+            Assert.Contains("WinScene/Statistics/ContinueButton", Host.LastShow(output));
+            Assert.Equal(1, Saved().userAchievementsData.userAchievementDatas.Single(data => data.id == 5).currentCount);
+        }
+
+        [Fact]
         public void TheBooksButtonsStepThroughLevelsAndChapters()
         {
             string output = Run(player => { player.levelIndex = 1; player.lastUnlockedLevelIndex = 14; },
