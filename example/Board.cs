@@ -45,12 +45,7 @@ namespace Example
                 case "down": offset = new Vector3(0f, -step); break;
                 default: throw new ArgumentException("No direction " + direction);
             }
-            Input.Queue(KeyCode.Mouse0, true, start);
-            Program.Play(Program.FrameTime);
-            Input.Queue(KeyCode.None, true, start + offset * 0.5f);
-            Program.Play(Program.FrameTime);
-            Input.Queue(KeyCode.Mouse0, false, start + offset);
-            Program.Play(Program.FrameTime);
+            Program.MouseDrag(start, start + offset * 0.5f, start + offset);
         }
 
         /// <summary>

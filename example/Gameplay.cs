@@ -37,11 +37,12 @@ namespace Example
                 int attachmentId = id;
                 UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_" + id, () => Attachment(attachmentId));
             }
-            UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_20", Ice);
+            // The ice holds for two hits; a blocker has four stages that collected unlockers wear down.
+            UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_20", () => Covering(20, null, 2));
             foreach (int id in new[] { 30, 31, 32 })
             {
                 int blockerId = id;
-                UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_" + id, () => Blocker(blockerId));
+                UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_" + id, () => Covering(blockerId, "Blocker", 4));
             }
             UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_33", () => Attachment(33));
             UnityEngine.Assets.RegisterPrefab("Pieces/Piece_100", () => Piece(100, "Hole", null, -1));
@@ -91,33 +92,21 @@ namespace Example
         }
 
         /// <summary>A bonus combination's attachment: it passes the piece's events on and widens or swallows its blast.</summary>
-        private static GameObject Attachment(int id)
+        private static GameObject Attachment(int id, string permanentState = null)
         {
             var go = new GameObject("Attachment_" + id);
-            var stateMachine = go.Add<PieceStateMachine>(("permanentState", Load<StateMachine.State>(States + "Attachment_" + id + ".asset")));
+            var stateMachine = go.Add<PieceStateMachine>(("permanentState", Load<StateMachine.State>(States + (permanentState ?? "Attachment_" + id) + ".asset")));
             go.Add<GridElementAttachment>().stateMachine = stateMachine;
             return go;
         }
 
-        /// <summary>Ice over a piece, with its own health and look.</summary>
-        private static GameObject Ice()
+        /// <summary>An attachment that covers its piece with a health and a look of its own: the ice, a blocker.</summary>
+        private static GameObject Covering(int id, string permanentState, int health)
         {
-            GameObject go = Attachment(20);
-            var ice = go.GetComponent<GridElementAttachment>();
-            ice.damageableComponent = go.Add<DamageableGridElement>(("maxHealth", 2), ("currentHealth", 2));
-            ice.visualComponent = Visual(go, "Assets/Sprites/Pieces/Attachment_20.png");
-            return go;
-        }
-
-        /// <summary>A blocker over a piece: four stages of health that collected unlockers wear down.</summary>
-        private static GameObject Blocker(int id)
-        {
-            var go = new GameObject("Attachment_" + id);
-            var stateMachine = go.Add<PieceStateMachine>(("permanentState", Load<StateMachine.State>(States + "Blocker.asset")));
-            var blocker = go.Add<GridElementAttachment>();
-            blocker.stateMachine = stateMachine;
-            blocker.damageableComponent = go.Add<DamageableGridElement>(("maxHealth", 4), ("currentHealth", 4));
-            blocker.visualComponent = Visual(go, "Assets/Sprites/Pieces/Attachment_" + id + ".png");
+            GameObject go = Attachment(id, permanentState);
+            var covering = go.GetComponent<GridElementAttachment>();
+            covering.damageableComponent = go.Add<DamageableGridElement>(("maxHealth", health), ("currentHealth", health));
+            covering.visualComponent = Visual(go, "Assets/Sprites/Pieces/Attachment_" + id + ".png");
             return go;
         }
 

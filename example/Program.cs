@@ -214,11 +214,16 @@ namespace Example
         /// <summary>The mouse pressed on an object, moved to a world point and released there, through the main camera.</summary>
         private static void Drag(GameObject target, float x, float y)
         {
-            Vector3 from = Camera.main.WorldToScreenPoint(target.transform.position);
             Vector3 to = Camera.main.WorldToScreenPoint(new Vector3(x, y, target.transform.position.z));
+            MouseDrag(Camera.main.WorldToScreenPoint(target.transform.position), to, to);
+        }
+
+        /// <summary>The mouse button pressed at one screen point, held through a second and released at a third, a frame each.</summary>
+        public static void MouseDrag(Vector3 from, Vector3 through, Vector3 to)
+        {
             Input.Queue(KeyCode.Mouse0, true, from);
             Play(FrameTime);
-            Input.Queue(KeyCode.None, true, to);
+            Input.Queue(KeyCode.None, true, through);
             Play(FrameTime);
             Input.Queue(KeyCode.Mouse0, false, to);
             Play(FrameTime);
