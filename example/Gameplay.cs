@@ -52,6 +52,8 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("Effects/Effect", () => new GameObject("Effect").Add<Effect>().gameObject);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/CollectPieces", CollectPiecesGoal);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/Infinity", InfinityGoal);
+            UnityEngine.Assets.RegisterPrefab("LevelGoals/CollectAnyPieces", CollectAnyPiecesGoal);
+            UnityEngine.Assets.RegisterPrefab("LevelGoals/CollectScore", CollectScoreGoal);
             UnityEngine.Assets.RegisterPrefab("UI/PuzzleScoreGoal", () => new GameObject("PuzzleScoreGoal").Add<PuzzleScoreCounterGoalImage>().gameObject);
             foreach (GameLevel level in Load<LevelConfig>("Assets/Configs/LevelConfig.asset").levels)
             {
@@ -207,22 +209,53 @@ namespace Example
             return progress;
         }
 
+        /// <summary>The level's picture, uncovered as the goal's progress grows.</summary>
+        private static GrayscaleLevelGoalImage GoalFrame(Transform root)
+        {
+            var frame = new GameObject("GoalFrame");
+            frame.transform.SetParent(root, false);
+            return frame.Add<GrayscaleLevelGoalImage>(
+                ("goalSprite", Renderer<SpriteRenderer>("Goal", frame.transform)),
+                ("goalSpriteProgressBar", Renderer<SpriteRenderer>("GoalProgress", frame.transform)),
+                ("goalSpriteProgressBarMask", Renderer<SpriteMask>("GoalProgressMask", frame.transform)));
+        }
+
         private static GameObject CollectPiecesGoal()
         {
             var root = new GameObject("CollectPiecesGoal");
             LeftGamePanelManager manager = LeftPanel(root.transform, true);
             LevelProgressController progress = GoalBar(root.transform);
-            var frame = new GameObject("GoalFrame");
-            frame.transform.SetParent(root.transform, false);
-            var grayscale = frame.Add<GrayscaleLevelGoalImage>(
-                ("goalSprite", Renderer<SpriteRenderer>("Goal", frame.transform)),
-                ("goalSpriteProgressBar", Renderer<SpriteRenderer>("GoalProgress", frame.transform)),
-                ("goalSpriteProgressBarMask", Renderer<SpriteMask>("GoalProgressMask", frame.transform)));
+            GrayscaleLevelGoalImage grayscale = GoalFrame(root.transform);
 
             var goal = root.Add<CollectPiecesLevelGoal>(("leftGamePanelManager", manager), ("particleId", 1),
                 ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")));
             goal.progressController = progress;
             goal.levelGoalFrame = grayscale;
+            return root;
+        }
+
+        /// <summary>Any destroyed piece counts; a text shows the count against the target.</summary>
+        private static GameObject CollectAnyPiecesGoal()
+        {
+            var root = new GameObject("CollectAnyPiecesGoal");
+            Canvas counter = Canvas("GoalCounter", root.transform);
+            Image icon = Node("Icon", counter.transform).Add<Image>();
+            icon.gameObject.SetActive(false);
+            var text = counter.gameObject.Add<TextGoalCounterController>(("text", Text("Count", counter.transform)), ("iconImage", icon));
+            root.Add<CollectAnyPiecesLevelGoal>(("leftGamePanelManager", LeftPanel(root.transform, true)), ("particleId", 1),
+                ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")), ("textGoalController", text));
+            return root;
+        }
+
+        /// <summary>The score of the destroyed pieces fills the goal's bar and uncovers the level's picture.</summary>
+        private static GameObject CollectScoreGoal()
+        {
+            var root = new GameObject("CollectScoreGoal");
+            var goal = root.Add<CollectScoreLevelGoal>(("leftGamePanelManager", LeftPanel(root.transform, true)), ("particleId", 1),
+                ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")),
+                ("gameplayScoreConfig", Load<GameplayScoreConfig>("Assets/Configs/GameplayScoreConfig.asset")));
+            goal.progressController = GoalBar(root.transform);
+            goal.levelGoalFrame = GoalFrame(root.transform);
             return root;
         }
 

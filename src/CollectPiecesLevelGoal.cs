@@ -50,7 +50,7 @@ public class CollectPiecesLevelGoal : LevelGoalsController
     
     private void InitGoalImage()
     {
-        SpriteRenderer levelGoalSprite = GetLevelGoalSprite(GlobalPlayerDataProvider.getInstance().globalUserData.levelIndex);
+        SpriteRenderer levelGoalSprite = GetLevelGoalSprite(GlobalPlayerDataProvider.getInstance().globalUserData.CurrentLevelIndex);
         if (levelGoalSprite != null)
         {
             levelGoalFrame.SetImage(levelGoalSprite.sprite, levelGoalSprite.transform);

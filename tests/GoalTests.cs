@@ -6,6 +6,27 @@ namespace Program.Tests
     /// <summary>The level goals through the host.</summary>
     public class GoalTests
     {
+        private static string Play(int level, params string[] commands) => Host.AsProfile(player =>
+        {
+            player.levelIndex = level;
+            player.lastUnlockedLevelIndex = level;
+        }, new[] { "click Adventure", "wait 2", "click PlayButton", "wait 1", "show" }.Concat(commands).ToArray());
+
+        [Theory]
+        // Level 28 counts any destroyed piece, level 29 their score; both have one move.
+        [InlineData(28, "GoalCounter/Count", "0/4")]
+        [InlineData(29, "GoalBar/Count", "0/80")]
+        public void TheLongMatchReachesTheGoalInTheOneMoveAndTheShortOneLoses(int level, string counter, string start)
+        {
+            string won = Play(level, "swipe 2 3 down", "wait 6");
+            string lost = Play(level, "swipe 2 0 down", "wait 6");
+
+            Assert.Equal(start, Host.Text(Host.Shows(won)[0], counter));
+            Assert.Contains("WinScene", won);
+            Assert.Contains("LoseScene", lost);
+            Assert.DoesNotContain("WinScene", lost);
+        }
+
         [Fact]
         public void TheEndlessGoalNeverEndsOnMovesAndItsBarRefillsWithAHigherTargetAndNewElements()
         {

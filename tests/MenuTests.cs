@@ -89,12 +89,14 @@ namespace Program.Tests
         public void TheIslandsPlayAPuzzleLevelAndShowItsStarsAfterAWin()
         {
             string output = Run(player => player.gameModesData.AddMode(UserData.GameType.Puzzle),
-                "click Puzzle", "wait 2", "show", "click Level1001", "wait 3", "swipe 2 3 down", "wait 10", "show", "click ContinueButton", "wait 2");
+                "click Puzzle", "wait 2", "show", "click Level1001", "wait 3", "show", "swipe 2 3 down", "wait 10", "show", "click ContinueButton", "wait 2");
 
             string[] shows = Host.Shows(output);
+            // The goal's picture is the puzzle level's own.
+            Assert.EndsWith("sprite=Level_1001", Line(shows[1], "GoalFrame/Goal"));
             Assert.Contains("interactable=false", Line(shows[0], "Island1/Level1002"));
             Assert.Equal(3, Host.LastShow(shows[0]).Count(l => l.Contains("Island1/Level1001/Stars/Star") && l.Contains("hidden")));
-            int score = int.Parse(Host.Text(shows[1], "ScoreCount"));
+            int score = int.Parse(Host.Text(shows[2], "ScoreCount"));
             int stars = new[] { 100, 400, 1500 }.Count(goal => goal <= score);
             Assert.Equal(stars, Host.LastShow(output).Count(l => l.Contains("Island1/Level1001/Stars/Star") && !l.Contains("hidden")));
             Assert.DoesNotContain("interactable=false", Line(output, "Island1/Level1002"));
