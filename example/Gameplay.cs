@@ -54,6 +54,7 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("LevelGoals/Infinity", InfinityGoal);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/CollectAnyPieces", CollectAnyPiecesGoal);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/CollectScore", CollectScoreGoal);
+            UnityEngine.Assets.RegisterPrefab("LevelGoals/Boss", BossGoal);
             UnityEngine.Assets.RegisterPrefab("UI/PuzzleScoreGoal", () => new GameObject("PuzzleScoreGoal").Add<PuzzleScoreCounterGoalImage>().gameObject);
             foreach (GameLevel level in Load<LevelConfig>("Assets/Configs/LevelConfig.asset").levels)
             {
@@ -259,6 +260,25 @@ namespace Example
             return root;
         }
 
+        /// <summary>The boss: a matching move of its colour takes a life; every few moves it attacks and drops its pieces on the board.</summary>
+        private static GameObject BossGoal()
+        {
+            var root = new GameObject("BossGoal");
+            GameObject boss = Node("Boss", root.transform);
+            boss.Add<SpriteRenderer>().sprite = Load<Sprite>("Assets/Sprites/Boss.png");
+            var bossAnimated = boss.Add<BossAnimated>();
+            bossAnimated.animator = boss.Add<Animator>();
+            bossAnimated.animator.runtimeAnimatorController = Load<RuntimeAnimatorController>("Assets/Animations/Boss.asset");
+            bossAnimated.attackOriginTransform = Node("AttackOrigin", boss.transform).transform;
+            bossAnimated.damageOriginTransform = Node("DamageOrigin", boss.transform).transform;
+            var goal = root.Add<BossLevelGoal>(("leftGamePanelManager", LeftPanel(root.transform, true)), ("particleId", 1),
+                ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")));
+            goal.progressController = GoalBar(root.transform);
+            goal.levelGoalFrame = GoalFrame(root.transform);
+            goal.bossAnimated = bossAnimated;
+            return root;
+        }
+
         /// <summary>The endless goal: no moves to run out of, a bar of destroyed elements that refills with a higher target.</summary>
         private static GameObject InfinityGoal()
         {
@@ -302,6 +322,7 @@ namespace Example
             gridCameraObject.transform.SetParent(root.transform, false);
             var gridCamera = gridCameraObject.Add<Camera>();
             var gridCamAnimator = gridCameraObject.Add<Animator>();
+            gridCamAnimator.runtimeAnimatorController = Load<RuntimeAnimatorController>("Assets/Animations/GridCamera.asset");
 
             var board = new GameObject("Board");
             board.transform.SetParent(root.transform, false);

@@ -63,15 +63,14 @@ public class BossLevelGoal : LevelGoalsController
         additionalElementsCount = levelDefinition.levelGoalParameters[2].Value;
         goalIds = levelDefinition.levelGoalParameters[3].values;
 
-        currentLivesCount = totalLivesCount;
+        // The progress bar counts lives taken, so it starts from zero.
+        currentLivesCount = 0;
 
         if (savedGameData != null)
         {
             UpdateLevelGoalParameters(savedGameData.levelGoalParameters);
         }
 
-        // InitGoalImage resets currentLivesCount to 0, which overwrites any value restored from
-        // saved data just above.
         InitGoalImage();
         // UpdateProgressBar also advances the goal colour, so the first active colour is
         // goalIds[1], or goalIds[0] when the array has a single entry.
@@ -101,9 +100,6 @@ public class BossLevelGoal : LevelGoalsController
         var icon = GetPieceTypeSprite(goalIds[0]);
         progressController.SetTypeIcon(icon);
 
-        // The progress bar counts lives taken, so it starts from zero.
-        currentLivesCount = 0;
-        
         progressController.SetGoalProgress(currentLivesCount, totalLivesCount);
         levelGoalFrame.SetGoalProgress(currentLivesCount, totalLivesCount);
     }

@@ -28,6 +28,25 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheBossLosesALifeToEachMoveOfItsColourAttacksAfterEachMoveAndKeepsItsLivesWhenResumed()
+        {
+            // Level 30: two lives, taken by a match of colour 2 (swipe 2 0 down), then of colour 3 (swipe 2 3 down).
+            string won = Play(30, "swipe 2 0 down", "wait 3", "show", "swipe 2 3 down", "wait 6");
+            string lost = Play(30, "swipe 2 0 down", "wait 3", "key Escape", "wait 1", "click LevelSelectionButton", "click OkButton", "wait 3",
+                "click PlayButton", "click OkButton", "wait 3", "show", "swipe 2 3 down", "wait 6");
+
+            string[] shows = Host.Shows(won);
+            Assert.Equal("0/2", Host.Text(shows[0], "GoalBar/Count").Replace(" ", ""));
+            Assert.Equal("1/2", Host.Text(shows[1], "GoalBar/Count").Replace(" ", ""));
+            Assert.Contains(Host.LastShow(shows[1]), l => l.EndsWith("GoalBar/TypeIcon sprite=Piece_3"));
+            // The boss's attack after the move dropped a drop item on the board.
+            Assert.Single(Host.Board(shows[1]).SelectMany(row => row), "98");
+            Assert.Contains("WinScene", won);
+            Assert.Equal("1/2", Host.Text(Host.Shows(lost)[1], "GoalBar/Count").Replace(" ", ""));
+            Assert.Contains("LoseScene", lost);
+        }
+
+        [Fact]
         public void TheEndlessGoalNeverEndsOnMovesAndItsBarRefillsWithAHigherTargetAndNewElements()
         {
             string output = Host.AsProfile(player => player.gameModesData.AddMode(UserData.GameType.InfinityMode),
