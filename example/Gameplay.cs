@@ -55,6 +55,8 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("LevelGoals/CollectAnyPieces", CollectAnyPiecesGoal);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/CollectScore", CollectScoreGoal);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/Boss", BossGoal);
+            UnityEngine.Assets.RegisterPrefab("LevelGoals/AnimatedPuzzle", AnimatedPuzzleGoal);
+            UnityEngine.Assets.RegisterPrefab("AnimatedPuzzles/Puzzle_1", AnimatedPuzzle);
             UnityEngine.Assets.RegisterPrefab("UI/PuzzleScoreGoal", () => new GameObject("PuzzleScoreGoal").Add<PuzzleScoreCounterGoalImage>().gameObject);
             foreach (GameLevel level in Load<LevelConfig>("Assets/Configs/LevelConfig.asset").levels)
             {
@@ -276,6 +278,34 @@ namespace Example
             goal.progressController = GoalBar(root.transform);
             goal.levelGoalFrame = GoalFrame(root.transform);
             goal.bossAnimated = bossAnimated;
+            return root;
+        }
+
+        /// <summary>The animated puzzle's goal: a swap's match of a ring's colour turns that ring a step.</summary>
+        private static GameObject AnimatedPuzzleGoal()
+        {
+            var root = new GameObject("AnimatedPuzzleGoal");
+            root.Add<AnimatedPuzzleLevelGoal>(("leftGamePanelManager", LeftPanel(root.transform, true)), ("particleId", 1),
+                ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")),
+                ("puzzlesConfig", Load<AnimatedPuzzleLevelGoalConfig>("Assets/Configs/AnimatedPuzzleLevelGoalConfig.asset")),
+                ("puzzlePosition", Node("PuzzlePosition", root.transform).transform), ("levelGoalFrame", GoalFrame(root.transform)));
+            return root;
+        }
+
+        /// <summary>Puzzle 1: two rings of four steps, turned by colours 2 and 3, each in place one step round from its start.</summary>
+        private static GameObject AnimatedPuzzle()
+        {
+            var root = new GameObject("Puzzle_1");
+            var rings = new List<AnimatedPuzzleElement>();
+            foreach (int colour in new[] { 2, 3 })
+            {
+                GameObject ring = Node("Ring" + colour, root.transform);
+                ring.Add<SpriteRenderer>().sprite = Load<Sprite>("Assets/Sprites/Puzzles/Ring" + colour + ".png");
+                rings.Add(ring.Add<RotatingPuzzleElement>(("maxSteps", 4), ("fullRange", 360f), ("timePerStep", 0.3f), ("startStep", 3),
+                    ("endStep", 0), ("color", colour), ("targetTransform", ring.transform)));
+            }
+            var puzzle = root.Add<AnimatedPuzzle>(("animatedPuzzleElements", rings.ToArray()));
+            puzzle.animator = root.Add<Animator>();
             return root;
         }
 

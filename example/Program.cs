@@ -323,6 +323,9 @@ namespace Example
                     case Selectable selectable when !selectable.interactable:
                         line.Append(" interactable=false");
                         break;
+                    case AnimatedPuzzleElement element:
+                        line.Append(" step=").Append(element.CurrentStep);
+                        break;
                     case Animator animator:
                         line.Append(animator.GetBool("locked") ? " locked=true" : "").Append(animator.GetBool("selected") ? " selected=true" : "");
                         break;

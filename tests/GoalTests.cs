@@ -47,6 +47,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheAnimatedPuzzlesRingsStepRoundToTheirPlace()
+        {
+            // Level 31: a ring of colour 2 and one of colour 3, each one step from its place, and two moves.
+            string won = Play(31, "swipe 2 0 down", "wait 1.2", "show", "swipe 2 3 down", "wait 6");
+            string lost = Play(31, "swipe 2 3 down", "wait 1.2", "swipe 1 4 up", "wait 6");
+
+            string[] shows = Host.Shows(won);
+            Assert.Equal(new[] { "step=3", "step=3" }, Rings(shows[0]));
+            Assert.Equal(new[] { "step=0", "step=3" }, Rings(shows[1]));
+            Assert.Contains("WinScene", won);
+            Assert.Equal(new[] { "step=3", "step=0" }, Rings(lost));
+            Assert.Contains("LoseScene", lost);
+        }
+
+        private static string[] Rings(string output) => Host.LastShow(output).Where(l => l.Contains("/Ring")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)).ToArray();
+
+        [Fact]
         public void TheEndlessGoalNeverEndsOnMovesAndItsBarRefillsWithAHigherTargetAndNewElements()
         {
             string output = Host.AsProfile(player => player.gameModesData.AddMode(UserData.GameType.InfinityMode),
