@@ -85,6 +85,27 @@ namespace Example
                 Console.WriteLine(line);
             }
             ShowCovers(grid, size);
+            ShowBackCells();
+        }
+
+        /// <summary>When a goal has put back cells behind the board, a row per board row of their ids; '.' where there is none.</summary>
+        private static void ShowBackCells()
+        {
+            GridContainer<BackCell> backCells = UnityEngine.Object.FindObjectOfType<BackgroundCellsGrid>()?.backCellContainer;
+            if (backCells == null)
+            {
+                return;
+            }
+            for (int row = 0; row < backCells.Size.Row; row++)
+            {
+                var line = new StringBuilder("back");
+                for (int col = 0; col < backCells.Size.Column; col++)
+                {
+                    BackCell cell = backCells.GetElement(new GridPosition(col, row));
+                    line.Append(' ').Append(cell == null ? " ." : cell.defId.ToString().PadLeft(2));
+                }
+                Console.WriteLine(line);
+            }
         }
 
         /// <summary>

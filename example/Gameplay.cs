@@ -57,6 +57,12 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("LevelGoals/Boss", BossGoal);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/AnimatedPuzzle", AnimatedPuzzleGoal);
             UnityEngine.Assets.RegisterPrefab("AnimatedPuzzles/Puzzle_1", AnimatedPuzzle);
+            UnityEngine.Assets.RegisterPrefab("LevelGoals/Tetris", TetrisGoal);
+            foreach (int id in new[] { 8, 2, 7 })
+            {
+                int backCellId = id;
+                UnityEngine.Assets.RegisterPrefab("BackCells/BackCell_" + id, () => BackCell(backCellId));
+            }
             UnityEngine.Assets.RegisterPrefab("UI/PuzzleScoreGoal", () => new GameObject("PuzzleScoreGoal").Add<PuzzleScoreCounterGoalImage>().gameObject);
             foreach (GameLevel level in Load<LevelConfig>("Assets/Configs/LevelConfig.asset").levels)
             {
@@ -238,16 +244,41 @@ namespace Example
         }
 
         /// <summary>Any destroyed piece counts; a text shows the count against the target.</summary>
+        /// <summary>The goal's count as a text, "collected/target", with its icon hidden until the goal sets one.</summary>
+        private static TextGoalCounterController GoalCounter(Transform root)
+        {
+            Canvas counter = Canvas("GoalCounter", root);
+            Image icon = Node("Icon", counter.transform).Add<Image>();
+            icon.gameObject.SetActive(false);
+            return counter.gameObject.Add<TextGoalCounterController>(("text", Text("Count", counter.transform)), ("iconImage", icon));
+        }
+
         private static GameObject CollectAnyPiecesGoal()
         {
             var root = new GameObject("CollectAnyPiecesGoal");
-            Canvas counter = Canvas("GoalCounter", root.transform);
-            Image icon = Node("Icon", counter.transform).Add<Image>();
-            icon.gameObject.SetActive(false);
-            var text = counter.gameObject.Add<TextGoalCounterController>(("text", Text("Count", counter.transform)), ("iconImage", icon));
             root.Add<CollectAnyPiecesLevelGoal>(("leftGamePanelManager", LeftPanel(root.transform, true)), ("particleId", 1),
-                ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")), ("textGoalController", text));
+                ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")), ("textGoalController", GoalCounter(root.transform)));
             return root;
+        }
+
+        /// <summary>The tetris goal: matches in the spawn zone drop back cells onto the rows that rise from the bottom; full lines count.</summary>
+        private static GameObject TetrisGoal()
+        {
+            var root = new GameObject("TetrisGoal");
+            root.Add<TetrisLevelGoalController>(("leftGamePanelManager", LeftPanel(root.transform, true)), ("particleId", 1),
+                ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")), ("textGoalController", GoalCounter(root.transform)));
+            return root;
+        }
+
+        /// <summary>A back cell: the tile behind the board's cells that the tetris, lines, flasks and picture goals move.</summary>
+        private static GameObject BackCell(int id)
+        {
+            var go = new GameObject("BackCell");
+            SpriteRenderer sprite = Renderer<SpriteRenderer>("Sprite", go.transform);
+            sprite.sprite = Load<Sprite>("Assets/Sprites/BackCells/BackCell_" + id + ".png");
+            go.Add<BackCell>(("sprite", sprite), ("overlaySprite", Renderer<SpriteRenderer>("Overlay", go.transform)),
+                ("movementLogic", go.Add<RouteMovementLogic>(("movementConfig", Load<RouteMovementConfig>("Assets/Configs/RouteMovementConfig.asset")))));
+            return go;
         }
 
         /// <summary>The score of the destroyed pieces fills the goal's bar and uncovers the level's picture.</summary>
@@ -383,6 +414,7 @@ namespace Example
                 ("swapPatterns", Load<SwapPatternsConfig>("Assets/Configs/SwapPatternsConfig.asset")),
                 ("piecesRoot", pieces.transform), ("reshuffleAnim", reshuffleSkeleton), ("gridCamAnimator", gridCamAnimator));
             grid.spawner = spawner;
+            Node("BackCells", board.transform).Add<BackgroundCellsGrid>().config = Load<BackCellTypesConfig>("Assets/Configs/BackCellTypesConfig.asset");
             board.Add<ClickDetector>();
             board.Add<SwipeDetector>();
             board.Add<GridISuspendableObject>();

@@ -144,8 +144,9 @@ public class TetrisLevelGoalController : LevelGoalsController
 			backCellContainer,
 			defaultBackCellId);
 		}
-		else
+		else if (savedGameData == null)
 		{
+			// A resumed level has its raised rows back from the save.
 			RaiseLines();
 		}
 	}

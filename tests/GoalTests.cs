@@ -64,6 +64,29 @@ namespace Program.Tests
         private static string[] Rings(string output) => Host.LastShow(output).Where(l => l.Contains("/Ring")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)).ToArray();
 
         [Fact]
+        public void TheTetrisRowsRiseAfterEachMoveAFullLineWinsAndTheStackInTheSpawnZoneLoses()
+        {
+            // Level 33: four back cells at the bottom; the top three rows are the spawn zone.
+            string won = Play(33, "swipe 2 2 up", "wait 5");
+            string lost = Play(33, "swipe 2 0 down", "wait 5");
+            string resumed = Play(33, "swipe 2 3 up", "wait 3", "show", "key Escape", "wait 1", "click LevelSelectionButton", "click OkButton", "wait 3",
+                "click PlayButton", "click OkButton", "wait 3");
+
+            Assert.Equal(new[] { ".  .  .  .  .", "8  8  8  8  ." }, BackRows(Host.Shows(won)[0]).Skip(3));
+            Assert.Equal("1/1", Host.Text(won, "GoalCounter/Count"));
+            Assert.Contains("WinScene", won);
+            Assert.Equal("0/1", Host.Text(lost, "GoalCounter/Count"));
+            Assert.Contains("LoseScene", lost);
+            // A match below the spawn zone adds no cell; the move raises the row and brings a new one in, and a resumed level has just those.
+            string[] raised = BackRows(Host.Shows(resumed)[1]);
+            Assert.Equal(new[] { ".  .  .  .  .", "8  8  8  8  .", "8  8  8  8  ." }, raised.Skip(2));
+            Assert.Equal(raised, BackRows(resumed));
+            Assert.DoesNotContain("LoseScene", resumed);
+        }
+
+        private static string[] BackRows(string output) => Host.LastShow(output).Where(l => l.StartsWith("back ")).Select(l => l.Substring(5).Trim()).ToArray();
+
+        [Fact]
         public void TheEndlessGoalNeverEndsOnMovesAndItsBarRefillsWithAHigherTargetAndNewElements()
         {
             string output = Host.AsProfile(player => player.gameModesData.AddMode(UserData.GameType.InfinityMode),
