@@ -57,6 +57,8 @@ namespace Example
             CellsGrid grid = UnityEngine.Object.FindObjectOfType<CellsGrid>();
             if (grid == null || grid.CellsContainer == null)
             {
+                // A board that has stopped at a level's end still shows its back cells.
+                ShowBackCells();
                 return;
             }
             GridPosition size = grid.CellsContainer.Size;

@@ -58,7 +58,8 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("LevelGoals/AnimatedPuzzle", AnimatedPuzzleGoal);
             UnityEngine.Assets.RegisterPrefab("AnimatedPuzzles/Puzzle_1", AnimatedPuzzle);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/Tetris", TetrisGoal);
-            foreach (int id in new[] { 8, 2, 7 })
+            UnityEngine.Assets.RegisterPrefab("LevelGoals/Lines", LinesGoal);
+            foreach (int id in NormalPieces)
             {
                 int backCellId = id;
                 UnityEngine.Assets.RegisterPrefab("BackCells/BackCell_" + id, () => BackCell(backCellId));
@@ -266,6 +267,15 @@ namespace Example
         {
             var root = new GameObject("TetrisGoal");
             root.Add<TetrisLevelGoalController>(("leftGamePanelManager", LeftPanel(root.transform, true)), ("particleId", 1),
+                ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")), ("textGoalController", GoalCounter(root.transform)));
+            return root;
+        }
+
+        /// <summary>The lines goal: lines of back cells rise from the bottom; a match of a line's colour on it destroys it.</summary>
+        private static GameObject LinesGoal()
+        {
+            var root = new GameObject("LinesGoal");
+            root.Add<LinesGameGoalController>(("leftGamePanelManager", LeftPanel(root.transform, true)), ("particleId", 1),
                 ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")), ("textGoalController", GoalCounter(root.transform)));
             return root;
         }

@@ -87,6 +87,24 @@ namespace Program.Tests
         private static string[] BackRows(string output) => Host.LastShow(output).Where(l => l.StartsWith("back ")).Select(l => l.Substring(5).Trim()).ToArray();
 
         [Fact]
+        public void AMatchOfALinesColourOnItDestroysItAndAMoveThatClearsNoneRaisesTheLines()
+        {
+            // Level 34: one move; the bottom line is of colour 2 or 3, and the swap at (2,4) matches three of each on the bottom row.
+            string won = Play(34, "swipe 2 4 right", "wait 4");
+            string lost = Play(34, "swipe 2 0 right", "wait 4");
+
+            string[] lines = { "2  2  2  2  2  2", "3  3  3  3  3  3" };
+            Assert.Contains(BackRows(Host.Shows(won)[0])[4], lines);
+            Assert.Equal("1/1", Host.Text(won, "GoalCounter/Count"));
+            Assert.Contains("WinScene", won);
+            // The line rose a row, and one of the other colour came in under it.
+            string bottom = BackRows(Host.Shows(lost)[0])[4];
+            Assert.Equal(bottom, BackRows(lost)[3]);
+            Assert.Equal(lines.Single(line => line != bottom), BackRows(lost)[4]);
+            Assert.Contains("LoseScene", lost);
+        }
+
+        [Fact]
         public void TheEndlessGoalNeverEndsOnMovesAndItsBarRefillsWithAHigherTargetAndNewElements()
         {
             string output = Host.AsProfile(player => player.gameModesData.AddMode(UserData.GameType.InfinityMode),
