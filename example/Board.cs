@@ -34,7 +34,8 @@ namespace Example
         {
             CellsGrid grid = Grid;
             Vector3 start = ScreenPoint(grid, col, row);
-            Vector3 cell = ScreenPoint(grid, col + 1, row) - start;
+            // A cell's width, measured toward a neighbour that the board has.
+            Vector3 cell = ScreenPoint(grid, col + 1 < grid.CellsContainer.Size.Column ? col + 1 : col - 1, row) - start;
             float step = Math.Abs(cell.x);
             Vector3 offset;
             switch (direction)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Spine.Unity;
 using TMPro;
 using UnityEngine;
@@ -59,10 +60,19 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("AnimatedPuzzles/Puzzle_1", AnimatedPuzzle);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/Tetris", TetrisGoal);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/Lines", LinesGoal);
-            foreach (int id in NormalPieces)
+            UnityEngine.Assets.RegisterPrefab("LevelGoals/Flasks", FlasksGoal);
+            UnityEngine.Assets.RegisterPrefab("LevelGoals/FlasksPicture", FlasksPicture);
+            UnityEngine.Assets.RegisterPrefab("LevelGoals/Picture", PictureGoal);
+            UnityEngine.Assets.RegisterPrefab("LevelGoals/PictureCopy", BackCellsGrid);
+            foreach (int id in NormalPieces.Concat(new[] { 0, 9, 10, 11 }))
             {
                 int backCellId = id;
                 UnityEngine.Assets.RegisterPrefab("BackCells/BackCell_" + id, () => BackCell(backCellId));
+            }
+            foreach (int id in NormalPieces)
+            {
+                int flaskId = id + 50;
+                UnityEngine.Assets.RegisterPrefab("Pieces/Piece_" + flaskId, () => Piece(flaskId, "Normal", null, -1));
             }
             UnityEngine.Assets.RegisterPrefab("UI/PuzzleScoreGoal", () => new GameObject("PuzzleScoreGoal").Add<PuzzleScoreCounterGoalImage>().gameObject);
             foreach (GameLevel level in Load<LevelConfig>("Assets/Configs/LevelConfig.asset").levels)
@@ -280,12 +290,61 @@ namespace Example
             return root;
         }
 
+        /// <summary>The flasks goal: a destroyed flask uncovers the picture's tiles around it; the goal is met when none is left.</summary>
+        private static GameObject FlasksGoal()
+        {
+            var root = new GameObject("FlasksGoal");
+            var goal = root.Add<FlasksLevelGoalController>(("leftGamePanelManager", LeftPanel(root.transform, true)), ("particleId", 1),
+                ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")),
+                ("duplicateBackCellsGridPrefab", Load<GameObject>("LevelGoals/FlasksPicture")),
+                ("config", Load<FlasksLevelGoalConfig>("Assets/Configs/FlasksLevelGoalConfig.asset")),
+                ("crossPatern", Load<DamageEffectDefinition>("Assets/Pieces/CrossDamage.asset")));
+            goal.dissolveMaterial = Load<Material>("Assets/Materials/Dissolve.mat");
+            goal.levelGoalFrame = GoalFrame(root.transform);
+            return root;
+        }
+
+        /// <summary>The flasks goal's small copy of its picture: a preview until its page shows, then its tiles.</summary>
+        private static GameObject FlasksPicture()
+        {
+            var root = new GameObject("FlasksPicture");
+            Renderer<SpriteRenderer>("Preview", root.transform);
+            BackCellsGrid().transform.SetParent(root.transform, false);
+            var animator = root.Add<Animator>();
+            animator.runtimeAnimatorController = Load<RuntimeAnimatorController>("Assets/Animations/FlasksPicture.asset");
+            root.Add<AnimationEventForwarder>(("animator", animator), ("callback", new AnimationEventForwarder.UnityEventString()));
+            return root;
+        }
+
+        /// <summary>The picture goal: a match selects a part of the scrambled picture, the next swaps it with the selected one.</summary>
+        private static GameObject PictureGoal()
+        {
+            var root = new GameObject("PictureGoal");
+            root.Add<PictureLevelGoalController>(("leftGamePanelManager", LeftPanel(root.transform, true)), ("particleId", 1),
+                ("piecesConfig", Load<PiecesConfig>("Assets/Configs/PiecesConfig.asset")),
+                ("config", Load<PictureLevelGoalConfig>("Assets/Configs/PictureLevelGoalConfig.asset")),
+                ("duplicateBackCellsGridPrefab", Prefab<BackgroundCellsGrid>("LevelGoals/PictureCopy")));
+            return root;
+        }
+
+        private static GameObject BackCellsGrid()
+        {
+            var go = new GameObject("BackCells");
+            go.Add<BackgroundCellsGrid>().config = Load<BackCellTypesConfig>("Assets/Configs/BackCellTypesConfig.asset");
+            return go;
+        }
+
         /// <summary>A back cell: the tile behind the board's cells that the tetris, lines, flasks and picture goals move.</summary>
         private static GameObject BackCell(int id)
         {
             var go = new GameObject("BackCell");
             SpriteRenderer sprite = Renderer<SpriteRenderer>("Sprite", go.transform);
             sprite.sprite = Load<Sprite>("Assets/Sprites/BackCells/BackCell_" + id + ".png");
+            if (id == 10)
+            {
+                // The flasks goal's small copy of its picture dissolves tile by tile.
+                sprite.gameObject.Add<DissolveEffect>().spriteRenderer = sprite;
+            }
             go.Add<BackCell>(("sprite", sprite), ("overlaySprite", Renderer<SpriteRenderer>("Overlay", go.transform)),
                 ("movementLogic", go.Add<RouteMovementLogic>(("movementConfig", Load<RouteMovementConfig>("Assets/Configs/RouteMovementConfig.asset")))));
             return go;
@@ -424,7 +483,7 @@ namespace Example
                 ("swapPatterns", Load<SwapPatternsConfig>("Assets/Configs/SwapPatternsConfig.asset")),
                 ("piecesRoot", pieces.transform), ("reshuffleAnim", reshuffleSkeleton), ("gridCamAnimator", gridCamAnimator));
             grid.spawner = spawner;
-            Node("BackCells", board.transform).Add<BackgroundCellsGrid>().config = Load<BackCellTypesConfig>("Assets/Configs/BackCellTypesConfig.asset");
+            BackCellsGrid().transform.SetParent(board.transform, false);
             board.Add<ClickDetector>();
             board.Add<SwipeDetector>();
             board.Add<GridISuspendableObject>();

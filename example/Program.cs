@@ -107,12 +107,26 @@ namespace Example
             throw new DirectoryNotFoundException("No Assets folder above " + AppDomain.CurrentDomain.BaseDirectory);
         }
 
+        private static readonly System.Diagnostics.Stopwatch Clock = System.Diagnostics.Stopwatch.StartNew();
+        private static double playedTime;
+
+        /// <summary>
+        /// Plays frames, no faster than the wall clock, so that what the scripts await with
+        /// Task.Delay, which counts real time, resumes at the frame it would in the game.
+        /// </summary>
         public static void Play(float seconds)
         {
             int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
             for (int i = 0; i < frames && !Application.quitRequested; i++)
             {
                 Runtime.Frame(FrameTime);
+                // A slow frame or the start builds up no debt, so game time never runs ahead.
+                playedTime = Math.Max(playedTime + FrameTime, Clock.Elapsed.TotalSeconds);
+                int ahead = (int)((playedTime - Clock.Elapsed.TotalSeconds) * 1000);
+                if (ahead > 0)
+                {
+                    Thread.Sleep(ahead);
+                }
             }
         }
 

@@ -105,6 +105,21 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ADestroyedFlaskUncoversThePictureAroundItAndTheUncoveredPictureWins()
+        {
+            // Level 32: two moves; the flask of colour 5 (55) at (0,4) lies on the picture's one tile (back cell 9).
+            string won = Play(32, "swipe 0 3 right", "wait 1.5", "swipe 4 3 down", "wait 4");
+            string lost = Play(32, "swipe 1 3 right", "wait 1.2", "swipe 4 3 down", "wait 4");
+
+            Assert.Equal("55", Host.Board(Host.Shows(won)[0])[4][0]);
+            Assert.Equal("9", BackRows(Host.Shows(won)[0])[4].Split(' ')[0]);
+            Assert.Contains("WinScene", won);
+            Assert.DoesNotContain(BackRows(won), row => row.Contains("9"));
+            Assert.Equal("9", BackRows(lost)[4].Split(' ')[0]);
+            Assert.Contains("LoseScene", lost);
+        }
+
+        [Fact]
         public void TheEndlessGoalNeverEndsOnMovesAndItsBarRefillsWithAHigherTargetAndNewElements()
         {
             string output = Host.AsProfile(player => player.gameModesData.AddMode(UserData.GameType.InfinityMode),
