@@ -129,8 +129,8 @@ public class PictureLevelGoalController : LevelGoalsController
 
             var selectedPicPos = value[1].Split(':');
 
-            // Parts are spawned here with backCellIdSmall, while a fresh start uses backCellId.
-            SpawnPictures(backgroundCellsGrid, out partPictures, backCellIdSmall, gridPositions.ToList());
+            // The main grid pools only backCellId, as on a fresh start.
+            SpawnPictures(backgroundCellsGrid, out partPictures, backCellId, gridPositions.ToList());
 
             // An empty column field means no part was selected when saving.
             if (selectedPicPos[0]!=String.Empty)

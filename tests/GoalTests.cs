@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Program.Tests
@@ -117,6 +118,31 @@ namespace Program.Tests
             Assert.DoesNotContain(BackRows(won), row => row.Contains("9"));
             Assert.Equal("9", BackRows(lost)[4].Split(' ')[0]);
             Assert.Contains("LoseScene", lost);
+        }
+
+        [Fact]
+        public void AMatchSelectsAPictureSPartTheNextSwapsItWithTheSelectedOneAndThePictureInPlaceWins()
+        {
+            // Level 35: nine parts of a picture scrambled over a 9x9 board, and one move.
+            string lost = Play(35, "swipe 2 0 down", "wait 4");
+            // Level 35 resumed with three moves and only the first two parts changed round: the match
+            // at (2,0) falls in the first part's block and selects it, the one at (2,4) in the second's.
+            string won = Host.AsProfile(player =>
+            {
+                player.levelIndex = 35;
+                player.lastUnlockedLevelIndex = 35;
+                player.gameType = UserData.GameType.Adventure;
+                Application.streamingAssetsPath = System.IO.Path.Combine(InProcess.DataFolder, "StreamingAssets");
+                System.IO.Directory.CreateDirectory(Application.streamingAssetsPath);
+                var definition = JsonUtility.FromJson<LevelLoader.LevelDefinition>(System.IO.File.ReadAllText(System.IO.Path.Combine(UnityEngine.Assets.Root, "Levels", "Level_35.json")));
+                SavedLevelDataProvider.Instance.SavedLevelData = new SavedLevelData(35,
+                    new GameData { remainingMoveCount = 3, levelGoalParameters = "1:4-1:1-1:7-4:1-4:4-4:7-7:1-7:4-7:7,:" }, definition);
+            }, "click Adventure", "wait 2", "click PlayButton", "click OkButton", "wait 1", "show", "swipe 2 0 down", "wait 1.2", "swipe 2 4 down", "wait 4");
+
+            Assert.Equal(9, BackRows(lost).Sum(row => row.Split(' ').Count(cell => cell == "0")));
+            Assert.Contains("LoseScene", lost);
+            Assert.Equal("3", Host.Text(Host.Shows(won)[0], "MovesCount"));
+            Assert.Contains("WinScene", won);
         }
 
         [Fact]
