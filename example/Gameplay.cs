@@ -63,6 +63,10 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("LevelGoals/Flasks", FlasksGoal);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/FlasksPicture", FlasksPicture);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/Picture", PictureGoal);
+            UnityEngine.Assets.RegisterPrefab("Spirits/AirSpirit", () => SpiritPrefab<AirSpirit>("AirSpirit", "Assets/Pieces/CrossDamage.asset", 3).gameObject);
+            UnityEngine.Assets.RegisterPrefab("Spirits/FireSpirit", FireSpiritObject);
+            UnityEngine.Assets.RegisterPrefab("Spirits/StoneSpirit", () => SpiritPrefab<StoneSpirit>("StoneSpirit", "Assets/Pieces/AreaDamage.asset", 3).gameObject);
+            UnityEngine.Assets.RegisterPrefab("Spirits/WaterSpirit", () => SpiritPrefab<WaterSpirit>("WaterSpirit", null, 3).gameObject);
             UnityEngine.Assets.RegisterPrefab("LevelGoals/PictureCopy", BackCellsGrid);
             foreach (int id in NormalPieces.Concat(new[] { 0, 9, 10, 11 }))
             {
@@ -210,7 +214,15 @@ namespace Example
 
             var spirit = new GameObject("SpiritBonusIndicator");
             spirit.transform.SetParent(panel.transform, false);
-            var spiritIndicator = spirit.Add<SpiritBonusIndicator>(("progressBar", Renderer<SpriteRenderer>("ProgressBar", spirit.transform)));
+            // The spirits take the template's place and the slots beside it; the template goes once they are made.
+            var spirits = Node("Spirits", spirit.transform).transform;
+            Spirit template = SpiritPrefab<AirSpirit>("SpiritTemplate", null, 0);
+            template.transform.SetParent(spirits, false);
+            var slots = Enumerable.Range(0, 4).Select(i => Node("Slot" + i, spirits).transform).ToArray();
+            var spiritIndicator = spirit.Add<SpiritBonusIndicator>(("progressBar", Renderer<SpriteRenderer>("ProgressBar", spirit.transform)),
+                ("defSceneSpirit", template), ("transforms", slots), ("spiritsConfig", Load<SpiritsConfig>("Assets/Configs/SpiritsConfig.asset")),
+                ("particleId", 1));
+            Ui.Set(template, "SpiritBonusIndicator", spiritIndicator);
 
             var manager = panel.Add<LeftGamePanelManager>(("moveCounterController", moveCounter), ("scoreCounterController", scoreCounter),
                 ("spiritBonusIndicator", spiritIndicator));
@@ -332,6 +344,31 @@ namespace Example
             var go = new GameObject("BackCells");
             go.Add<BackgroundCellsGrid>().config = Load<BackCellTypesConfig>("Assets/Configs/BackCellTypesConfig.asset");
             return go;
+        }
+
+        /// <summary>A spirit: its animation's states by trigger, its damage and how many cells it strikes.</summary>
+        private static T SpiritPrefab<T>(string name, string damage, int cells) where T : Spirit
+        {
+            var go = new GameObject(name);
+            go.Add<SkeletonAnimation>().skeletonDataAsset = Load<SkeletonDataAsset>("Assets/Spine/Spirit.asset");
+            var triggers = go.Add<AnimationBetweenLevels.TriggerSystem>();
+            foreach (string state in new[] { "Start", "Awake", "Exit", "Empty" })
+            {
+                triggers.TriggerList.Add(new AnimationBetweenLevels.TriggerAnimation(state.ToLowerInvariant(), state == "Awake", "-" + state, 0,
+                    AnimationBetweenLevels.TriggerAnimation.AnimationCompletedTriggerType.None, ""));
+            }
+            return go.Add<T>(("DamageEffect", damage == null ? null : Load<DamageEffectDefinition>(damage)), ("CellCount", cells));
+        }
+
+        /// <summary>The fire spirit throws a fireball along the cells that it strikes.</summary>
+        private static GameObject FireSpiritObject()
+        {
+            FireSpirit fire = SpiritPrefab<FireSpirit>("FireSpirit", "Assets/Pieces/AreaDamage.asset", 3);
+            GameObject fireball = Node("Fireball", fire.transform);
+            fireball.Add<SpriteRenderer>().sprite = Load<Sprite>("Assets/Sprites/Fireball.png");
+            fire.fireball = fireball.Add<RouteMovementLogic>(("movementConfig", Load<RouteMovementConfig>("Assets/Configs/RouteMovementConfig.asset")));
+            fireball.SetActive(false);
+            return fire.gameObject;
         }
 
         /// <summary>A back cell: the tile behind the board's cells that the tetris, lines, flasks and picture goals move.</summary>

@@ -337,6 +337,9 @@ namespace Example
                     case Selectable selectable when !selectable.interactable:
                         line.Append(" interactable=false");
                         break;
+                    case SpiritBonusIndicator spirits:
+                        line.Append(" charge=").Append(spirits.CurrentCount);
+                        break;
                     case AnimatedPuzzleElement element:
                         line.Append(" step=").Append(element.CurrentStep);
                         break;

@@ -132,6 +132,7 @@ namespace Program.Tests
                 player.levelIndex = 35;
                 player.lastUnlockedLevelIndex = 35;
                 player.gameType = UserData.GameType.Adventure;
+                UserDataConfig.Instance.CurrentUserDataId = player.id;
                 Application.streamingAssetsPath = System.IO.Path.Combine(InProcess.DataFolder, "StreamingAssets");
                 System.IO.Directory.CreateDirectory(Application.streamingAssetsPath);
                 var definition = JsonUtility.FromJson<LevelLoader.LevelDefinition>(System.IO.File.ReadAllText(System.IO.Path.Combine(UnityEngine.Assets.Root, "Levels", "Level_35.json")));
@@ -143,6 +144,33 @@ namespace Program.Tests
             Assert.Contains("LoseScene", lost);
             Assert.Equal("3", Host.Text(Host.Shows(won)[0], "MovesCount"));
             Assert.Contains("WinScene", won);
+        }
+
+        [Theory]
+        // Levels 40 to 43: the two line bonuses of level 18 and one spirit that two destroyed bonuses charge.
+        [InlineData(40, "AirSpirit", true)]
+        [InlineData(41, "FireSpirit", true)]
+        [InlineData(42, "StoneSpirit", true)]
+        [InlineData(43, "WaterSpirit", false)]
+        public void DestroyedBonusesChargeTheSpiritAndATapWhenFullSetsItOff(int level, string spirit, bool strikes)
+        {
+            string output = Play(level, "click " + spirit, "wait 0.5", "show", "swipe 1 1 right", "wait 3", "show", "click " + spirit, "wait 5");
+
+            string[] shows = Host.Shows(output);
+            // A tap before the spirit is full does nothing.
+            Assert.Equal(Host.Board(shows[0]), Host.Board(shows[1]));
+            Assert.Equal("0", Host.Text(shows[1], "ScoreCount"));
+            Assert.EndsWith("charge=2", Host.LastShow(shows[2]).Single(l => l.EndsWith("SpiritBonusIndicator charge=2")));
+            Assert.Contains(Host.LastShow(output), l => l.EndsWith("SpiritBonusIndicator charge=0"));
+            if (strikes)
+            {
+                Assert.True(int.Parse(Host.Text(output, "ScoreCount")) > int.Parse(Host.Text(shows[2], "ScoreCount")));
+            }
+            else
+            {
+                // The water spirit turns pieces blue rather than striking them.
+                Assert.NotEqual(Host.Board(shows[2]), Host.Board(output));
+            }
         }
 
         [Fact]
