@@ -535,6 +535,7 @@ namespace Example
             var goalBarPosition = new GameObject("GoalBarPosition");
             goalBarPosition.transform.SetParent(root.transform, false);
             var sceneCanvas = Canvas("SceneCanvas", root.transform);
+            SceneButton("HelpButton", sceneCanvas.transform, SceneName.HelpGameplayScreen);
 
             var loader = root.Add<LevelLoader>(("levelConfig", Load<LevelConfig>("Assets/Configs/LevelConfig.asset")),
                 ("defaultLevel", Load<TextAsset>("Assets/Levels/Level_8.json")));

@@ -21,6 +21,7 @@ namespace Example
             SceneManager.AddToBuildList(nameof(SceneName.LevelSelection), LevelSelection);
             SceneManager.AddToBuildList(nameof(SceneName.PuzzleFakeLevelSelection), PuzzleFakeLevelSelection);
             SceneManager.AddToBuildList(nameof(SceneName.PopupGameplayMenu), PopupGameplayMenu);
+            SceneManager.AddToBuildList(nameof(SceneName.HelpGameplayScreen), HelpGameplayScreen);
             SceneManager.AddToBuildList(nameof(SceneName.LoadingScene), scene => Canvas("Loading", SceneRoot(nameof(SceneName.LoadingScene)).transform));
             SceneManager.AddToBuildList(nameof(SceneName.AuthorsNamesScreen), AuthorsNamesScreen);
             UnityEngine.Assets.RegisterPrefab("Assets/Achievements/AchievementPopupObjectPrefab.prefab", AchievementPopup);
@@ -199,6 +200,32 @@ namespace Example
             Set(menu, "restartButton", restart);
             Set(menu, "levelSelectionButton", levelSelection);
             Set(menu, "mainMenuButton", mainMenu);
+        }
+
+        /// <summary>The in-game help: a tab for the level's goal, then the bonuses, obstacles and spirits as the level's entry shows them.</summary>
+        private static void HelpGameplayScreen(Scene scene)
+        {
+            GameObject root = SceneRoot(nameof(SceneName.HelpGameplayScreen));
+            Canvas canvas = Canvas("Canvas", root.transform);
+            var tabs = new List<HelpGameplayTab>();
+            var tabObjects = new List<SettingsScreenTabButtonObj>();
+            for (int i = 1; i <= 4; i++)
+            {
+                Button tabButton = Button("Tab" + i, canvas.transform);
+                GameObject panel = Node("Panel" + i, canvas.transform);
+                var panelManager = panel.Add<TabPanelManager>();
+                panelManager.mainImage = Node("Image", panel.transform).Add<Image>();
+                panelManager.mainDescription = LocalizedText("Description", panel.transform, "HelpScreenDatabase", "HelpTab" + i);
+                tabs.Add(tabButton.gameObject.Add<HelpGameplayTab>(("hideImage", Node("Hide", tabButton.transform).Add<Image>()), ("tabPanel", panelManager)));
+                tabObjects.Add(new SettingsScreenTabButtonObj { id = i - 1, button = tabButton, tab = panel });
+            }
+            canvas.gameObject.Add<TabButtonsManager>().tabObjects = tabObjects;
+            var help = root.Add<HelpGameplayScreenController>(("selectFrame", Node("SelectFrame", canvas.transform).Add<Image>()), ("tabs", tabs),
+                ("helpLevelConfig", Load<HelpGameplayLevelConfig>("Assets/Configs/HelpGameplayLevelConfig.asset")),
+                ("levelGoalConfig", Load<HelpGameplayLevelGoalConfig>("Assets/Configs/HelpGameplayLevelGoalConfig.asset")));
+            Button("PrevButton", canvas.transform, help, "ShowPrev");
+            Button("NextButton", canvas.transform, help, "ShowNext");
+            SceneButton("CloseButton", canvas.transform, SceneName.GameplayScene);
         }
 
         private static void AuthorsNamesScreen(Scene scene)

@@ -212,6 +212,46 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheHelpScreenShowsTheLevelsGoalAndObstaclesSwitchesTabsAndClosesBackToTheLevel()
+        {
+            // Level 21: ice, which its goal asks for; no spirits.
+            string output = Run(player => Unlocked(player, 21), "click Adventure", "wait 2", "click PlayButton", "wait 1", "click HelpButton", "wait 1", "show",
+                "click NextButton", "show", "click Tab3", "show", "key Escape", "wait 1");
+
+            string[] shows = Host.Shows(output);
+            Assert.Equal("Matches next to the ice crack it; free the pieces it holds.", Host.Text(shows[0], "Panel1/Description"));
+            Assert.False(Shows(shows[0], "Panel2"));
+            // A tab that the level shows has its cover hidden; the spirits' tab keeps it.
+            Assert.Contains("hidden", Line(shows[0], "Tab3/Hide"));
+            Assert.DoesNotContain("hidden", Line(shows[0], "Tab4/Hide"));
+            Assert.True(Shows(shows[1], "Panel2"));
+            Assert.False(Shows(shows[1], "Panel1"));
+            Assert.Equal("Obstacles hold pieces and cells until matches next to them break them.", Host.Text(shows[2], "Panel3/Description"));
+            Assert.False(Shows(output, "HelpGameplayScreen"));
+            Assert.Equal("WaitForSwap", Host.BoardState(output));
+        }
+
+        [Fact]
+        public void EachLevelsHelpEntryIsTheOneThatItsGoalTypeAndBlockersGive()
+        {
+            InProcess.Use();
+            var levels = (HelpGameplayLevelConfig)UnityEngine.Assets.Load("Assets/Configs/HelpGameplayLevelConfig.asset", typeof(HelpGameplayLevelConfig));
+            var goals = (HelpGameplayLevelGoalConfig)UnityEngine.Assets.Load("Assets/Configs/HelpGameplayLevelGoalConfig.asset", typeof(HelpGameplayLevelGoalConfig));
+            foreach (HelpGameplayLevelData level in levels.datas)
+            {
+                var definition = JsonUtility.FromJson<LevelLoader.LevelDefinition>(System.IO.File.ReadAllText(
+                    System.IO.Path.Combine(UnityEngine.Assets.Root, "Levels", "Level_" + level.levelId + ".json")));
+                definition.SetData();
+                HelpGameplayLevelGoalData entry = goals.GetLevelGoalData(level.levelId, definition);
+                Assert.NotNull(entry);
+                Assert.Same(entry, goals.GetLevelGoalData(level.levelGoalId));
+            }
+            // The blocker level's goal asks for a blocker, the endless goal has no case of its own.
+            Assert.Equal(30, levels.GetLevelData(26).levelGoalId);
+            Assert.Equal(0, levels.GetLevelData(10000).levelGoalId);
+        }
+
+        [Fact]
         public void TheAuthorsScreenOpensFromTheMenuAndEscapeClosesIt()
         {
             string output = Run(player => { }, "click AuthorsButton", "wait 1", "show", "key Escape", "wait 1");
