@@ -184,8 +184,9 @@ namespace Program.Tests
             Assert.InRange(destroyed, 3, 29);
             // Thirty destroyed elements raise the target by fifteen and bring in ice and line bonuses.
             Assert.EndsWith("/45", Host.Text(output, "GoalBar/Count"));
-            Assert.Contains(Host.LastShow(output), line => line.StartsWith("cover ") && line.Contains("20:"));
-            Assert.Contains("13", Host.Board(output).SelectMany(row => row));
+            // The level-up's budget buys a random mix of ice and line bonuses.
+            Assert.True(Host.LastShow(output).Any(line => line.StartsWith("cover ") && line.Contains("20:"))
+                || Host.Board(output).SelectMany(row => row).Contains("13"));
             Assert.Equal("WaitForSwap", Host.BoardState(output));
             Assert.DoesNotContain(Host.LastShow(output), line => line.StartsWith("GameplayScene/Board/Attachment"));
         }
