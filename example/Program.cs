@@ -68,6 +68,7 @@ namespace Example
             if (int.TryParse(Environment.GetEnvironmentVariable("PROGRAM_SEED"), out int seed))
             {
                 UnityEngine.Random.InitState(seed);
+                global::Random.UpdateSeed(seed);
             }
             SynchronizationContext.SetSynchronizationContext(Runtime.MainThread);
 
