@@ -7,11 +7,7 @@ namespace Program.Tests
     /// <summary>The level goals through the host.</summary>
     public class GoalTests
     {
-        private static string Play(int level, params string[] commands) => Host.AsProfile(player =>
-        {
-            player.levelIndex = level;
-            player.lastUnlockedLevelIndex = level;
-        }, new[] { "click Adventure", "wait 2", "click PlayButton", "wait 1", "show" }.Concat(commands).ToArray());
+        private static string Play(int level, params string[] commands) => Host.PlayLevel(level, commands);
 
         [Theory]
         // Level 28 counts any destroyed piece, level 29 their score; both have one move.

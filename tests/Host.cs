@@ -85,6 +85,13 @@ namespace Program.Tests
             return new Host(InProcess.DataFolder) { Seed = 1 }.Run(new[] { "wait 3" }.Concat(commands).Append("show").ToArray());
         }
 
+        /// <summary>Plays a level from the book: the profile has reached it and chosen it, and a `show` follows the level's start.</summary>
+        public static string PlayLevel(int level, params string[] commands) => AsProfile(player =>
+        {
+            player.levelIndex = level;
+            player.lastUnlockedLevelIndex = level;
+        }, new[] { "click Adventure", "wait 2", "click PlayButton", "wait 1", "show" }.Concat(commands).ToArray());
+
         /// <summary>The board's rows in the last `show`, as piece ids; '.' for an empty cell, and '*' after a piece that is busy.</summary>
         public static string[][] Board(string output) => LastShow(output).Where(l => l.StartsWith("board ") && !char.IsLetter(l.Substring(5).Trim()[0]))
             .Select(l => l.Substring(5).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();

@@ -7,11 +7,7 @@ namespace Program.Tests
     /// <summary>Obstacles on the board through the host, each on a level made for it.</summary>
     public class ObstacleTests
     {
-        private static string Play(int level, params string[] commands) => Host.AsProfile(player =>
-        {
-            player.levelIndex = level;
-            player.lastUnlockedLevelIndex = level;
-        }, new[] { "click Adventure", "wait 2", "click PlayButton", "wait 1", "show" }.Concat(commands).ToArray());
+        private static string Play(int level, params string[] commands) => Host.PlayLevel(level, commands);
 
         private static string[][] Covers(string output) => Host.LastShow(output).Where(l => l.StartsWith("cover "))
             .Select(l => l.Substring(5).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
