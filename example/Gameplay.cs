@@ -46,6 +46,9 @@ namespace Example
                 UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_" + id, () => Covering(blockerId, "Blocker", 4));
             }
             UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_33", () => Attachment(33));
+            // The path item moves along its path as it takes damage; the path's exit holds its piece.
+            UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_40", PathItem);
+            UnityEngine.Assets.RegisterPrefab("Attachments/Attachment_41", () => Attachment(41));
             UnityEngine.Assets.RegisterPrefab("Pieces/Piece_100", () => Piece(100, "Hole", null, -1));
             UnityEngine.Assets.RegisterPrefab("Pieces/Piece_98", () => Piece(98, "Drop", null, -1));
             UnityEngine.Assets.RegisterPrefab("Cells/Cell", Cell);
@@ -133,6 +136,15 @@ namespace Example
             var covering = go.GetComponent<GridElementAttachment>();
             covering.damageableComponent = go.Add<DamageableGridElement>(("maxHealth", health), ("currentHealth", health));
             covering.visualComponent = Visual(go, "Assets/Sprites/Pieces/Attachment_" + id + ".png");
+            return go;
+        }
+
+        private static GameObject PathItem()
+        {
+            GameObject go = Attachment(40);
+            var item = go.GetComponent<GridElementAttachment>();
+            item.damageableComponent = go.Add<DamageablePathFollower>();
+            item.visualComponent = Visual(go, "Assets/Sprites/Pieces/Attachment_40.png");
             return go;
         }
 
@@ -518,6 +530,7 @@ namespace Example
                 ("prioritiesConfig", Load<EventQueuePriorities>("Assets/Configs/EventQueuePriorities.asset")),
                 ("matchPatterns", Load<MatchPatternsConfig>("Assets/Configs/MatchPatternsConfig.asset")),
                 ("swapPatterns", Load<SwapPatternsConfig>("Assets/Configs/SwapPatternsConfig.asset")),
+                ("pathConfig", Load<GridPathElementsConfig>("Assets/Configs/GridPathElementsConfig.asset")),
                 ("piecesRoot", pieces.transform), ("reshuffleAnim", reshuffleSkeleton), ("gridCamAnimator", gridCamAnimator));
             grid.spawner = spawner;
             BackCellsGrid().transform.SetParent(board.transform, false);

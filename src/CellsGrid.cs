@@ -1337,6 +1337,7 @@ public class CellsGrid : MonoBehaviour, StateMachine.IStateMachineOwner, EventSy
         }
         else
         {
+            MovePathFollowers();
             activeState = State.WaitForSwap;
             wasGridStateUpdated = true;
             PrepareGridBeforeWaitForSwap();
@@ -2073,6 +2074,44 @@ public class CellsGrid : MonoBehaviour, StateMachine.IStateMachineOwner, EventSy
     public void MoveAttachmentAlongPath(GridElementAttachment attachment, GridPosition attachmentPosition, int numberOfSteps)
     {
         var path = pathBuilder.GetPathPoints(attachmentPosition, numberOfSteps);
+        var fromCell = GetCell(attachmentPosition);
+        var toCell = GetCell(path.Points[path.Points.Length - 1]);
+        fromCell.AssignedPiece.RemoveAttachmentAndReset(attachment);
+        toCell.AssignedPiece.AddAttachment(attachment, true);
+        toCell.ReceiveEvent(new ResetEvent());
+        foreach (var cell in new[] { fromCell, toCell })
+        {
+            colorsState.UpdateCellState(cell.Position, cell.PieceColor, cell.AssignedPiece.State.Capabilities.CanMatch, cell.AssignedPiece.State.Capabilities.CanSwap, cell.PieceUpdateTimestamp);
+        }
+
+        // At the path's end the follower is collected.
+        if (path.IsFinal)
+        {
+            attachment.ReceiveEvent(new DamageEvent(new CollectPathItemDamageSource()));
+        }
+    }
+
+    /// <summary>
+    /// Once the board has settled, each path follower moves as many steps as the damage it took.
+    /// </summary>
+    private void MovePathFollowers()
+    {
+        var followers = new List<Tuple<GridElementAttachment, GridPosition>>();
+        cellsContainer.IterateItems(cell =>
+        {
+            foreach (var attachment in cell.AssignedPiece?.GetAttachments() ?? new List<GridElementAttachment>())
+            {
+                if (attachment.damageableComponent is DamageablePathFollower follower && follower.MovementDistance() > 0)
+                {
+                    followers.Add(Tuple.Create(attachment, cell.Position));
+                }
+            }
+        });
+
+        foreach (var follower in followers)
+        {
+            MoveAttachmentAlongPath(follower.Item1, follower.Item2, ((DamageablePathFollower)follower.Item1.damageableComponent).MovementDistance());
+        }
     }
 
     private void PlaySoundForDestroyedElement(int elementId)

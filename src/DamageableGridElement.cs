@@ -14,7 +14,7 @@ public class DamageableGridElement : MonoBehaviour, IDamageable
         return maxHealth;
     }
 
-    public int RemainingHealth()
+    public virtual int RemainingHealth()
     {
         return currentHealth;
     }

@@ -4,13 +4,13 @@ using UnityEngine;
 /// Collect-item damage lowers health; every other source instead adds its damage to the distance
 /// this follower should move.
 /// </summary>
-public class DamageablePathFollower : MonoBehaviour, IDamageable
+public class DamageablePathFollower : DamageableGridElement, IDamageable
 {
     [SerializeField] private int maxHealth = 1;
     private int currentHealth;
     private int movementDistance;
 
-    public int RemainingHealth()
+    public override int RemainingHealth()
     {
         return currentHealth;
     }
@@ -20,7 +20,7 @@ public class DamageablePathFollower : MonoBehaviour, IDamageable
     /// <summary>
     /// Also clears the accumulated movement distance.
     /// </summary>
-    public void ResetHealth()
+    public override void ResetHealth()
     {
         currentHealth = maxHealth;
         movementDistance = 0;
@@ -31,17 +31,17 @@ public class DamageablePathFollower : MonoBehaviour, IDamageable
         movementDistance = 0;
     }
 
-    public bool CanTakeDamage()
+    public override bool CanTakeDamage()
     {
         return currentHealth > 0;
     }
 
-    public bool IsDestroyed()
+    public override bool IsDestroyed()
     {
         return currentHealth == 0;
     }
 
-    public void TakeDamage(IDamageSource damageSource)
+    public override void TakeDamage(IDamageSource damageSource)
     {
         // Type check is exact to this class, so other sources never reduce health here.
         if (damageSource is CollectPathItemDamageSource)

@@ -77,6 +77,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void APathItemMovesAlongItsPathAsNearbyMatchesHitItAndIsCollectedAtItsEnd()
+        {
+            // Level 24: the path item at (1,1) on a path to the right, whose exit is at (3,1); the goal asks for the item.
+            string output = Play(24, "swipe 0 2 down", "wait 2", "show", "swipe 1 2 down", "wait 4");
+
+            string[] shows = Host.Shows(output);
+            Assert.Equal(new[] { ".", "40:1", ".", "41", "." }, Covers(shows[0])[1]);
+            Assert.Equal(new[] { ".", ".", "40:1", "41", "." }, Covers(shows[1])[1]);
+            Assert.Equal("1/1", Host.Text(output, "GoalBar/Count").Replace(" ", ""));
+            Assert.Contains("WinScene/Statistics/ContinueButton", Host.LastShow(output));
+        }
+
+        [Fact]
         public void AResumedLevelKeepsWhatCoversItsPiecesWithTheirHealth()
         {
             string output = Play(21, "swipe 2 3 down", "wait 3", "show", "key Escape", "wait 1", "click LevelSelectionButton", "click OkButton", "wait 3",
