@@ -30,6 +30,11 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("SpinePrefabs/SpineObject", SpineObject);
             UnityEngine.Assets.RegisterPrefab("Hints/DragHint", DragHint);
             UnityEngine.Assets.RegisterPrefab("Hints/Arrow", () => Node("Arrow", null).Add<Image>().gameObject);
+            // The tutorial's steps: each points at the swap it asks for, or waits for its OK button.
+            UnityEngine.Assets.RegisterPrefab("Hints/Level_1_0", () => TutorialHint(1, "HINT_1_0", 2, 3, 2, 4));
+            UnityEngine.Assets.RegisterPrefab("Hints/Level_1_1", () => TutorialHint(1, "HINT_1_1"));
+            UnityEngine.Assets.RegisterPrefab("Hints/Level_1_2", () => TutorialHint(1, "HINT_1_2"));
+            UnityEngine.Assets.RegisterPrefab("Hints/Level_12_0", () => TutorialHint(12, "HINT_12_0", 4, 4, 5, 4));
         }
 
         /// <summary>A speaking character: its skeleton and the trigger system that the dialogue drives.</summary>
@@ -127,6 +132,42 @@ namespace Example
             LocalizedText("Text", frame.transform, MainTextDatabase, "DRAG_HINT");
             var hint = canvas.gameObject.Add<HintController>(("parent", canvas.transform), ("frame", frame.transform), ("uiCanvas", canvas),
                 ("animator", canvas.gameObject.Add<Animator>()));
+            hint.arrowPrefab = Load<GameObject>("Hints/Arrow");
+            return canvas.gameObject;
+        }
+
+        /// <summary>
+        /// A tutorial step's hint: its text and a click zone over the two cells (column, row) of the
+        /// swap that it asks for, so that the board takes no other; with no cells, an OK button and a
+        /// zone that takes no move.
+        /// </summary>
+        private static GameObject TutorialHint(int level, string key, params int[] swap)
+        {
+            Canvas canvas = Canvas("TutorialHint", null);
+            GameObject frame = Node("Frame", canvas.transform);
+            LocalizedText("Text", frame.transform, MainTextDatabase, key);
+            var zone = (RectTransform)Node("ClickZone", canvas.transform).transform;
+            zone.sizeDelta = Vector2.zero;
+            if (swap.Length > 0)
+            {
+                // The board is centred on the scene's origin with its row 0 at the top.
+                var board = JsonUtility.FromJson<LevelLoader.LevelDefinition>(Load<TextAsset>("Assets/Levels/Level_" + level + ".json").text);
+                Vector2 cell = Load<CellsConfig>("Assets/Configs/CellsConfig.asset").CellSize;
+                zone.localPosition = new Vector3(((swap[0] + swap[2]) / 2f + 0.5f - board.width / 2f) * cell.x,
+                    (board.height / 2f - 0.5f - (swap[1] + swap[3]) / 2f) * cell.y);
+                zone.sizeDelta = new Vector2((Mathf.Abs(swap[2] - swap[0]) + 1) * cell.x, (Mathf.Abs(swap[3] - swap[1]) + 1) * cell.y);
+                frame.transform.localPosition = zone.localPosition;
+            }
+            Button ok = Button("OkButton", frame.transform);
+            ok.gameObject.SetActive(swap.Length == 0);
+            Button skip = Button("SkipButton", frame.transform);
+            skip.gameObject.SetActive(false);
+            var animator = canvas.gameObject.Add<Animator>();
+            animator.runtimeAnimatorController = Load<RuntimeAnimatorController>("Assets/Animations/Hint.asset");
+            var hint = canvas.gameObject.Add<HintController>(("parent", canvas.transform), ("frame", frame.transform), ("clickZone", zone),
+                ("animator", animator), ("okButton", ok), ("skipButton", skip), ("uiCanvas", canvas));
+            ok.onClick.AddPersistentListener(hint, "OnOkClicked");
+            skip.onClick.AddPersistentListener(hint, "OnSkipClicked");
             hint.arrowPrefab = Load<GameObject>("Hints/Arrow");
             return canvas.gameObject;
         }

@@ -12,7 +12,9 @@ public class HintSceneController : Suspendable
 
     protected void Awake()
     {
-        Init(Camera.main);
+        // Only the spawner and camera here: a subclass's Init runs when its scene is ready for it.
+        hintsSpawner = HintsSpawner.Instance;
+        uiCamera = Camera.main;
     }
 
     /// <summary>

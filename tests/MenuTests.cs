@@ -55,7 +55,7 @@ namespace Program.Tests
         [Fact]
         public void TheLastLevelOfAChapterEndsWithTheChaptersAchievementAndTheWinScreen()
         {
-            string output = Run(player => Unlocked(player, 12), "click Adventure", "wait 2", "click PlayButton", "wait 1", "swipe 2 3 down", "wait 8");
+            string output = Run(player => Unlocked(player, 12), "click Adventure", "wait 2", "click PlayButton", "wait 1", "swipe 4 4 right", "wait 8");
 
             Assert.Contains("WinScene/Statistics/ContinueButton", Host.LastShow(output));
             Assert.Equal(1, Saved().userAchievementsData.userAchievementDatas.Single(data => data.id == 5).currentCount);
@@ -116,7 +116,8 @@ namespace Program.Tests
         [Fact]
         public void ThePauseMenuAsksBeforeRestartingOrLeavingAndCancelReturns()
         {
-            string output = Run(player => { }, "click Adventure", "wait 2", "click PlayButton", "wait 3", "click SkipButton", "wait 2", "swipe 2 2 right", "wait 2",
+            // Level 8: a plain board with no tutorial.
+            string output = Run(player => Unlocked(player, 8), "click Adventure", "wait 2", "click PlayButton", "wait 3", "swipe 2 3 down", "wait 2",
                 "focus off", "wait 1", "focus on", "click RestartButton", "show", "click CancelButton", "show", "key Escape", "wait 1", "show",
                 "key Escape", "wait 1", "click RestartButton", "click OkButton", "wait 4", "show",
                 "key Escape", "wait 1", "click MainMenuButton", "show", "click OkButton", "wait 2");
@@ -126,9 +127,9 @@ namespace Program.Tests
             Assert.False(Shows(shows[0], "PopupGameplayMenu/Canvas"));
             Assert.True(Shows(shows[1], "PopupGameplayMenu/Canvas/LevelSelectionButton"));
             Assert.False(Shows(shows[2], "PopupGameplayMenu"));
-            Assert.Equal("9", Host.Text(shows[2], "MovesCount"));
+            Assert.Equal("19", Host.Text(shows[2], "MovesCount"));
             Assert.False(Shows(shows[3], "PopupGameplayMenu"));
-            Assert.Equal("10", Host.Text(shows[3], "MovesCount"));
+            Assert.Equal("20", Host.Text(shows[3], "MovesCount"));
             Assert.Equal("WaitForSwap", Host.BoardState(shows[3]));
             Assert.Equal("Leave the level?", Host.Text(shows[4], "ConfirmationPopup(Clone)/Text"));
             Assert.True(Shows(output, "MainMenu/Canvas/ProfileButton"));

@@ -54,6 +54,8 @@ namespace Program.Tests
             string before = Play(8, "swipe 0 0 right", "wait 1");
             Assert.Equal("20", Host.Text(before, "MovesCount"));
             Assert.Equal("0", Host.Text(before, "ScoreCount"));
+            // A level with no tutorial shows no hint.
+            Assert.DoesNotContain("TutorialHint", before);
 
             string after = Play(8, "swipe 2 3 down", "wait 3");
 
