@@ -30,11 +30,24 @@ namespace Example
             UnityEngine.Assets.RegisterPrefab("SpinePrefabs/SpineObject", SpineObject);
             UnityEngine.Assets.RegisterPrefab("Hints/DragHint", DragHint);
             UnityEngine.Assets.RegisterPrefab("Hints/Arrow", () => Node("Arrow", null).Add<Image>().gameObject);
-            // The tutorial's steps: each points at the swap it asks for, or waits for its OK button.
-            UnityEngine.Assets.RegisterPrefab("Hints/Level_1_0", () => TutorialHint(1, "HINT_1_0", 2, 3, 2, 4));
-            UnityEngine.Assets.RegisterPrefab("Hints/Level_1_1", () => TutorialHint(1, "HINT_1_1"));
-            UnityEngine.Assets.RegisterPrefab("Hints/Level_1_2", () => TutorialHint(1, "HINT_1_2"));
-            UnityEngine.Assets.RegisterPrefab("Hints/Level_12_0", () => TutorialHint(12, "HINT_12_0", 4, 4, 5, 4));
+            // The tutorial's steps: each points at the swap (two cells, column and row) that it asks
+            // for, waits for its OK button, or for a tap on the spirit.
+            TutorialHints(1, (0, "HINT_1_0", new[] { 2, 3, 2, 4 }), (1, "HINT_1_1", null), (2, "HINT_1_2", null));
+            TutorialHints(2, (0, "HINT_SWAP", new[] { 4, 4, 4, 5 }));
+            TutorialHints(3, (0, "HINT_SWAP", new[] { 4, 5, 4, 6 }), (1, "HINT_COLOR_BOMB", new[] { 4, 8, 4, 7 }), (2, "HINT_3_2", null));
+            TutorialHints(4, (0, "HINT_SWAP", new[] { 1, 1, 1, 2 }));
+            TutorialHints(5, (0, "HINT_BONUS", new[] { 4, 5, 4, 6 }), (1, "HINT_SPIRIT", new int[0]));
+            TutorialHints(6, (0, "HINT_SWAP", new[] { 3, 7, 3, 6 }), (1, "HINT_BONUS", new[] { 3, 7, 3, 8 }), (2, "HINT_6_2", null));
+            TutorialHints(7, (0, "HINT_SWAP", new[] { 4, 1, 4, 2 }));
+            TutorialHints(9, (0, "HINT_COLOR_BOMB", new[] { 5, 6, 6, 6 }), (1, "HINT_SPIRIT", new int[0]), (2, "HINT_9_2", null));
+            TutorialHints(12, (0, "HINT_SWAP", new[] { 4, 4, 5, 4 }));
+            TutorialHints(1001, (0, "HINT_1001_0", null));
+            TutorialHints(1009, (0, "HINT_SWAP", new[] { 4, 7, 4, 8 }), (1, "HINT_SWAP", new[] { 4, 6, 5, 6 }), (2, "HINT_1009_2", null));
+            TutorialHints(1017, (0, "HINT_SWAP", new[] { 2, 0, 2, 1 }), (1, "HINT_SWAP", new[] { 6, 0, 6, 1 }));
+            TutorialHints(1025, (0, "HINT_SWAP", new[] { 0, 4, 1, 4 }), (1, "HINT_SWAP", new[] { 7, 4, 8, 4 }), (2, "HINT_1025_2", null));
+            // When only the spirit can help, and the book's first visit.
+            UnityEngine.Assets.RegisterPrefab("Hints/Spirit", () => TutorialHint(0, "HINT_ONLY_SPIRIT", new int[0]));
+            UnityEngine.Assets.RegisterPrefab("Hints/Book", () => TutorialHint(0, "HINT_505", null));
         }
 
         /// <summary>A speaking character: its skeleton and the trigger system that the dialogue drives.</summary>
@@ -136,19 +149,30 @@ namespace Example
             return canvas.gameObject;
         }
 
+        private static void TutorialHints(int level, params (int step, string key, int[] swap)[] steps)
+        {
+            foreach (var (step, key, swap) in steps)
+            {
+                UnityEngine.Assets.RegisterPrefab("Hints/Level_" + level + "_" + step, () => TutorialHint(level, key, swap));
+            }
+        }
+
         /// <summary>
-        /// A tutorial step's hint: its text and a click zone over the two cells (column, row) of the
-        /// swap that it asks for, so that the board takes no other; with no cells, an OK button and a
-        /// zone that takes no move.
+        /// A hint with its text. Over a swap's two cells, a click zone lets the board take that swap
+        /// alone; with no cells, a zone that takes no move; with none (null), an OK button instead.
         /// </summary>
-        private static GameObject TutorialHint(int level, string key, params int[] swap)
+        private static GameObject TutorialHint(int level, string key, int[] swap)
         {
             Canvas canvas = Canvas("TutorialHint", null);
             GameObject frame = Node("Frame", canvas.transform);
             LocalizedText("Text", frame.transform, MainTextDatabase, key);
-            var zone = (RectTransform)Node("ClickZone", canvas.transform).transform;
-            zone.sizeDelta = Vector2.zero;
-            if (swap.Length > 0)
+            RectTransform zone = null;
+            if (swap != null)
+            {
+                zone = (RectTransform)Node("ClickZone", canvas.transform).transform;
+                zone.sizeDelta = Vector2.zero;
+            }
+            if (swap != null && swap.Length > 0)
             {
                 // The board is centred on the scene's origin with its row 0 at the top.
                 var board = JsonUtility.FromJson<LevelLoader.LevelDefinition>(Load<TextAsset>("Assets/Levels/Level_" + level + ".json").text);
@@ -159,7 +183,7 @@ namespace Example
                 frame.transform.localPosition = zone.localPosition;
             }
             Button ok = Button("OkButton", frame.transform);
-            ok.gameObject.SetActive(swap.Length == 0);
+            ok.gameObject.SetActive(swap == null);
             Button skip = Button("SkipButton", frame.transform);
             skip.gameObject.SetActive(false);
             var animator = canvas.gameObject.Add<Animator>();

@@ -43,6 +43,9 @@ namespace Program.Tests
             string[] shows = Host.Shows(output);
             Assert.Equal("Chapter 1, level 1", Host.Text(shows[0], "RightPage/Description"));
             Assert.Contains(" locked=true", Line(shows[0], "Levels/Level2"));
+            // The book's first visit shows its hint once.
+            Assert.Equal("The endless mode plays on without moves to run out of.", Host.Text(shows[0], "TutorialHint(Clone)/Frame/Text"));
+            Assert.True(Saved().didShowInfiniteHint);
             Assert.Contains(" locked=true", Line(shows[0], "Chapters/Chapter2"));
             Assert.Equal("Chapter 1, level 1", Host.Text(shows[1], "RightPage/Description"));
             Assert.Contains(" selected=true", Line(shows[1], "Levels/Level1"));
@@ -89,10 +92,11 @@ namespace Program.Tests
         public void TheIslandsPlayAPuzzleLevelAndShowItsStarsAfterAWin()
         {
             string output = Run(player => player.gameModesData.AddMode(UserData.GameType.Puzzle),
-                "click Puzzle", "wait 2", "show", "click Level1001", "wait 3", "show", "swipe 2 3 down", "wait 10", "show", "click ContinueButton", "wait 2");
+                "click Puzzle", "wait 2", "show", "click Level1001", "wait 3", "show", "click OkButton", "swipe 2 3 down", "wait 10", "show", "click ContinueButton", "wait 2");
 
             string[] shows = Host.Shows(output);
-            // The goal's picture is the puzzle level's own.
+            // The goal's picture is the puzzle level's own; the level's tutorial waits for its OK button.
+            Assert.Equal("Each piece of the picture is a puzzle level.", Host.Text(shows[1], "TutorialHint(Clone)/Frame/Text"));
             Assert.EndsWith("sprite=Level_1001", Line(shows[1], "GoalFrame/Goal"));
             Assert.Contains("interactable=false", Line(shows[0], "Island1/Level1002"));
             Assert.Equal(3, Host.LastShow(shows[0]).Count(l => l.Contains("Island1/Level1001/Stars/Star") && l.Contains("hidden")));

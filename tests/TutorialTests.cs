@@ -42,5 +42,22 @@ namespace Program.Tests
             string[][] demo = Host.Board(shows.First(show => Host.BoardState(show) == "FakeSwap"));
             Assert.Equal(new[] { "5*", "2*" }, new[] { demo[4][4], demo[4][5] });
         }
+
+        [Fact]
+        public void ASpiritTutorialChargesTheSpiritAndItsStepEndsWithTheSpiritsTap()
+        {
+            // Level 5: the bonus at (4,6) is the swap that the hint asks for; the spirit starts with two of its three charges.
+            // The spirit takes a tap while the board waits for a swap, not while the idle board plays its hint: the tap is tried a few times.
+            string output = Host.AsProfile(player => { player.levelIndex = 5; player.lastUnlockedLevelIndex = 5; },
+                new[] { "click Adventure", "wait 2", "click PlayButton", "wait 1", "show", "swipe 4 5 down", "wait 6", "show" }
+                .Concat(Enumerable.Repeat(new[] { "click AirSpirit", "wait 0.4" }, 5).SelectMany(c => c)).ToArray());
+
+            string[] shows = Host.Shows(output);
+            Assert.Contains("SpiritBonusIndicator charge=2", string.Join("\n", Host.LastShow(shows[0])));
+            Assert.Equal("Swap the bonus to set it off.", Host.Text(shows[0], "TutorialHint(Clone)/Frame/Text"));
+            Assert.Equal("The spirit is charged: tap it to set it off.", Host.Text(shows[1], "TutorialHint(Clone)/Frame/Text"));
+            Assert.False(Shows(output, "TutorialHint"));
+            Assert.DoesNotContain("PrechargeSpirit", output);
+        }
     }
 }
