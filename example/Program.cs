@@ -264,6 +264,13 @@ namespace Example
 
         private static void Type(GameObject target, string text)
         {
+            // A slider takes the value typed, as a drag to that point would set it.
+            var slider = target.GetComponentInChildren<Slider>();
+            if (slider != null)
+            {
+                slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+                return;
+            }
             var tmp = target.GetComponentInChildren<TMP_InputField>();
             if (tmp != null)
             {
@@ -290,6 +297,12 @@ namespace Example
                 }
             }
             Board.Show();
+            // The music and the sounds, wherever their sources live: the clip, its volume and whether it plays.
+            foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(source => source.clip != null))
+            {
+                Console.WriteLine("audio " + source.gameObject.name + " clip=" + source.clip.name + " volume="
+                    + source.volume.ToString("0.##", CultureInfo.InvariantCulture) + (source.isPlaying ? " playing" : ""));
+            }
             Console.WriteLine("== end");
         }
 

@@ -22,6 +22,7 @@ namespace Example
             SceneManager.AddToBuildList(nameof(SceneName.MainMenu), MainMenu);
             SceneManager.AddToBuildList(nameof(SceneName.PlayerSettingsScreen), PlayerSettingsScreen);
             SceneManager.AddToBuildList(nameof(SceneName.ExitScreen), ExitScreen);
+            SceneManager.AddToBuildList(nameof(SceneName.GameSettingsScreen), GameSettingsScreen);
 
             UnityEngine.Assets.RegisterPrefab("Prefabs/PlayerObject", PlayerObject);
             UnityEngine.Assets.RegisterPrefab("Prefabs/ConfirmationPopup", ConfirmationPopup);
@@ -51,6 +52,10 @@ namespace Example
             animator.runtimeAnimatorController = Load<RuntimeAnimatorController>("Assets/Animations/SplashScreens.asset");
             var splash = canvas.gameObject.Add<SplashScreensDisplay>(("splashScreen", image), ("animator", animator));
             root.Add<RestartStatesController>(("splashScreensDisplay", splash));
+            // The language and the copyright that StreamingAssets/config.json gives, kept for the whole run.
+            var config = new GameObject("Config");
+            config.Add<LocalizationSwitcher>();
+            config.Add<CopyrightReader>();
         }
 
         private static void MainMenu(Scene scene)
@@ -78,6 +83,37 @@ namespace Example
             SceneButton("ContentButton", canvas.transform, SceneName.DownloadableContentScreen);
             SceneButton("BugReportButton", canvas.transform, SceneName.PopupBugReportScreen);
             SceneButton("ExitButton", canvas.transform, SceneName.ExitScreen);
+            // The copyright: config.json's where it gives one, else the table's.
+            TextMeshProUGUI copyright = Text("Copyright", canvas.transform);
+            var copyrightText = copyright.gameObject.Add<LocalizeStringEvent>();
+            copyrightText.StringReference.SetReference(MainTextDatabase, "COPYRIGHT");
+            copyrightText.OnUpdateString.AddPersistentListener(copyright.gameObject.Add<CopyrightReplacer>(("label", copyright)), "OnLocalizationChanged");
+            // The menu's music, and the sound of its buttons' clicks.
+            Ui.Set(root.GetComponent<SceneStateController>(), "audioClips", new List<AudioClip> { Load<AudioClip>("Assets/Sounds/Music/menu01.ogg") });
+            foreach (Button button in canvas.GetComponentsInChildren<Button>(true))
+            {
+                var sound = button.gameObject.Add<PlaySoundEventSender>(("playSoundEventInfo", new PlaySoundEventInfo { soundName = "button_click" }));
+                button.onClick.AddPersistentListener(sound, "PlaySound");
+            }
+        }
+
+        /// <summary>The volumes, full screen, cursor and lite mode; each change is saved with the profile at once.</summary>
+        private static void GameSettingsScreen(Scene scene)
+        {
+            GameObject root = SceneRoot("GameSettingsScreen");
+            Canvas canvas = Canvas("Canvas", root.transform);
+            var music = Node("MusicSlider", canvas.transform).Add<Slider>();
+            var sound = Node("SoundSlider", canvas.transform).Add<Slider>();
+            var fullscreen = Node("FullscreenToggle", canvas.transform).Add<Toggle>();
+            var systemCursor = Node("SystemCursorToggle", canvas.transform).Add<Toggle>();
+            var settings = root.Add<GameSettingsController>(("musicSlider", music), ("soundSlider", sound), ("fullscreenToggle", fullscreen),
+                ("systemCursorToggle", systemCursor));
+            Node("LiteModeToggle", canvas.transform).Add<Toggle>().gameObject.Add<LiteAdventureModeToggle>();
+            music.onValueChanged.AddPersistentListener(settings, "UpdateCurrentUserData");
+            sound.onValueChanged.AddPersistentListener(settings, "UpdateCurrentUserData");
+            fullscreen.onValueChanged.AddPersistentListener(settings, "UpdateCurrentUserData");
+            systemCursor.onValueChanged.AddPersistentListener(settings, "UpdateCurrentUserData");
+            SceneButton("CloseButton", canvas.transform, SceneName.MainMenu);
         }
 
         private static GameTypeInfo GameType(string name, Transform parent, UserData.GameType type, SceneName scene)

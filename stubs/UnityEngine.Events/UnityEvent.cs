@@ -50,9 +50,15 @@ namespace UnityEngine.Events
                 }
                 object[] callArgs = call.objectArgument != null ? new object[] { call.objectArgument }
                     : call.stringArgument != null ? new object[] { call.stringArgument } : args;
-                var method = call.target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)
-                    .FirstOrDefault(m => m.Name == call.methodName && m.GetParameters().Length == callArgs.Length
+                var methods = call.target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
+                var method = methods.FirstOrDefault(m => m.Name == call.methodName && m.GetParameters().Length == callArgs.Length
                         && m.GetParameters().Select((p, i) => callArgs[i] == null || p.ParameterType.IsInstanceOfType(callArgs[i])).All(ok => ok));
+                // A call set up with no argument takes none of the event's own.
+                if (method == null && callArgs == args)
+                {
+                    method = methods.FirstOrDefault(m => m.Name == call.methodName && m.GetParameters().Length == 0);
+                    callArgs = method != null ? new object[0] : callArgs;
+                }
                 if (method == null)
                 {
                     Debug.LogError("Method " + call.methodName + " not found on " + call.target);
