@@ -83,6 +83,8 @@ namespace Example
             SceneButton("ContentButton", canvas.transform, SceneName.DownloadableContentScreen);
             SceneButton("BugReportButton", canvas.transform, SceneName.PopupBugReportScreen);
             SceneButton("ExitButton", canvas.transform, SceneName.ExitScreen);
+            // A profile file that can't be read is reported, one popup each.
+            root.Add<CorruptedDataDetector>(("confirmationPopupPrefab", Prefab<ConfirmationPopup>("Prefabs/ConfirmationPopup")));
             // The copyright: config.json's where it gives one, else the table's.
             TextMeshProUGUI copyright = Text("Copyright", canvas.transform);
             var copyrightText = copyright.gameObject.Add<LocalizeStringEvent>();

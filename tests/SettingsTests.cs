@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using TMPro;
@@ -55,14 +56,44 @@ namespace Program.Tests
             Assert.True(Shows(output, "MainMenu/Canvas/Copyright text=\"Copyright 2026 the Program team\""));
             Assert.Contains("\nen\n", output.Replace("\r", ""));
 
-            File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "config.json"), "{\"language\": \"en\"}");
-            var reader = new GameObject("Config").AddComponent<CopyrightReader>();
-            var label = new GameObject("Copyright").AddComponent<TextMeshProUGUI>();
-            var replacer = label.gameObject.AddComponent<CopyrightReplacer>();
-            replacer.label = label;
-            replacer.OnLocalizationChanged("All rights reserved by the authors.");
-            Assert.Equal("All rights reserved by the authors.", label.text);
-            Object.Destroy(reader.gameObject);
+            Application.streamingAssetsPath = Path.Combine(InProcess.DataFolder, "StreamingAssets");
+            string Label(string config)
+            {
+                File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "config.json"), config);
+                var reader = new GameObject("Config").AddComponent<CopyrightReader>();
+                var label = new GameObject("Copyright").AddComponent<TextMeshProUGUI>();
+                var replacer = label.gameObject.AddComponent<CopyrightReplacer>();
+                replacer.label = label;
+                replacer.OnLocalizationChanged("All rights reserved by the authors.");
+                UnityEngine.Object.DestroyImmediate(reader.gameObject);
+                return label.text;
+            }
+            Assert.Equal("Ours", Label("{\"language\": \"en\", \"copyright\": \"Ours\"}"));
+            Assert.Equal("All rights reserved by the authors.", Label("{\"language\": \"en\"}"));
+        }
+
+        [Fact]
+        public void AProfileFileDamagedOnDiskIsReportedOnceAtTheNextStartAndTheOthersGoOn()
+        {
+            using (var host = new Host())
+            {
+                host.Run("wait 3", "type FirstNameScreen/NameInput Anna", "click FirstNameScreen/OkButton", "wait 1", "click ProfileButton", "wait 1",
+                    "click CreateButton", "type EnterNameScreen/NameInput Bob", "click SaveButton", "click CreateButton", "type EnterNameScreen/NameInput Cid",
+                    "click SaveButton", "click FrameScreen/OkButton", "wait 1", "quit");
+                foreach (string name in new[] { "UserData0", "UserData1" })
+                {
+                    File.WriteAllText(Directory.GetFiles(host.DataFolder, name, SearchOption.AllDirectories).Single(), "damaged");
+                }
+
+                string output = host.Run("wait 3", "show", "click OkButton", "wait 0.5", "show", "click OkButton", "wait 0.5", "show", "quit");
+                string[] shows = Host.Shows(output).Select(show => string.Join("\n", Host.LastShow(show))).ToArray();
+                Assert.Contains("A player's file could not be read and was left out:\n", shows[0]);
+                Assert.Equal(new[] { "UserData0\"", "UserData1\"" }, shows.Take(2).Select(show => show.Substring(show.IndexOf("UserData", StringComparison.Ordinal), 10)).OrderBy(name => name));
+                Assert.DoesNotContain("ConfirmationPopup", shows[2]);
+                Assert.Contains("MainMenu/Canvas/ProfileButton/PlayerName text=\"Player: Cid\"", shows[2]);
+
+                Assert.DoesNotContain("ConfirmationPopup", host.Run("wait 3", "show", "quit"));
+            }
         }
     }
 }
