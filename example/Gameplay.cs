@@ -563,6 +563,41 @@ namespace Example
             level.mainCamera = main;
             level.gridCamera = gridCamera;
             root.Add<BugReportController>(("levelController", level));
+            new GameObject("CursorLight").Add<CursorLightController>(("gameplayCamera", main)).transform.SetParent(root.transform, false);
+            Cheats(root.transform, level, grid);
+        }
+
+        /// <summary>
+        /// The cheats: LeftControl+D shows them with the frame rate; each then takes LeftControl and
+        /// its key, at the mouse's cell and with the text typed in CheatsInput.
+        /// </summary>
+        private static void Cheats(Transform parent, LevelController level, CellsGrid grid)
+        {
+            var debugCanvas = Canvas("DebugCanvas", parent);
+            var actionsCanvas = Canvas("ActionsCanvas", parent);
+            var label = Node("CheatsLabel", debugCanvas.transform).Add<Text>();
+            var input = Node("CheatsInput", debugCanvas.transform).Add<InputField>();
+            debugCanvas.gameObject.Add<Fps>();
+            var debug = parent.gameObject.Add<DebugController>(("grid", grid), ("debugCanvas", debugCanvas), ("actionsCanvas", actionsCanvas),
+                ("cheatsLabel", label), ("cheatsInput", input));
+            DebugAction Action(KeyCode key, string description, UnityEngine.Object target, string method)
+            {
+                var action = new DebugAction { description = description, mainKey = key, modifierKeys = new[] { KeyCode.LeftControl }, callback = new DebugEvent() };
+                action.callback.AddPersistentListener(target, method);
+                return action;
+            }
+            debug.enableAction = Action(KeyCode.D, "Show or hide the cheats", debug, "ToggleDebug");
+            debug.actions = new[]
+            {
+                Action(KeyCode.W, "Win the level", level, "_DebugWinLevel"),
+                Action(KeyCode.L, "Lose the level", level, "_DebugLoseLevel"),
+                Action(KeyCode.G, "Go to the level typed", level, "_DebugGoToLevel"),
+                Action(KeyCode.X, "Destroy the piece under the mouse", grid, "_DebugDestroyPiece"),
+                Action(KeyCode.F, "Flip the piece under the mouse to the id typed", grid, "_DebugFlipPiece"),
+                Action(KeyCode.I, "Fade the pieces in", grid, "_DebugFadeIn"),
+                Action(KeyCode.O, "Fade the pieces out", grid, "_DebugFadeOut"),
+                Action(KeyCode.R, "Reshuffle the board", grid, "_DebugReshuffle")
+            };
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using Path = System.IO.Path;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using SFB;
@@ -64,6 +65,7 @@ namespace Example
             Application.persistentDataPath = Path.Combine(data, "LocalLow", "Company", "Program");
             Directory.CreateDirectory(Application.persistentDataPath);
             PlayerPrefs.FilePath = Path.Combine(data, "PlayerPrefs.json");
+            Screen.Restore();
             Debug.Output = Console.Out;
             if (int.TryParse(Environment.GetEnvironmentVariable("PROGRAM_SEED"), out int seed))
             {
@@ -244,20 +246,25 @@ namespace Example
             Play(FrameTime);
         }
 
-        private static void Key(string name)
+        /// <summary>A key, or keys held together ("LeftAlt+Return"): pressed in order in one frame, released in the next.</summary>
+        private static void Key(string names)
         {
-            var key = (KeyCode)Enum.Parse(typeof(KeyCode), name);
-            bool raw = Enum.TryParse(name, out RawKey rawKey);
-            Input.Queue(key, true);
-            if (raw)
+            foreach (string name in names.Split('+'))
             {
-                RawKeyInput.Press(rawKey);
+                Input.Queue((KeyCode)Enum.Parse(typeof(KeyCode), name), true);
+                if (Enum.TryParse(name, out RawKey rawKey))
+                {
+                    RawKeyInput.Press(rawKey);
+                }
             }
             Play(FrameTime);
-            Input.Queue(key, false);
-            if (raw)
+            foreach (string name in names.Split('+').Reverse())
             {
-                RawKeyInput.Release(rawKey);
+                Input.Queue((KeyCode)Enum.Parse(typeof(KeyCode), name), false);
+                if (Enum.TryParse(name, out RawKey rawKey))
+                {
+                    RawKeyInput.Release(rawKey);
+                }
             }
             Play(FrameTime);
         }
@@ -353,6 +360,10 @@ namespace Example
                         break;
                     case SpiritBonusIndicator spirits:
                         line.Append(" charge=").Append(spirits.CurrentCount);
+                        break;
+                    case Fps fps:
+                        // What its OnGUI draws.
+                        line.Append(" label=\"").Append(typeof(Fps).GetField("label", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fps)).Append('"');
                         break;
                     case AnimatedPuzzleElement element:
                         line.Append(" step=").Append(element.CurrentStep);

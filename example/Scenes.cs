@@ -56,6 +56,9 @@ namespace Example
             var config = new GameObject("Config");
             config.Add<LocalizationSwitcher>();
             config.Add<CopyrightReader>();
+            // Alt+Enter switches full screen, F12 saves a picture of the scene.
+            config.Add<FullScreenWatcher>();
+            config.Add<CameraCapture>(("screenshotKey", KeyCode.F12), ("_texture", new RenderTexture(Screen.width, Screen.height, 24)));
         }
 
         private static void MainMenu(Scene scene)

@@ -396,7 +396,7 @@ public class LevelController:Suspendable,EventSystem.IEventListener
 
             else
             {
-                GlobalPlayerDataProvider.getInstance().globalUserData.levelIndex = num;
+                GlobalPlayerDataProvider.getInstance().globalUserData.puzzleLevelIndex = num;
                 GlobalPlayerDataProvider.getInstance().globalUserData.gameType = UserData.GameType.Puzzle;
             }
             SceneStateMachineObject.Instance.StateMachine.ReceiveEvent(new RequestRestartGameplayEvent());

@@ -95,5 +95,23 @@ namespace Program.Tests
                 Assert.DoesNotContain("ConfirmationPopup", host.Run("wait 3", "show", "quit"));
             }
         }
+
+        [Fact]
+        public void AltEnterAScreenshotAndTheCheatsAndFrameRateThatTheirKeyShows()
+        {
+            string output = Host.PlayLevel(8, "key LeftAlt+Return", "wait 0.2", "key F12", "key LeftControl+D", "wait 0.5", "show", "tap 2 2",
+                "key LeftControl+X", "show", "type CheatsInput 1009", "key LeftControl+G", "wait 4");
+
+            string[] shows = Host.Shows(output);
+            Assert.Contains("Windowed 1795 1010", shows[1]);
+            Assert.NotEmpty(Directory.GetFiles(InProcess.DataFolder, "output_GameplayScene.png", SearchOption.AllDirectories));
+            Assert.Contains("GameplayScene/DebugCanvas label=\"FPS :60\"", Host.LastShow(shows[1]));
+            Assert.Contains("LeftControl+X :\nDestroy the piece under the mouse", shows[1]);
+            Assert.Equal("Destroy", Host.BoardState(shows[2]));
+            Assert.EndsWith("*", Host.Board(shows[2])[2][2]);
+            // The level typed is a puzzle level, which the puzzle mode plays.
+            Assert.Equal("Swap these two pieces.", Host.Text(output, "TutorialHint(Clone)/Frame/Text"));
+            Assert.Equal(9, Host.Board(output).Length);
+        }
     }
 }

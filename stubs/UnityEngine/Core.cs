@@ -214,7 +214,8 @@ namespace UnityEngine
         public static int height { get; set; } = 1080;
         public static bool fullScreen { get; set; } = true;
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        /// <summary>The display's resolution, whatever size the window has.</summary>
+        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -224,10 +225,25 @@ namespace UnityEngine
             fullScreenMode = fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
         }
 
+        /// <summary>As the player does, the mode and size are kept in the player prefs for the next start.</summary>
         public static void SetResolution(int width, int height, FullScreenMode mode)
         {
             SetResolution(width, height, mode != FullScreenMode.Windowed);
             fullScreenMode = mode;
+            PlayerPrefs.SetInt(ModeKey, (int)mode);
+            PlayerPrefs.SetInt(WidthKey, width);
+            PlayerPrefs.SetInt(HeightKey, height);
+        }
+
+        private const string ModeKey = "Screenmanager Fullscreen mode";
+        private const string WidthKey = "Screenmanager Resolution Width";
+        private const string HeightKey = "Screenmanager Resolution Height";
+
+        /// <summary>The host's part: the player starts in the mode and size that the last run left.</summary>
+        public static void Restore()
+        {
+            SetResolution(PlayerPrefs.GetInt(WidthKey, width), PlayerPrefs.GetInt(HeightKey, height),
+                (FullScreenMode)PlayerPrefs.GetInt(ModeKey, (int)fullScreenMode));
         }
     }
 
