@@ -38,7 +38,8 @@ namespace Example
             var info = infoObject.Add<AchievementInfoController>(("desciptionBackplate", Node("Backplate", infoObject.transform).Add<Image>()),
                 ("nameText", Text("Name", infoObject.transform)), ("descriptionText", Text("Description", infoObject.transform)),
                 ("achievementIcon", icon), ("achievementFrame", Hidden("Frame", infoObject.transform)),
-                ("completedFrameSprites", new List<Sprite> { Load<Sprite>("Assets/Sprites/Achievements/Frame.png") }),
+                ("completedFrameSprites", new List<Sprite> { Load<Sprite>("Assets/Sprites/Achievements/Frame_1.png"),
+                    Load<Sprite>("Assets/Sprites/Achievements/Frame_2.png"), Load<Sprite>("Assets/Sprites/Achievements/Frame.png") }),
                 ("achievementStarsManager", Stars(infoObject.transform, 3)));
             infoObject.SetActive(false);
             canvas.gameObject.Add<AchievementPopupController>(("achievementInfo", info), ("animator", canvas.gameObject.Add<Animator>()));

@@ -47,9 +47,9 @@ public class AchievementInfoController : MonoBehaviour
             if (userAchievementData.CurrentStage != 0)
             {
                 SetColorizeImage();
-                // completedFrameSprites needs an entry for every stage index up to
-                // targetCounts.Length - 1.
-                achievementFrame.sprite = completedFrameSprites[userAchievementData.CurrentStage];
+                // completedFrameSprites holds a frame for each stage reached, from the first
+                // (CurrentStage 1) to the last (targetCounts.Length).
+                achievementFrame.sprite = completedFrameSprites[userAchievementData.CurrentStage - 1];
                 achievementStarsManager.ShowBackplate();
                 // A fully received achievement shows one star more than its last stage index.
                 achievementStarsManager.SetStarsRank(userAchievementData.IsReceived ? userAchievementData.CurrentStage + 1 : userAchievementData.CurrentStage);
