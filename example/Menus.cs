@@ -25,25 +25,84 @@ namespace Example
             SceneManager.AddToBuildList(nameof(SceneName.LoadingScene), scene => Canvas("Loading", SceneRoot(nameof(SceneName.LoadingScene)).transform));
             SceneManager.AddToBuildList(nameof(SceneName.AuthorsNamesScreen), AuthorsNamesScreen);
             UnityEngine.Assets.RegisterPrefab("Assets/Achievements/AchievementPopupObjectPrefab.prefab", AchievementPopup);
+            SceneManager.AddToBuildList(nameof(SceneName.PlayerStatisticScreen), PlayerStatisticScreen);
+            UnityEngine.Assets.RegisterPrefab("UI/AchievementInfo", () => AchievementInfo(null).gameObject);
+            UnityEngine.Assets.RegisterPrefab("UI/Page", () => Node("Page", null).Add<GridLayoutGroup>().gameObject);
+            UnityEngine.Assets.RegisterPrefab("UI/PaginationElement", () =>
+            {
+                GameObject element = Node("PaginationElement", null);
+                return element.Add<PaginationElementController>(("paginationActiveStateImage", element.Add<Image>())).gameObject;
+            });
+            UnityEngine.Assets.RegisterPrefab("UI/LeaderboardProfile", () =>
+            {
+                GameObject profile = Node("LeaderboardProfile", null);
+                return profile.Add<LeaderboardProfileInfo>(("posNumText", Text("Position", profile.transform)), ("playerNameText", Text("Name", profile.transform)),
+                    ("totalScoreText", Text("Score", profile.transform))).gameObject;
+            });
+        }
+
+        /// <summary>The player's statistics in three tabs: the rank and totals, the achievements page by page, and the leaderboard.</summary>
+        private static void PlayerStatisticScreen(Scene scene)
+        {
+            GameObject root = SceneRoot(nameof(SceneName.PlayerStatisticScreen));
+            Canvas canvas = Canvas("Canvas", root.transform);
+            var tabObjects = new List<SettingsScreenTabButtonObj>();
+            GameObject Tab(string name)
+            {
+                GameObject panel = Node(name, canvas.transform);
+                tabObjects.Add(new SettingsScreenTabButtonObj { id = tabObjects.Count, button = Button(name + "Tab", canvas.transform), tab = panel });
+                return panel;
+            }
+            GameObject statistic = Tab("Statistic");
+            GameObject achievements = Tab("Achievements");
+            GameObject leaderboard = Tab("Leaderboard");
+            canvas.gameObject.Add<TabButtonsManager>().tabObjects = tabObjects;
+
+            GameObject rank = Node("Rank", statistic.transform);
+            var rankProgress = rank.Add<PlayerRankProgressController>(("playerRankConfig", Load<PlayerRankConfig>("Assets/Configs/PlayerRankConfig.asset")));
+            rankProgress.progressBar = Node("ProgressBar", rank.transform).Add<Image>();
+            rankProgress.typeIconImage = Node("Icon", rank.transform).Add<Image>();
+            rankProgress.countLabel = Text("Progress", rank.transform);
+            statistic.Add<PlayerStatisticController>(("playerRankProgressController", rankProgress), ("playerRankText", Text("RankName", rank.transform)),
+                ("totalHighScoreValue", Text("TotalScore", statistic.transform)), ("totalGameTimeValue", Text("GameTime", statistic.transform)),
+                ("totalRemovedPiecesValue", Text("RemovedPieces", statistic.transform)), ("totalRemovedBonusesValue", Text("RemovedBonuses", statistic.transform)));
+
+            var scroll = Node("Scroll", achievements.transform).Add<ScrollRect>();
+            scroll.content = (RectTransform)Node("Content", scroll.transform).transform;
+            var pagination = Node("Pagination", achievements.transform).Add<PaginationBarController>(
+                ("paginationElementPrefab", Prefab<PaginationElementController>("UI/PaginationElement")));
+            achievements.Add<PlayerAchievementsController>(("scrollRect", scroll), ("buttonPrev", Button("PrevButton", achievements.transform)),
+                ("buttonNext", Button("NextButton", achievements.transform)), ("pagePrefab", Prefab<GridLayoutGroup>("UI/Page")),
+                ("itemPrefab", Load<GameObject>("UI/AchievementInfo")), ("paginationBarController", pagination));
+
+            leaderboard.Add<LeaderboardController>(("leaderboardProfilePrefab", Prefab<LeaderboardProfileInfo>("UI/LeaderboardProfile")),
+                ("containerRoot", Node("Profiles", leaderboard.transform).transform));
+            SceneButton("CloseButton", canvas.transform, SceneName.MainMenu);
         }
 
         /// <summary>The popup of a received achievement: its name, description, icon, frame and stars.</summary>
         private static GameObject AchievementPopup()
         {
             Canvas canvas = Canvas("AchievementPopup", null);
-            GameObject infoObject = Node("AchievementInfo", canvas.transform);
+            AchievementInfoController info = AchievementInfo(canvas.transform);
+            info.gameObject.SetActive(false);
+            canvas.gameObject.Add<AchievementPopupController>(("achievementInfo", info), ("animator", canvas.gameObject.Add<Animator>()));
+            return canvas.gameObject;
+        }
+
+        /// <summary>An achievement's entry: its name, description with progress, greyed icon until reached, frame and stars.</summary>
+        private static AchievementInfoController AchievementInfo(Transform parent)
+        {
+            GameObject infoObject = Node("AchievementInfo", parent);
             var icon = Node("Icon", infoObject.transform).Add<Image>();
             icon.material = Load<Material>("Assets/Materials/Grayscale.mat");
             icon.gameObject.Add<MaterialInstance>();
-            var info = infoObject.Add<AchievementInfoController>(("desciptionBackplate", Node("Backplate", infoObject.transform).Add<Image>()),
+            return infoObject.Add<AchievementInfoController>(("desciptionBackplate", Node("Backplate", infoObject.transform).Add<Image>()),
                 ("nameText", Text("Name", infoObject.transform)), ("descriptionText", Text("Description", infoObject.transform)),
                 ("achievementIcon", icon), ("achievementFrame", Hidden("Frame", infoObject.transform)),
                 ("completedFrameSprites", new List<Sprite> { Load<Sprite>("Assets/Sprites/Achievements/Frame_1.png"),
                     Load<Sprite>("Assets/Sprites/Achievements/Frame_2.png"), Load<Sprite>("Assets/Sprites/Achievements/Frame.png") }),
                 ("achievementStarsManager", Stars(infoObject.transform, 3)));
-            infoObject.SetActive(false);
-            canvas.gameObject.Add<AchievementPopupController>(("achievementInfo", info), ("animator", canvas.gameObject.Add<Animator>()));
-            return canvas.gameObject;
         }
 
         /// <summary>The prompt that offers to resume the saved level; its choice loads the gameplay scene.</summary>

@@ -51,5 +51,30 @@ namespace Program.Tests
             Host.PlayLevel(10, "key LeftControl+D", "key LeftControl+W", "wait 25");
             Assert.Contains("MainMenu/Canvas/GameTypes/Infinity\n", Menu());
         }
+
+        [Fact]
+        public void TheStatisticsScreenShowsTheRankTheAchievementsStagesAndTheLeaderboardWithTheProfile()
+        {
+            string output = Host.AsProfile(player =>
+            {
+                player.levelsStatisticData.AddLevelStatisticData(new LevelStatisticData(1, 700));
+                player.levelsStatisticData.AddLevelStatisticData(new LevelStatisticData(2, 500));
+                player.userAchievementsData.userAchievementDatas.Add(new UserAchievementData((int)AchievementType.DestroyLineBonus, new[] { 1, 10, 50 }) { currentCount = 12 });
+            }, "click StatisticsButton", "wait 1", "show", "click AchievementsTab", "wait 0.5", "show", "click LeaderboardTab", "wait 0.5", "show", "key Escape", "wait 1");
+
+            string[][] shows = Host.Shows(output).Select(Host.LastShow).ToArray();
+            // 1200 points reach the rank at 500 and count toward the next at 2000.
+            Assert.Contains("PlayerStatisticScreen/Canvas/Statistic/Rank/RankName text=\"Apprentice\"", shows[0]);
+            Assert.Contains("PlayerStatisticScreen/Canvas/Statistic/Rank/Progress text=\"1200/2000\"", shows[0]);
+            Assert.Contains("PlayerStatisticScreen/Canvas/Statistic/TotalScore text=\"1200\"", shows[0]);
+            string lineBreaker = string.Join("\n", shows[1].SkipWhile(line => !line.EndsWith("/Name text=\"Line breaker\"")).Take(8));
+            Assert.Contains("Description text=\"Set off line bonuses.\n12/50\"", lineBreaker);
+            Assert.Contains("Frame sprite=Frame_2", lineBreaker);
+            Assert.Contains("Stars/Star2\n", lineBreaker);
+            Assert.Contains("Stars/Star3 hidden", lineBreaker);
+            Assert.Equal(new[] { "Mira", "Player", "Tomas", "Ines" },
+                shows[2].Where(line => line.Contains("LeaderboardProfile(Clone)/Name text=")).Select(line => line.Split('"')[1]));
+            Assert.DoesNotContain(shows[3], line => line.StartsWith("PlayerStatisticScreen"));
+        }
     }
 }
