@@ -485,6 +485,12 @@ namespace Example
             {
                 Ui.Set(controller, buttons[i + 1], Button(buttons[i], statistics.transform));
             }
+            if (name == SceneName.WinScene)
+            {
+                // The level's score, and the best player's of all profiles on this level.
+                statistics.gameObject.Add<StatisticCanvasController>(("currentScore", Text("Score", statistics.transform)),
+                    ("bestPlayerName", Text("BestPlayerName", statistics.transform)), ("bestPlayerScore", Text("BestPlayerScore", statistics.transform)));
+            }
             statistics.gameObject.SetActive(false);
         }
 

@@ -50,6 +50,10 @@ namespace Program.Tests
             Assert.Equal("Chapter 1, level 1", Host.Text(shows[1], "RightPage/Description"));
             Assert.Contains(" selected=true", Line(shows[1], "Levels/Level1"));
             Assert.True(Shows(shows[2], "WinScene/Statistics/ContinueButton"));
+            // The win's popup shows the level's score and the best of all profiles on it, a made-up one here.
+            Assert.Equal(Host.Text(shows[2], "ScoreCount"), Host.Text(shows[2], "WinScene/Statistics/Score"));
+            Assert.Equal("Mira", Host.Text(shows[2], "WinScene/Statistics/BestPlayerName"));
+            Assert.Equal("1500", Host.Text(shows[2], "WinScene/Statistics/BestPlayerScore"));
             UserData saved = Saved();
             Assert.Equal(2, saved.lastUnlockedLevelIndex);
             Assert.Equal(2, saved.levelIndex);
