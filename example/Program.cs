@@ -28,7 +28,7 @@ namespace Example
         {
             var stdout = new StreamWriter(Console.OpenStandardOutput(), new UTF8Encoding(false)) { AutoFlush = true };
             Console.SetOut(stdout);
-            Start();
+            Start(args.Length > 0 ? args[0] : null);
             string line;
             while ((line = Console.ReadLine()) != null && !Application.quitRequested)
             {
@@ -49,7 +49,8 @@ namespace Example
         }
 
         /// <summary>Points the engine at the data folder and the assets, and plays the bootstrap scene's first frame.</summary>
-        public static void Start()
+        /// <summary>Starts the game at the build list's first scene, or at the scene named.</summary>
+        public static void Start(string scene = null)
         {
             string data = Environment.GetEnvironmentVariable("PROGRAM_DATA");
             if (string.IsNullOrEmpty(data))
@@ -77,7 +78,14 @@ namespace Example
             Scenes.Register();
             var game = new[] { typeof(SceneStateController).Assembly };
             Runtime.RunInitializers(game, false);
-            SceneManager.LoadScene(0);
+            if (scene == null)
+            {
+                SceneManager.LoadScene(0);
+            }
+            else
+            {
+                SceneManager.LoadScene(scene);
+            }
             Runtime.Frame(FrameTime);
             Runtime.RunInitializers(game, true);
             Runtime.Frame(FrameTime);
@@ -360,6 +368,9 @@ namespace Example
                         break;
                     case SpiritBonusIndicator spirits:
                         line.Append(" charge=").Append(spirits.CurrentCount);
+                        break;
+                    case RawImage raw when raw.texture != null:
+                        line.Append(" texture=").Append(raw.texture.width).Append('x').Append(raw.texture.height);
                         break;
                     case Fps fps:
                         // What its OnGUI draws.

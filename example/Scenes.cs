@@ -23,6 +23,7 @@ namespace Example
             SceneManager.AddToBuildList(nameof(SceneName.PlayerSettingsScreen), PlayerSettingsScreen);
             SceneManager.AddToBuildList(nameof(SceneName.ExitScreen), ExitScreen);
             SceneManager.AddToBuildList(nameof(SceneName.GameSettingsScreen), GameSettingsScreen);
+            SceneManager.AddToBuildList("FileDialogSamples", FileDialogSamples);
 
             UnityEngine.Assets.RegisterPrefab("Prefabs/PlayerObject", PlayerObject);
             UnityEngine.Assets.RegisterPrefab("Prefabs/ConfirmationPopup", ConfirmationPopup);
@@ -100,6 +101,23 @@ namespace Example
                 var sound = button.gameObject.Add<PlaySoundEventSender>(("playSoundEventInfo", new PlaySoundEventInfo { soundName = "button_click" }));
                 button.onClick.AddPersistentListener(sound, "PlaySound");
             }
+        }
+
+        /// <summary>The file dialog's samples, a button each, with what they open shown beside them.</summary>
+        private static void FileDialogSamples(Scene scene)
+        {
+            Canvas canvas = Canvas("FileDialogSamples", null);
+            Text Output(Button button) => Node("Output", button.transform).Add<Text>();
+            Button open = Button("OpenFileText", canvas.transform);
+            open.gameObject.Add<CanvasSampleOpenFileText>().output = Output(open);
+            Button openMultiple = Button("OpenFileTextMultiple", canvas.transform);
+            openMultiple.gameObject.Add<CanvasSampleOpenFileTextMultiple>().output = Output(openMultiple);
+            Button openImage = Button("OpenFileImage", canvas.transform);
+            openImage.gameObject.Add<CanvasSampleOpenFileImage>().output = Node("Output", openImage.transform).Add<RawImage>();
+            Button save = Button("SaveFileText", canvas.transform);
+            save.gameObject.Add<CanvasSampleSaveFileText>().output = Output(save);
+            Button saveImage = Button("SaveFileImage", canvas.transform);
+            saveImage.gameObject.Add<CanvasSampleSaveFileImage>().output = Output(saveImage);
         }
 
         /// <summary>The volumes, full screen, cursor and lite mode; each change is saved with the profile at once.</summary>

@@ -23,10 +23,13 @@ namespace Program.Tests
         /// <summary>The seed of the engine's random numbers, so that the pieces that fall in are the same each run.</summary>
         public int? Seed { get; set; }
 
+        /// <summary>The scene that the start command opens instead of the first one.</summary>
+        public string Scene { get; set; }
+
         public string Run(params string[] commands)
         {
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Example.exe");
-            var start = new ProcessStartInfo("mono", "\"" + exe + "\"")
+            var start = new ProcessStartInfo("mono", "\"" + exe + "\"" + (Scene != null ? " " + Scene : ""))
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
