@@ -22,6 +22,7 @@ namespace Example
         public static void Register()
         {
             SceneManager.AddToBuildList(nameof(SceneName.GameplayScene), GameplayScene);
+            SceneManager.AddToBuildList(nameof(SceneName.PopupBugReportScreen), PopupBugReportScreen);
             SceneManager.AddToBuildList(nameof(SceneName.WinScene), scene => GameEndScene<WinScreenController>(SceneName.WinScene, "ContinueButton", "continueButton"));
             SceneManager.AddToBuildList(nameof(SceneName.LoseScene), scene => GameEndScene<LoseScreenController>(SceneName.LoseScene, "RestartButton", "restartButton", "ReturnButton", "returnButton"));
             SceneManager.AddToBuildList(nameof(SceneName.AdditivePopUpScreen), scene => new GameObject(nameof(SceneName.AdditivePopUpScreen)).Add<SceneStateController>());
@@ -555,6 +556,7 @@ namespace Example
             goalBarPosition.transform.SetParent(root.transform, false);
             var sceneCanvas = Canvas("SceneCanvas", root.transform);
             SceneButton("HelpButton", sceneCanvas.transform, SceneName.HelpGameplayScreen);
+            SceneButton("BugReportButton", sceneCanvas.transform, SceneName.PopupBugReportScreen);
 
             var loader = root.Add<LevelLoader>(("levelConfig", Load<LevelConfig>("Assets/Configs/LevelConfig.asset")),
                 ("defaultLevel", Load<TextAsset>("Assets/Levels/Level_8.json")));
@@ -568,9 +570,26 @@ namespace Example
             level.levelLoader = loader;
             level.mainCamera = main;
             level.gridCamera = gridCamera;
-            root.Add<BugReportController>(("levelController", level));
+            var bugReport = root.Add<BugReportController>(("levelController", level));
+            root.Add<PlayerActionRecorder>(("bugReportController", bugReport));
             new GameObject("CursorLight").Add<CursorLightController>(("gameplayCamera", main)).transform.SetParent(root.transform, false);
             Cheats(root.transform, level, grid);
+        }
+
+        /// <summary>The bug report over the level: its description and the button that saves it with the level's report.</summary>
+        private static void PopupBugReportScreen(Scene scene)
+        {
+            GameObject root = SceneRoot(nameof(SceneName.PopupBugReportScreen));
+            Canvas canvas = Canvas("Canvas", root.transform);
+            TMP_InputField description = Input("DescriptionInput", canvas.transform);
+            Button("SendButton", canvas.transform, root.Add<BugReportSender>(), "SendBugReportMail", description);
+            SceneButton("CloseButton", canvas.transform, SceneName.GameplayScene);
+            Canvas actions = Canvas("PlayerActionCanvas", root.transform);
+            var actionCanvas = actions.gameObject.Add<PlayerActionCanvasManager>();
+            actionCanvas.Title = Node("Title", actions.transform).Add<Text>();
+            actionCanvas.NextActionButton = Button("NextActionButton", actions.transform);
+            actionCanvas.SetActive();
+            root.Add<BugReportCanvasManager>().PlayerActionCanvasManager = actionCanvas;
         }
 
         /// <summary>

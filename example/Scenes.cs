@@ -85,7 +85,6 @@ namespace Example
             SceneButton("StatisticsButton", canvas.transform, SceneName.PlayerStatisticScreen);
             SceneButton("AuthorsButton", canvas.transform, SceneName.AuthorsNamesScreen);
             SceneButton("ContentButton", canvas.transform, SceneName.DownloadableContentScreen);
-            SceneButton("BugReportButton", canvas.transform, SceneName.PopupBugReportScreen);
             SceneButton("ExitButton", canvas.transform, SceneName.ExitScreen);
             // A profile file that can't be read is reported, one popup each.
             root.Add<CorruptedDataDetector>(("confirmationPopupPrefab", Prefab<ConfirmationPopup>("Prefabs/ConfirmationPopup")));
