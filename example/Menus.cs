@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using BookCurlPro;
 using TypeReferences;
 using UnityEngine;
@@ -26,6 +27,17 @@ namespace Example
             SceneManager.AddToBuildList(nameof(SceneName.AuthorsNamesScreen), AuthorsNamesScreen);
             UnityEngine.Assets.RegisterPrefab("Assets/Achievements/AchievementPopupObjectPrefab.prefab", AchievementPopup);
             SceneManager.AddToBuildList(nameof(SceneName.PlayerStatisticScreen), PlayerStatisticScreen);
+            SceneManager.AddToBuildList(nameof(SceneName.DownloadableContentScreen), DownloadableContentScreen);
+            UnityEngine.Assets.RegisterPrefab("UI/MusicContentInfo", MusicContentInfo);
+            UnityEngine.Assets.RegisterPrefab("UI/WallpaperContentInfo", WallpaperContentInfo);
+            UnityEngine.Assets.RegisterPrefab("UI/DownloadInfoPopup", () =>
+            {
+                Canvas popup = Canvas("DownloadInfoPopup", null);
+                GameObject window = Node("DownloadInfoWindow", popup.transform);
+                var info = window.Add<DownloadInfoWindow>(("pathText", Text("Path", window.transform)));
+                window.SetActive(false);
+                return popup.gameObject.Add<PopupDownloadInfoWindowController>(("downloadInfoWindow", info), ("animator", popup.gameObject.Add<Animator>())).gameObject;
+            });
             UnityEngine.Assets.RegisterPrefab("UI/AchievementInfo", () => AchievementInfo(null).gameObject);
             UnityEngine.Assets.RegisterPrefab("UI/Page", () => Node("Page", null).Add<GridLayoutGroup>().gameObject);
             UnityEngine.Assets.RegisterPrefab("UI/PaginationElement", () =>
@@ -39,6 +51,77 @@ namespace Example
                 return profile.Add<LeaderboardProfileInfo>(("posNumText", Text("Position", profile.transform)), ("playerNameText", Text("Name", profile.transform)),
                     ("totalScoreText", Text("Score", profile.transform))).gameObject;
             });
+        }
+
+        /// <summary>
+        /// The soundtrack and the wallpapers, each page by page with its preview and download, the
+        /// wallpaper's full-screen view and the generator that renders a downloaded wallpaper.
+        /// </summary>
+        private static void DownloadableContentScreen(Scene scene)
+        {
+            GameObject root = SceneRoot(nameof(SceneName.DownloadableContentScreen));
+            Canvas canvas = Canvas("Canvas", root.transform);
+            Canvas fullscreen = Canvas("FullscreenImage", root.transform);
+            var fullscreenImage = fullscreen.gameObject.Add<FullscreenImageCanvasManager>(("image", Node("Image", fullscreen.transform).Add<Image>()),
+                ("logoRoot", (RectTransform)Node("Logo", fullscreen.transform).transform));
+            Button("CloseFullscreenButton", fullscreen.transform).onClick.AddPersistentListener(fullscreen, "set_enabled", boolArgument: false);
+            fullscreen.enabled = false;
+            GameObject generatorObject = Node("WallpaperGenerator", root.transform);
+            var camera = Node("WallpaperCamera", generatorObject.transform).Add<Camera>();
+            camera.targetTexture = new RenderTexture(192, 108, 24);
+            camera.gameObject.SetActive(false);
+            var generator = generatorObject.Add<WallpaperGenerator>(("wallpaperCamera", camera), ("outputTexture", camera.targetTexture),
+                ("logoRoot", (RectTransform)Node("Logo", generatorObject.transform).transform), ("image", Node("Image", generatorObject.transform).Add<Image>()));
+
+            var tracks = Enumerable.Range(1, 5).Select(i => new MusicContentData { titleKey = "TRACK_" + i, clipPath = "Assets/Sounds/Music/track0" + i + ".ogg",
+                download = Load<TextAsset>("Assets/Music/Track_" + i + ".bytes") }).ToList();
+            GameObject music = ContentPanel<MusicContentScrollingPanel>("Music", canvas.transform, "UI/MusicContentInfo");
+            Set(music.GetComponent<MusicContentScrollingPanel>(), "audioSource", music.Add<AudioSource>());
+            Set(music.GetComponent<MusicContentScrollingPanel>(), "clips", tracks);
+            var wallpapers = Enumerable.Range(1, 5).Select(i => new WallpaperData { titleKey = "WALLPAPER_" + i,
+                sprite = Load<Sprite>("Assets/Sprites/Wallpapers/Wallpaper_" + i + ".png") }).ToList();
+            GameObject wallpaper = ContentPanel<WallpapersContentScrollingPanel>("Wallpapers", canvas.transform, "UI/WallpaperContentInfo");
+            Set(wallpaper.GetComponent<WallpapersContentScrollingPanel>(), "fullscreenImageCanvas", fullscreenImage);
+            Set(wallpaper.GetComponent<WallpapersContentScrollingPanel>(), "wallpaperGenerator", generator);
+            Set(wallpaper.GetComponent<WallpapersContentScrollingPanel>(), "wallpapers", wallpapers);
+            music.SetActive(true);
+            wallpaper.SetActive(true);
+            SceneButton("CloseButton", canvas.transform, SceneName.MainMenu);
+        }
+
+        /// <summary>A paged panel, inactive until its fields are set: its pages, the buttons that turn them and the bar that shows which.</summary>
+        private static GameObject ContentPanel<T>(string name, Transform parent, string item) where T : ScrollingPanel
+        {
+            GameObject panel = Node(name, parent);
+            panel.SetActive(false);
+            var scroll = Node("Scroll", panel.transform).Add<ScrollRect>();
+            scroll.content = (RectTransform)Node("Content", scroll.transform).transform;
+            panel.Add<T>(("scrollRect", scroll), ("buttonPrev", Button("PrevButton", panel.transform)), ("buttonNext", Button("NextButton", panel.transform)),
+                ("pagePrefab", Prefab<GridLayoutGroup>("UI/Page")), ("itemPrefab", Load<GameObject>(item)),
+                ("paginationBarController", Node("Pagination", panel.transform).Add<PaginationBarController>(
+                    ("paginationElementPrefab", Prefab<PaginationElementController>("UI/PaginationElement")))));
+            return panel;
+        }
+
+        private static GameObject MusicContentInfo()
+        {
+            GameObject item = Node("MusicContentInfo", null);
+            Button pause = Button("PauseButton", item.transform);
+            pause.gameObject.SetActive(false);
+            item.Add<MusicContentInfo>(("titleText", LocalizedText("Title", item.transform, MainTextDatabase, "")), ("fillableImage", Node("Progress", item.transform).Add<Image>()),
+                ("playButton", Button("PlayButton", item.transform)), ("pauseButton", pause), ("downloadButton", Button("DownloadButton", item.transform)),
+                ("popupDownloadInfoWindowPrefab", Prefab<PopupDownloadInfoWindowController>("UI/DownloadInfoPopup")));
+            return item;
+        }
+
+        private static GameObject WallpaperContentInfo()
+        {
+            GameObject item = Node("WallpaperContentInfo", null);
+            item.Add<WallpaperContentInfo>(("titleText", LocalizedText("Title", item.transform, MainTextDatabase, "")), ("imageIcon", Node("Image", item.transform).Add<Image>()),
+                ("logoRoot", (RectTransform)Node("Logo", item.transform).transform), ("fullscreenButton", Button("FullscreenButton", item.transform)),
+                ("downloadButton", Button("DownloadButton", item.transform)),
+                ("popupDownloadInfoWindowPrefab", Prefab<PopupDownloadInfoWindowController>("UI/DownloadInfoPopup")));
+            return item;
         }
 
         /// <summary>The player's statistics in three tabs: the rank and totals, the achievements page by page, and the leaderboard.</summary>

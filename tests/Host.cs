@@ -37,6 +37,8 @@ namespace Program.Tests
                 UseShellExecute = false
             };
             start.EnvironmentVariables["PROGRAM_DATA"] = DataFolder;
+            // Downloads go under the user's documents, which here are the data folder.
+            start.EnvironmentVariables["HOME"] = DataFolder;
             if (Seed.HasValue)
             {
                 start.EnvironmentVariables["PROGRAM_SEED"] = Seed.ToString();

@@ -23,6 +23,7 @@ namespace UnityEngine.Events
         public string methodName;
         public Object objectArgument;
         public string stringArgument;
+        public bool? boolArgument;
     }
 
     public abstract class UnityEventBase
@@ -33,9 +34,10 @@ namespace UnityEngine.Events
         public string GetPersistentMethodName(int index) => m_PersistentCalls[index].methodName;
 
         /// <summary>The host's part: a call as the editor would set it up in a scene or prefab.</summary>
-        public void AddPersistentListener(Object target, string methodName, Object objectArgument = null, string stringArgument = null)
+        public void AddPersistentListener(Object target, string methodName, Object objectArgument = null, string stringArgument = null, bool? boolArgument = null)
         {
-            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, objectArgument = objectArgument, stringArgument = stringArgument });
+            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, objectArgument = objectArgument, stringArgument = stringArgument,
+                boolArgument = boolArgument });
         }
 
         public void RemoveAllListeners() => listeners.Clear();
@@ -49,7 +51,7 @@ namespace UnityEngine.Events
                     continue;
                 }
                 object[] callArgs = call.objectArgument != null ? new object[] { call.objectArgument }
-                    : call.stringArgument != null ? new object[] { call.stringArgument } : args;
+                    : call.stringArgument != null ? new object[] { call.stringArgument } : call.boolArgument != null ? new object[] { call.boolArgument.Value } : args;
                 var methods = call.target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
                 var method = methods.FirstOrDefault(m => m.Name == call.methodName && m.GetParameters().Length == callArgs.Length
                         && m.GetParameters().Select((p, i) => callArgs[i] == null || p.ParameterType.IsInstanceOfType(callArgs[i])).All(ok => ok));
