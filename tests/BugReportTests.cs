@@ -8,7 +8,7 @@ namespace Program.Tests
     public class BugReportTests
     {
         [Fact]
-        public void TheReportHoldsTheDescriptionTheSeedTheActionsAndTheLevelAndACancelledDialogWritesNothing()
+        public void TheReportHoldsTheDescriptionTheSeedTheActionsTheLevelAndAResumedLevelsSaveAndACancelledDialogWritesNothing()
         {
             string report = Path.Combine(InProcess.DataFolder, "report.txt");
             File.Delete(report);
@@ -24,6 +24,15 @@ namespace Program.Tests
             Assert.Equal(new[] { "Swipe", "Click", "Click", "Click" }, data.playerActionsData.Select(action => action.type.ToString()));
             var level = UnityEngine.JsonUtility.FromJson<LevelLoader.LevelDefinition>(lines[2]);
             Assert.Equal(5, level.width);
+            Assert.False(data.savedLevelData.loadLevelWithSavedData);
+
+            // A level left through the pause menu and resumed from the book: its report carries the saved level.
+            File.Delete(report);
+            Host.PlayLevel(21, "swipe 2 3 down", "wait 3", "key Escape", "wait 1", "click LevelSelectionButton", "click OkButton", "wait 3",
+                "click PlayButton", "click OkButton", "wait 3", "click BugReportButton", "wait 1", "choose " + report, "click SendButton", "wait 0.5");
+            var resumed = UnityEngine.JsonUtility.FromJson<ReportData>(File.ReadAllLines(report)[1]);
+            Assert.True(resumed.savedLevelData.loadLevelWithSavedData);
+            Assert.Equal(21, resumed.savedLevelData.levelId);
         }
     }
 }
