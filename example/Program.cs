@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using Path = System.IO.Path;
@@ -257,24 +258,30 @@ namespace Example
         /// <summary>A key, or keys held together ("LeftAlt+Return"): pressed in order in one frame, released in the next.</summary>
         private static void Key(string names)
         {
-            foreach (string name in names.Split('+'))
+            string[] keys = names.Split('+');
+            Press(keys, true);
+            Play(FrameTime);
+            Press(keys.Reverse(), false);
+            Play(FrameTime);
+        }
+
+        private static void Press(IEnumerable<string> keys, bool down)
+        {
+            foreach (string name in keys)
             {
-                Input.Queue((KeyCode)Enum.Parse(typeof(KeyCode), name), true);
+                Input.Queue((KeyCode)Enum.Parse(typeof(KeyCode), name), down);
                 if (Enum.TryParse(name, out RawKey rawKey))
                 {
-                    RawKeyInput.Press(rawKey);
+                    if (down)
+                    {
+                        RawKeyInput.Press(rawKey);
+                    }
+                    else
+                    {
+                        RawKeyInput.Release(rawKey);
+                    }
                 }
             }
-            Play(FrameTime);
-            foreach (string name in names.Split('+').Reverse())
-            {
-                Input.Queue((KeyCode)Enum.Parse(typeof(KeyCode), name), false);
-                if (Enum.TryParse(name, out RawKey rawKey))
-                {
-                    RawKeyInput.Release(rawKey);
-                }
-            }
-            Play(FrameTime);
         }
 
         private static void Type(GameObject target, string text)

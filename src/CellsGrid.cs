@@ -2096,21 +2096,25 @@ public class CellsGrid : MonoBehaviour, StateMachine.IStateMachineOwner, EventSy
     /// </summary>
     private void MovePathFollowers()
     {
-        var followers = new List<Tuple<GridElementAttachment, GridPosition>>();
+        var followers = new List<Tuple<GridElementAttachment, GridPosition, int>>();
         cellsContainer.IterateItems(cell =>
         {
-            foreach (var attachment in cell.AssignedPiece?.GetAttachments() ?? new List<GridElementAttachment>())
+            if (cell.AssignedPiece == null)
+            {
+                return;
+            }
+            foreach (var attachment in cell.AssignedPiece.GetAttachments())
             {
                 if (attachment.damageableComponent is DamageablePathFollower follower && follower.MovementDistance() > 0)
                 {
-                    followers.Add(Tuple.Create(attachment, cell.Position));
+                    followers.Add(Tuple.Create(attachment, cell.Position, follower.MovementDistance()));
                 }
             }
         });
 
         foreach (var follower in followers)
         {
-            MoveAttachmentAlongPath(follower.Item1, follower.Item2, ((DamageablePathFollower)follower.Item1.damageableComponent).MovementDistance());
+            MoveAttachmentAlongPath(follower.Item1, follower.Item2, follower.Item3);
         }
     }
 

@@ -31,8 +31,7 @@ namespace Program.Tests
         public void ALaterTutorialLevelShowsItsSwapOnTheBoardAndTakesNoOther()
         {
             // Level 12: (2,1) up would match, but the hint asks for (4,4) right, which MenuTests plays to the win.
-            string output = Host.AsProfile(player => { player.levelIndex = 12; player.lastUnlockedLevelIndex = 12; },
-                new[] { "click Adventure", "wait 2", "click PlayButton", "wait 1", "show", "swipe 2 1 up", "wait 1", "show" }
+            string output = Host.PlayLevel(12, new[] { "swipe 2 1 up", "wait 1", "show" }
                 .Concat(Enumerable.Repeat(new[] { "wait 0.2", "show" }, 20).SelectMany(c => c)).ToArray());
 
             string[] shows = Host.Shows(output);
@@ -48,8 +47,7 @@ namespace Program.Tests
         {
             // Level 5: the bonus at (4,6) is the swap that the hint asks for; the spirit starts with two of its three charges.
             // The spirit takes a tap while the board waits for a swap, not while the idle board plays its hint: the tap is tried a few times.
-            string output = Host.AsProfile(player => { player.levelIndex = 5; player.lastUnlockedLevelIndex = 5; },
-                new[] { "click Adventure", "wait 2", "click PlayButton", "wait 1", "show", "swipe 4 5 down", "wait 6", "show" }
+            string output = Host.PlayLevel(5, new[] { "swipe 4 5 down", "wait 6", "show" }
                 .Concat(Enumerable.Repeat(new[] { "click AirSpirit", "wait 0.4" }, 5).SelectMany(c => c)).ToArray());
 
             string[] shows = Host.Shows(output);
