@@ -19,12 +19,15 @@ namespace Program.Tests
                 samples[i] = 0.5f * Mathf.Sin(2 * Mathf.PI * 440 * i / 44100f);
             }
             clip.SetData(samples, 0);
-            string path = Path.Combine(InProcess.DataFolder, "tone");
-            Directory.CreateDirectory(InProcess.DataFolder);
+            // A folder of its own, so that the downloads test finds no other MP3 in the data folder.
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            string path = Path.Combine(folder, "tone");
 
             EncodeMP3.SaveMp3(clip, path, 128);
 
             byte[] mp3 = File.ReadAllBytes(path + ".mp3");
+            Directory.Delete(folder, true);
             // MPEG-1 layer III frames at 128 kbit/s and 44.1 kHz: each starts with its sync word and
             // is 417 or 418 bytes long, about 38 of them a second.
             int frames = 0;
