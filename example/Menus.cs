@@ -75,32 +75,30 @@ namespace Example
 
             var tracks = Enumerable.Range(1, 5).Select(i => new MusicContentData { titleKey = "TRACK_" + i, clipPath = "Assets/Sounds/Music/track0" + i + ".ogg",
                 download = Load<TextAsset>("Assets/Music/Track_" + i + ".bytes") }).ToList();
-            GameObject music = ContentPanel<MusicContentScrollingPanel>("Music", canvas.transform, "UI/MusicContentInfo");
-            Set(music.GetComponent<MusicContentScrollingPanel>(), "audioSource", music.Add<AudioSource>());
-            Set(music.GetComponent<MusicContentScrollingPanel>(), "clips", tracks);
+            var music = PagedPanel<MusicContentScrollingPanel>(Node("Music", canvas.transform), "UI/MusicContentInfo");
+            Set(music, "audioSource", music.gameObject.Add<AudioSource>());
+            Set(music, "clips", tracks);
             var wallpapers = Enumerable.Range(1, 5).Select(i => new WallpaperData { titleKey = "WALLPAPER_" + i,
                 sprite = Load<Sprite>("Assets/Sprites/Wallpapers/Wallpaper_" + i + ".png") }).ToList();
-            GameObject wallpaper = ContentPanel<WallpapersContentScrollingPanel>("Wallpapers", canvas.transform, "UI/WallpaperContentInfo");
-            Set(wallpaper.GetComponent<WallpapersContentScrollingPanel>(), "fullscreenImageCanvas", fullscreenImage);
-            Set(wallpaper.GetComponent<WallpapersContentScrollingPanel>(), "wallpaperGenerator", generator);
-            Set(wallpaper.GetComponent<WallpapersContentScrollingPanel>(), "wallpapers", wallpapers);
-            music.SetActive(true);
-            wallpaper.SetActive(true);
+            var wallpaper = PagedPanel<WallpapersContentScrollingPanel>(Node("Wallpapers", canvas.transform), "UI/WallpaperContentInfo");
+            Set(wallpaper, "fullscreenImageCanvas", fullscreenImage);
+            Set(wallpaper, "wallpaperGenerator", generator);
+            Set(wallpaper, "wallpapers", wallpapers);
             SceneButton("CloseButton", canvas.transform, SceneName.MainMenu);
         }
 
-        /// <summary>A paged panel, inactive until its fields are set: its pages, the buttons that turn them and the bar that shows which.</summary>
-        private static GameObject ContentPanel<T>(string name, Transform parent, string item) where T : ScrollingPanel
+        /// <summary>
+        /// A paged panel on its object: its pages, the buttons that turn them and the bar that shows
+        /// which. It wakes when its scene is built, after the caller has set the rest of its fields.
+        /// </summary>
+        private static T PagedPanel<T>(GameObject panel, string item) where T : ScrollingPanel
         {
-            GameObject panel = Node(name, parent);
-            panel.SetActive(false);
             var scroll = Node("Scroll", panel.transform).Add<ScrollRect>();
             scroll.content = (RectTransform)Node("Content", scroll.transform).transform;
-            panel.Add<T>(("scrollRect", scroll), ("buttonPrev", Button("PrevButton", panel.transform)), ("buttonNext", Button("NextButton", panel.transform)),
+            return panel.Add<T>(("scrollRect", scroll), ("buttonPrev", Button("PrevButton", panel.transform)), ("buttonNext", Button("NextButton", panel.transform)),
                 ("pagePrefab", Prefab<GridLayoutGroup>("UI/Page")), ("itemPrefab", Load<GameObject>(item)),
                 ("paginationBarController", Node("Pagination", panel.transform).Add<PaginationBarController>(
                     ("paginationElementPrefab", Prefab<PaginationElementController>("UI/PaginationElement")))));
-            return panel;
         }
 
         private static GameObject MusicContentInfo()
@@ -150,13 +148,7 @@ namespace Example
                 ("totalHighScoreValue", Text("TotalScore", statistic.transform)), ("totalGameTimeValue", Text("GameTime", statistic.transform)),
                 ("totalRemovedPiecesValue", Text("RemovedPieces", statistic.transform)), ("totalRemovedBonusesValue", Text("RemovedBonuses", statistic.transform)));
 
-            var scroll = Node("Scroll", achievements.transform).Add<ScrollRect>();
-            scroll.content = (RectTransform)Node("Content", scroll.transform).transform;
-            var pagination = Node("Pagination", achievements.transform).Add<PaginationBarController>(
-                ("paginationElementPrefab", Prefab<PaginationElementController>("UI/PaginationElement")));
-            achievements.Add<PlayerAchievementsController>(("scrollRect", scroll), ("buttonPrev", Button("PrevButton", achievements.transform)),
-                ("buttonNext", Button("NextButton", achievements.transform)), ("pagePrefab", Prefab<GridLayoutGroup>("UI/Page")),
-                ("itemPrefab", Load<GameObject>("UI/AchievementInfo")), ("paginationBarController", pagination));
+            PagedPanel<PlayerAchievementsController>(achievements, "UI/AchievementInfo");
 
             leaderboard.Add<LeaderboardController>(("leaderboardProfilePrefab", Prefab<LeaderboardProfileInfo>("UI/LeaderboardProfile")),
                 ("containerRoot", Node("Profiles", leaderboard.transform).transform));

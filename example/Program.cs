@@ -49,8 +49,10 @@ namespace Example
             return 0;
         }
 
-        /// <summary>Points the engine at the data folder and the assets, and plays the bootstrap scene's first frame.</summary>
-        /// <summary>Starts the game at the build list's first scene, or at the scene named.</summary>
+        /// <summary>
+        /// Points the engine at the data folder and the assets, and plays the first frame of the build
+        /// list's first scene, the bootstrap, or of the scene named.
+        /// </summary>
         public static void Start(string scene = null)
         {
             string data = Environment.GetEnvironmentVariable("PROGRAM_DATA");

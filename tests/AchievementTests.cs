@@ -6,13 +6,6 @@ namespace Program.Tests
     /// <summary>Achievements and the mode unlocks that ride on them, through the host.</summary>
     public class AchievementTests
     {
-        private static UserData Saved()
-        {
-            var reread = new UserDataConfig();
-            reread.Init();
-            return reread.userDatas.Single();
-        }
-
         private static string Menu() => string.Join("\n", Host.LastShow(new Host(InProcess.DataFolder).Run("wait 3", "show", "quit")));
 
         [Fact]
@@ -22,7 +15,7 @@ namespace Program.Tests
             string output = Host.PlayLevel(18, "swipe 1 1 right", "wait 1.5", "show", "wait 3");
 
             string[] popups = Host.LastShow(Host.Shows(output)[1]);
-            UserAchievementData saved = Saved().userAchievementsData.userAchievementDatas.Single(data => data.id == (int)AchievementType.DestroyLineBonus);
+            UserAchievementData saved = Host.Saved().userAchievementsData.userAchievementDatas.Single(data => data.id == (int)AchievementType.DestroyLineBonus);
             Assert.Equal(1, saved.CurrentStage);
             // One popup for each achievement received; the line bonus's shows its first stage.
             Assert.Single(popups, line => line == "AchievementPopup(Clone)/AchievementInfo/Name text=\"Line breaker\"");

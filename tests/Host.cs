@@ -90,6 +90,14 @@ namespace Program.Tests
             return new Host(InProcess.DataFolder) { Seed = 1 }.Run(new[] { "wait 3" }.Concat(commands).Append("show").ToArray());
         }
 
+        /// <summary>The single profile as it reads back from its file.</summary>
+        public static UserData Saved()
+        {
+            var reread = new UserDataConfig();
+            reread.Init();
+            return reread.userDatas.Single();
+        }
+
         /// <summary>Plays a level from the book: the profile has reached it and chosen it, and a `show` follows the level's start.</summary>
         public static string PlayLevel(int level, params string[] commands) => AsProfile(player =>
         {

@@ -14,13 +14,6 @@ namespace Program.Tests
     {
         private static string Run(Action<UserData> setup, params string[] commands) => Host.AsProfile(setup, commands);
 
-        private static UserData Saved()
-        {
-            var reread = new UserDataConfig();
-            reread.Init();
-            return reread.userDatas.Single();
-        }
-
         private static void Unlocked(UserData player, int level)
         {
             player.levelIndex = level;
@@ -45,7 +38,7 @@ namespace Program.Tests
             Assert.Contains(" locked=true", Line(shows[0], "Levels/Level2"));
             // The book's first visit shows its hint once.
             Assert.Equal("The endless mode plays on without moves to run out of.", Host.Text(shows[0], "TutorialHint(Clone)/Frame/Text"));
-            Assert.True(Saved().didShowInfiniteHint);
+            Assert.True(Host.Saved().didShowInfiniteHint);
             Assert.Contains(" locked=true", Line(shows[0], "Chapters/Chapter2"));
             Assert.Equal("Chapter 1, level 1", Host.Text(shows[1], "RightPage/Description"));
             Assert.Contains(" selected=true", Line(shows[1], "Levels/Level1"));
@@ -54,7 +47,7 @@ namespace Program.Tests
             Assert.Equal(Host.Text(shows[2], "ScoreCount"), Host.Text(shows[2], "WinScene/Statistics/Score"));
             Assert.Equal("Mira", Host.Text(shows[2], "WinScene/Statistics/BestPlayerName"));
             Assert.Equal("1500", Host.Text(shows[2], "WinScene/Statistics/BestPlayerScore"));
-            UserData saved = Saved();
+            UserData saved = Host.Saved();
             Assert.Equal(2, saved.lastUnlockedLevelIndex);
             Assert.Equal(2, saved.levelIndex);
         }
@@ -65,7 +58,7 @@ namespace Program.Tests
             string output = Run(player => Unlocked(player, 12), "click Adventure", "wait 2", "click PlayButton", "wait 1", "swipe 4 4 right", "wait 8");
 
             Assert.Contains("WinScene/Statistics/ContinueButton", Host.LastShow(output));
-            Assert.Equal(1, Saved().userAchievementsData.userAchievementDatas.Single(data => data.id == 5).currentCount);
+            Assert.Equal(1, Host.Saved().userAchievementsData.userAchievementDatas.Single(data => data.id == 5).currentCount);
         }
 
         [Fact]
@@ -109,7 +102,7 @@ namespace Program.Tests
             Assert.Equal(stars, Host.LastShow(output).Count(l => l.Contains("Island1/Level1001/Stars/Star") && !l.Contains("hidden")));
             Assert.DoesNotContain("interactable=false", Line(output, "Island1/Level1002"));
             Assert.DoesNotContain("hidden", Line(output, "BottomBar/Island1/Stars/Star1"));
-            Assert.Equal(1002, Saved().puzzleLevelIndex);
+            Assert.Equal(1002, Host.Saved().puzzleLevelIndex);
         }
 
         [Fact]

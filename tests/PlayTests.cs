@@ -115,9 +115,7 @@ namespace Program.Tests
         {
             string win = Play(19, "swipe 2 3 down", "wait 8");
             Assert.Contains("WinScene/Statistics/ContinueButton", Host.LastShow(win));
-            var reread = new UserDataConfig();
-            reread.Init();
-            LevelStatisticData record = reread.userDatas.Single().levelsStatisticData.FindStatisticById(19);
+            LevelStatisticData record = Host.Saved().levelsStatisticData.FindStatisticById(19);
             Assert.Equal(int.Parse(Host.Text(win, "ScoreCount")), record.scoreCount);
             Assert.True(record.scoreCount >= 120 + 4 * 100);
 
