@@ -500,10 +500,7 @@ namespace Example
             GameObject root = new GameObject(nameof(SceneName.GameplayScene));
             root.Add<SceneStateController>();
 
-            var mainCamera = new GameObject("MainCamera") { tag = "MainCamera" };
-            mainCamera.transform.SetParent(root.transform, false);
-            mainCamera.transform.position = new Vector3(0f, 0f, -10f);
-            var main = mainCamera.Add<Camera>();
+            Camera main = MainCamera("MainCamera", root.transform);
             var gridCameraObject = new GameObject("GridCamera");
             gridCameraObject.transform.SetParent(root.transform, false);
             var gridCamera = gridCameraObject.Add<Camera>();

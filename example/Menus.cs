@@ -198,6 +198,7 @@ namespace Example
         private static void LevelSelection(Scene scene)
         {
             GameObject root = SceneRoot(nameof(SceneName.LevelSelection));
+            MainCamera("MainCamera", root.transform);
             Canvas canvas = Canvas("Book", root.transform);
             var manager = root.Add<BookManager>();
 
@@ -260,6 +261,7 @@ namespace Example
         private static void PuzzleFakeLevelSelection(Scene scene)
         {
             GameObject root = SceneRoot(nameof(SceneName.PuzzleFakeLevelSelection));
+            MainCamera("MainCamera", root.transform);
             Canvas canvas = Canvas("Islands", root.transform);
             var selector = root.Add<PuzzleModeIslandSelector>();
             selector.levelLoader = root.Add<LevelLoader>(("levelConfig", Load<LevelConfig>("Assets/Configs/LevelConfig.asset")),

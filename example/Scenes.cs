@@ -65,6 +65,7 @@ namespace Example
         private static void MainMenu(Scene scene)
         {
             GameObject root = SceneRoot("MainMenu");
+            MainCamera("MainCamera", root.transform);
             Canvas canvas = Canvas("Canvas", root.transform);
             GameObject types = Node("GameTypes", canvas.transform);
             var infos = new List<GameTypeInfo>

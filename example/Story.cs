@@ -115,10 +115,7 @@ namespace Example
         private static void BetweenLevels(int levelId)
         {
             GameObject root = SceneRoot("Level_" + levelId);
-            var cameraObject = new GameObject("Camera") { tag = "MainCamera" };
-            cameraObject.transform.SetParent(root.transform, false);
-            cameraObject.transform.localPosition = new Vector3(0f, 0f, -10f);
-            cameraObject.Add<Camera>();
+            MainCamera("Camera", root.transform);
             string pictures = "Assets/Sprites/Levels/Level_" + levelId;
             var manager = root.Add<AnimationSceneManager>();
             manager.Background = Sprite("Background", root.transform, pictures + "_Background.png", Vector3.zero);

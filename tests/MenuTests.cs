@@ -254,13 +254,20 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TheAuthorsScreenOpensFromTheMenuAndEscapeClosesIt()
+        public void TheMenusScreensCloseOnEscapeForAPlayerWhoHasPlayed()
         {
-            string output = Run(player => { }, "click AuthorsButton", "wait 1", "show", "key Escape", "wait 1");
+            string[] buttons = { "AuthorsButton", "SettingsButton", "StatisticsButton", "ContentButton", "ProfileButton" };
+            string output = Run(player => Unlocked(player, 2), new[] { "click Adventure", "wait 2", "key Escape", "wait 1" }
+                .Concat(buttons.SelectMany(button => new[] { "click " + button, "wait 1", "show", "key Escape", "wait 1", "show" })).ToArray());
 
-            Assert.Equal("Made by", Host.Text(Host.Shows(output)[0], "Authors/Header"));
-            Assert.False(Shows(output, "AuthorsNamesScreen"));
-            Assert.True(Shows(output, "MainMenu/Canvas/AuthorsButton"));
+            string[] shows = Host.Shows(output);
+            Assert.Equal("Made by", Host.Text(shows[0], "Authors/Header"));
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                Assert.Contains(Host.LastShow(shows[2 * i]), l => !l.StartsWith("MainMenu") && !l.StartsWith("audio"));
+                // Escape leads back to the menu, not into the level that the player last chose.
+                Assert.All(Host.LastShow(shows[2 * i + 1]), l => Assert.True(l.StartsWith("MainMenu") || l.StartsWith("audio"), l));
+            }
         }
     }
 }

@@ -5,29 +5,16 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// A level played through the host: a profile in the adventure at the level, the profiles
-    /// screen opened from the menu and left with Escape, which leads to the gameplay scene.
+    /// A level played through the host: a profile in the adventure at the level, which it plays
+    /// from the book.
     /// </summary>
     public class PlayTests
     {
-        private static readonly string[] ToLevel = { "wait 3", "click ProfileButton", "wait 1", "key Escape", "wait 3" };
-
-        private static string Play(int level, params string[] commands)
+        private static string Play(int level, params string[] commands) => Host.AsProfile(player =>
         {
-            InProcess.Use();
-            UserDataConfig config = UserDataConfig.Instance;
-            foreach (UserData data in config.userDatas.ToList())
-            {
-                config.userDatas.Remove(data);
-                data.Remove();
-            }
-            config.CreateNewUserData("Player");
-            UserData player = config.userDatas.Single();
-            player.gameType = UserData.GameType.Adventure;
             player.levelIndex = level;
-            player.Save();
-            return new Host(InProcess.DataFolder) { Seed = 1 }.Run(ToLevel.Concat(commands).Append("show").ToArray());
-        }
+            player.lastUnlockedLevelIndex = level;
+        }, new[] { "click Adventure", "wait 2", "click PlayButton", "wait 3" }.Concat(commands).ToArray());
 
         private static string Cell(string output, int col, int row) => Host.Board(output)[row][col];
 

@@ -55,10 +55,18 @@ namespace Program.Tests
                 Assert.Equal("Then we will find them, one level at a time.", Host.Text(shows[3], "SpeechText"));
                 Assert.Equal("Chapter 1, level 1", Host.Text(first, "RightPage/Description"));
                 Assert.False(Shows(first, "FirstStoryScreen"));
+                // The book under the story keeps its first-visit hint, shown once when the story ends.
+                Assert.Single(Host.LastShow(first), l => l.StartsWith("TutorialHint(Clone)/Frame/Text text=\"The endless mode"));
 
-                string second = host.Run(Splash, "click Adventure", "wait 2", "show", "quit");
+                // F12 saves a picture of the menu's and of the book's main camera.
+                string second = host.Run(Splash, "key F12", "click Adventure", "wait 2", "key F12", "show", "quit");
                 Assert.False(Shows(second, "FirstStoryScreen"));
                 Assert.Equal("Chapter 1, level 1", Host.Text(second, "RightPage/Description"));
+                Assert.False(Shows(second, "TutorialHint"));
+                foreach (string scene in new[] { "MainMenu", "LevelSelection" })
+                {
+                    Assert.Single(System.IO.Directory.GetFiles(host.DataFolder, "output_" + scene + ".png", System.IO.SearchOption.AllDirectories));
+                }
             }
         }
 
