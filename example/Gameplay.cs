@@ -33,6 +33,7 @@ namespace Example
             }
             UnityEngine.Assets.RegisterPrefab("Pieces/Piece_10", () => Piece(10, "ColorBomb", null, -1));
             UnityEngine.Assets.RegisterPrefab("Pieces/Piece_11", () => Piece(11, "Bonus", "Assets/Pieces/AreaDamage.asset", 1));
+            UnityEngine.Assets.RegisterPrefab("Pieces/Piece_12", () => Piece(12, "Bonus", "Assets/Pieces/AreaDamage.asset", 1));
             UnityEngine.Assets.RegisterPrefab("Pieces/Piece_13", () => Piece(13, "Bonus", "Assets/Pieces/LineDamage.asset", 0));
             foreach (int id in new[] { 1100, 1313, 1311, 1112, 1010, 1310, 1011 })
             {

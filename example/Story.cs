@@ -33,17 +33,19 @@ namespace Example
             // The tutorial's steps: each points at the swap (two cells, column and row) that it asks
             // for, waits for its OK button, or for a tap on the spirit.
             TutorialHints(1, (0, "HINT_1_0", new[] { 2, 3, 2, 4 }), (1, "HINT_1_1", null), (2, "HINT_1_2", null));
-            TutorialHints(2, (0, "HINT_SWAP", new[] { 4, 4, 4, 5 }));
+            TutorialHints(2, (0, "HINT_SWAP", new[] { 4, 4, 4, 5 }), (1, "HINT_BONUS", new[] { 3, 5, 4, 5 }), (2, "HINT_2_2", new[] { 7, 3, 8, 3 }),
+                (3, "HINT_BONUS", new[] { 7, 3, 7, 4 }));
             TutorialHints(3, (0, "HINT_SWAP", new[] { 4, 5, 4, 6 }), (1, "HINT_COLOR_BOMB", new[] { 4, 8, 4, 7 }), (2, "HINT_3_2", null));
-            TutorialHints(4, (0, "HINT_SWAP", new[] { 1, 1, 1, 2 }));
+            TutorialHints(4, (0, "HINT_SWAP", new[] { 1, 1, 1, 2 }), (1, "HINT_BONUS", new[] { 6, 6, 6, 5 }));
             TutorialHints(5, (0, "HINT_BONUS", new[] { 4, 5, 4, 6 }), (1, "HINT_SPIRIT", new int[0]));
             TutorialHints(6, (0, "HINT_SWAP", new[] { 3, 7, 3, 6 }), (1, "HINT_BONUS", new[] { 3, 7, 3, 8 }), (2, "HINT_6_2", null));
-            TutorialHints(7, (0, "HINT_SWAP", new[] { 4, 1, 4, 2 }));
+            TutorialHints(7, (0, "HINT_SWAP", new[] { 4, 1, 4, 2 }), (1, "HINT_BONUS", new[] { 4, 2, 4, 3 }));
             TutorialHints(9, (0, "HINT_COLOR_BOMB", new[] { 5, 6, 6, 6 }), (1, "HINT_SPIRIT", new int[0]), (2, "HINT_9_2", null));
             TutorialHints(12, (0, "HINT_SWAP", new[] { 4, 4, 5, 4 }));
             TutorialHints(1001, (0, "HINT_1001_0", null));
             TutorialHints(1009, (0, "HINT_SWAP", new[] { 4, 7, 4, 8 }), (1, "HINT_SWAP", new[] { 4, 6, 5, 6 }), (2, "HINT_1009_2", null));
-            TutorialHints(1017, (0, "HINT_SWAP", new[] { 2, 0, 2, 1 }), (1, "HINT_SWAP", new[] { 6, 0, 6, 1 }));
+            TutorialHints(1017, (0, "HINT_SWAP", new[] { 2, 0, 2, 1 }), (1, "HINT_SWAP", new[] { 6, 0, 6, 1 }), (2, "HINT_BONUS", new[] { 2, 0, 2, 1 }),
+                (3, "HINT_1017_3", null));
             TutorialHints(1025, (0, "HINT_SWAP", new[] { 0, 4, 1, 4 }), (1, "HINT_SWAP", new[] { 7, 4, 8, 4 }), (2, "HINT_1025_2", null));
             // When only the spirit can help, and the book's first visit.
             UnityEngine.Assets.RegisterPrefab("Hints/Spirit", () => TutorialHint(0, "HINT_ONLY_SPIRIT", new int[0]));

@@ -53,6 +53,17 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void EverySwapOfTwoBonusesHasItsCombination()
+        {
+            var combinations = (CombineBonusesConfig)UnityEngine.Assets.Load("Assets/Configs/CombineBonusesConfig.asset", typeof(CombineBonusesConfig));
+            int[] bonuses = { 10, 11, 12, 13 };
+
+            // A swap of two bonuses with no combination throws in the middle of the swap.
+            Assert.All(bonuses.SelectMany(first => bonuses.Select(second => (first, second))),
+                pair => Assert.NotNull(combinations.GetComboResult(pair.first, pair.second)));
+        }
+
+        [Fact]
         public void CellsThatCantMatchBreakARun()
         {
             Assert.Empty(matchFinder.FindMatches(Board("AA#A", "BCBC")));

@@ -28,6 +28,9 @@ namespace Program.Tests
             // The piece in the ice stayed where it was while the row below it went.
             Assert.Equal("5", Host.Board(output)[2][0]);
             Assert.Equal("WaitForSwap", Host.BoardState(output));
+            // The broken ice scores 50 beside the pieces' 20 each, with no warning.
+            Assert.Equal(10, int.Parse(Host.Text(output, "ScoreCount")) % 20);
+            Assert.DoesNotContain("not includes", output);
         }
 
         [Fact]
@@ -61,6 +64,7 @@ namespace Program.Tests
             Assert.InRange(Covers(shows[1]).SelectMany(row => row).Count(cover => cover == "33"), 0, 3);
             Assert.Equal("1/1", Host.Text(output, "GoalBar/Count").Replace(" ", ""));
             Assert.Contains("WinScene/Statistics/ContinueButton", Host.LastShow(output));
+            Assert.DoesNotContain("not includes", output);
         }
 
         [Fact]
@@ -74,6 +78,8 @@ namespace Program.Tests
             // At most one stands on the board at a time: the next one came in from the top.
             Assert.Single(Host.Board(output).SelectMany(row => row), cell => cell.TrimEnd('*') == "98");
             Assert.NotEqual("98", Host.Board(output)[4][1]);
+            Assert.Equal(10, int.Parse(Host.Text(output, "ScoreCount")) % 20);
+            Assert.DoesNotContain("not includes", output);
         }
 
         [Fact]
@@ -87,6 +93,7 @@ namespace Program.Tests
             Assert.Equal(new[] { ".", ".", "40:1", "41", "." }, Covers(shows[1])[1]);
             Assert.Equal("1/1", Host.Text(output, "GoalBar/Count").Replace(" ", ""));
             Assert.Contains("WinScene/Statistics/ContinueButton", Host.LastShow(output));
+            Assert.DoesNotContain("not includes", output);
         }
 
         [Fact]

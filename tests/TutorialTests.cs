@@ -43,6 +43,48 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void LevelTwosTutorialSetsOffItsBonusTwelveThenMakesALineBonusAndSetsOffTheAreaBonusToItsLastStep()
+        {
+            // Level 2: the 12 placed at (3,4) falls to (3,5) with the first match; four of colour 2 in column 8; the area bonus at (7,4).
+            string output = Host.PlayLevel(2, "swipe 4 4 down", "wait 2.5", "show", "swipe 3 5 right", "wait 2.5", "show",
+                "swipe 7 3 right", "wait 2.5", "show", "swipe 7 3 down", "wait 2.5");
+
+            string[] shows = Host.Shows(output);
+            Assert.Equal("Swap these two pieces.", Host.Text(shows[0], "TutorialHint(Clone)/Frame/Text"));
+            Assert.Equal("12", Host.Board(shows[0])[4][3]);
+            Assert.Equal("Swap the bonus to set it off.", Host.Text(shows[1], "TutorialHint(Clone)/Frame/Text"));
+            Assert.Equal("12", Host.Board(shows[1])[5][3]);
+            Assert.Equal("Swap these two pieces to make four in a line: they make a line bonus.", Host.Text(shows[2], "TutorialHint(Clone)/Frame/Text"));
+            Assert.DoesNotContain("12", Host.Board(shows[2]).SelectMany(row => row));
+            Assert.Equal("Swap the bonus to set it off.", Host.Text(shows[3], "TutorialHint(Clone)/Frame/Text"));
+            Assert.Equal("11", Host.Board(shows[3])[4][7]);
+            Assert.False(Shows(output, "TutorialHint"));
+            // The 12 scores as a bonus and counts with the 11 for the area bonuses' achievement.
+            Assert.DoesNotContain("not includes", output);
+            Assert.True(Host.Saved().userAchievementsData.userAchievementDatas.Single(data => data.id == 13).currentCount >= 2);
+        }
+
+        [Fact]
+        public void APuzzleTutorialsLineBonusSetsOffTheBonusTwelveInItsRowAndItsLastStepWaitsForOk()
+        {
+            // Level 1017: the first swap makes four of colour 6 in row 0 and a line bonus at (2,0); swapped down, it clears row 1 and the 12 at (0,1).
+            string output = Host.AsProfile(player =>
+            {
+                player.gameModesData.AddMode(UserData.GameType.Puzzle);
+                player.puzzleLevelIndex = 1017;
+                player.unlockedPuzzleLevelIndex = new[] { 1001, 1017 };
+            }, "click Puzzle", "wait 2", "click Level1017", "wait 3", "swipe 2 0 down", "wait 2.5", "swipe 6 0 down", "wait 2.5", "show",
+                "swipe 2 0 down", "wait 2.5", "show", "click OkButton", "wait 1");
+
+            string[] shows = Host.Shows(output);
+            Assert.Equal("Swap the bonus to set it off.", Host.Text(shows[0], "TutorialHint(Clone)/Frame/Text"));
+            Assert.Equal(new[] { "13", "12" }, new[] { Host.Board(shows[0])[0][2], Host.Board(shows[0])[1][0] });
+            Assert.Equal("A bonus caught in a blast goes off too.", Host.Text(shows[1], "TutorialHint(Clone)/Frame/Text"));
+            Assert.DoesNotContain("12", Host.Board(shows[1]).SelectMany(row => row));
+            Assert.False(Shows(output, "TutorialHint"));
+        }
+
+        [Fact]
         public void ASpiritTutorialChargesTheSpiritAndItsStepEndsWithTheSpiritsTap()
         {
             // Level 5: the bonus at (4,6) is the swap that the hint asks for; the spirit starts with two of its three charges.
