@@ -6,15 +6,11 @@ namespace Program.Tests
 {
     /// <summary>
     /// A level played through the host: a profile in the adventure at the level, which it plays
-    /// from the book.
+    /// from the book; the first `show` is the level's start, and the commands follow three seconds in.
     /// </summary>
     public class PlayTests
     {
-        private static string Play(int level, params string[] commands) => Host.AsProfile(player =>
-        {
-            player.levelIndex = level;
-            player.lastUnlockedLevelIndex = level;
-        }, new[] { "click Adventure", "wait 2", "click PlayButton", "wait 3" }.Concat(commands).ToArray());
+        private static string Play(int level, params string[] commands) => Host.PlayLevel(level, new[] { "wait 2" }.Concat(commands).ToArray());
 
         private static string Cell(string output, int col, int row) => Host.Board(output)[row][col];
 
@@ -55,17 +51,17 @@ namespace Program.Tests
         public void PatternsMakeBonusesThatClearTheirLineAreaOrColourAndCombine()
         {
             string line = Play(13, "swipe 2 3 up", "wait 2", "show", "tap 2 2", "tap 2 2", "wait 0.3");
-            Assert.Equal("13", Cell(Host.Shows(line)[0], 2, 2));
+            Assert.Equal("13", Cell(Host.Shows(line)[1], 2, 2));
             Assert.Equal(new[] { "4*", "5*", ".", "4*", "3*", "4*", "5*" }, Host.Board(line)[2]);
 
             string bomb = Play(13, "swipe 2 5 up", "wait 2", "show", "swipe 2 4 up", "wait 3");
-            string made = Host.Shows(bomb)[0];
+            string made = Host.Shows(bomb)[1];
             Assert.Equal("10", Cell(made, 2, 4));
             int fours = Host.Board(made).SelectMany(row => row).Count(cell => cell == "4");
             Assert.True(int.Parse(Host.Text(bomb, "ScoreCount")) - int.Parse(Host.Text(made, "ScoreCount")) >= fours * 20 + 50);
 
             string area = Play(15, "swipe 2 3 up", "wait 2", "show", "swipe 2 2 right", "wait 0.4");
-            Assert.Equal("11", Cell(Host.Shows(area)[0], 2, 2));
+            Assert.Equal("11", Cell(Host.Shows(area)[1], 2, 2));
             Assert.Equal(new[] { "2*", "4*", "5*" }, Host.Board(area)[1].Skip(2).ToArray());
             Assert.Equal(new[] { "3*", "4*", "5*" }, Host.Board(area)[3].Skip(2).ToArray());
 
