@@ -21,10 +21,11 @@ public class AdditionalGameElementsConfig : ScriptableObject
 
         var result = new System.Collections.Generic.List<AdditionalGameElement>();
         // The filter is strict: an element priced exactly at the total is never chosen. If nothing
-        // passes it, Random.Range(0, 0) gives 0 and indexing the empty array throws, unless
-        // requiredTotal is 0 or less, in which case the loop never runs.
+        // passes it, the cheapest element is picked instead; requiredTotal 0 or less picks none.
         var availableElements =
             additionalGameElements.Where(x => x.price < requiredTotal).ToArray();
+        if (availableElements.Length == 0)
+            availableElements = new[] { additionalGameElements.OrderBy(x => x.price).First() };
 
         var currentTotal = 0;
         while (currentTotal < requiredTotal)

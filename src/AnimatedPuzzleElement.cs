@@ -74,8 +74,8 @@ public class AnimatedPuzzleElement :MonoBehaviour
 
         currentStep += moveBackwards ? -1 : 1;
         // Wraps the step into 0 through maxSteps minus 1, so backwards from 0 gives maxSteps minus
-        // 1. The target jumps on wrap, so the ring travels back across the range instead of
-        // continuing.
+        // 1. Without a subclass that shifts the target by whole ranges, the target jumps on wrap,
+        // so the ring travels back across the range instead of continuing.
         while (currentStep < 0)
             currentStep += maxSteps;
 
@@ -88,12 +88,13 @@ public class AnimatedPuzzleElement :MonoBehaviour
     }
 
     /// <summary>
-    /// Snaps the position without animating; a move already running still heads for its old target.
+    /// Snaps the position and the target without animating, so a move already running ends there.
     /// </summary>
     public void ForceUpdateStep(int step)
     {
         currentStep = step;
         SetPositionForStep(currentStep);
+        TargetPosition = Position;
     }
 
     private void SetPositionForStep(int step) {
@@ -102,7 +103,7 @@ public class AnimatedPuzzleElement :MonoBehaviour
 
     private void UpdatePosition() {
         float delta = TargetPosition - Position;
-        float change = speed * Time.deltaTime;
+        float change = Mathf.Sign(delta) * Mathf.Abs(speed) * Time.deltaTime;
         bool complete = false;
 
         // Stops exactly on the target once a frame's change would reach or pass it, which avoids

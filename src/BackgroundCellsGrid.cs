@@ -84,11 +84,11 @@ public class BackgroundCellsGrid : MonoBehaviour
             newBackCell.transform.SetParent(transform);
             return newBackCell;
         }
-        catch
+        catch (System.Exception e)
         {
             // Any failure, such as an id with no pool, is only logged, and the method returns
             // null.
-            Debug.Log("Wrng");
+            Debug.LogError("Fail with SpawnBackCell " + id + ": " + e);
         }
 
         return null;

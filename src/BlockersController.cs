@@ -71,13 +71,15 @@ public class BlockersController : IEventSender, IEventListener
 
         unlockStep = 1;
         // Replaces the value set above. The step count equals the number of non-empty blocker
-        // groups.
+        // groups, which take steps 1 upwards in their order.
         maxUnlockStep = 0;
-        foreach (var locker in blockerPositions)
+        foreach (var locker in new List<KeyValuePair<int, List<GridPosition>>>(blockerPositions))
         {
             if (locker.Value.Count > 0)
             {
                 maxUnlockStep++;
+                unlockCosts[maxUnlockStep] = unlockCosts[locker.Key];
+                blockerPositions[maxUnlockStep] = locker.Value;
             }
         }
         collectedUnlocks = 0;
@@ -165,7 +167,7 @@ public class BlockersController : IEventSender, IEventListener
 
             // Uses the count from before this pickup. A pickup that would exceed the current
             // step's cost goes to the next step, and its count is reduced by that cost.
-            if (collectedUnlocks > unlockCosts[unlockStep])
+            if (collectedUnlocks >= unlockCosts[unlockStep])
             {
                 localUnlockStep++;
                 if (localUnlockStep > maxUnlockStep)

@@ -17,6 +17,10 @@ public class BossLevelGoal : LevelGoalsController
     /// restored.
     /// </summary>
     int currentLivesCount;
+    /// <summary>
+    /// Hits registered whose damage animation has not yet raised currentLivesCount.
+    /// </summary>
+    int pendingHitsCount;
     int totalLivesCount;
     int currentMoveCountBetweenHit;
     int targetMoveCountBetweenHit;
@@ -131,13 +135,15 @@ public class BossLevelGoal : LevelGoalsController
         var color = piecesConfig.GetRgbColorForId(id);
         
         // The level-complete check runs before the counter is raised, which happens only after the
-        // animations, so it fires on the hit that takes the last life.
-        if (currentLivesCount == totalLivesCount - 1)
+        // animations, so it counts the hits still animating and fires on the hit that takes the
+        // last life.
+        if (currentLivesCount + pendingHitsCount == totalLivesCount - 1)
         {
             eventSender.SendEventToListeners(new LevelCompleteEvent(true));
             this.MoveCounterController.ReceiveEvent(new MoveMadeEvent(MoveMadeEvent.MoveType.SwapAndMatch));
         }
 
+        pendingHitsCount++;
         // Only the first particle carries the callback that shakes the camera, plays the damage
         // animation and records the hit, so one match counts as exactly one life.
         eventSender.SendEventToListeners(new RequestSpawnParticleEvent(origins[0], bossAnimated.damageOriginTransform.position, 2, () =>
@@ -146,6 +152,7 @@ public class BossLevelGoal : LevelGoalsController
             
             bossAnimated.PlayTakeDamageAnimation(() =>
             {
+                pendingHitsCount--;
                 currentLivesCount++;
                 UpdateGameState();
                 UpdateProgressBar();

@@ -110,5 +110,9 @@ public class BugReportController : MonoBehaviour
         {
             reportData.savedLevelData = savedLevelData;
         }
+        else
+        {
+            reportData.savedLevelData = null;
+        }
     }
 }

@@ -595,11 +595,11 @@ public class CellsGrid : MonoBehaviour, StateMachine.IStateMachineOwner, EventSy
                 LockState();
                 
                 // Explicit positions are used only if there are at least as many as ids and the
-                // first one is set. Otherwise, cells matching the predicate are picked at random,
-                // up to one per id.
+                // first one is set, one per id. Otherwise, cells matching the predicate are picked at
+                // random, up to one per id.
                 if (eventData.positions != null && eventData.positions.Length >= eventData.ids.Length && eventData.positions[0] != (GridPosition)null)
                 {
-                    availableCellsPos = eventData.positions.ToList();
+                    availableCellsPos = eventData.positions.Take(eventData.ids.Length).ToList();
                 }
                 else
                 {
@@ -614,6 +614,11 @@ public class CellsGrid : MonoBehaviour, StateMachine.IStateMachineOwner, EventSy
                 // to WaitForSwap and queues a match check 0.2 s later, since the new elements may
                 // form matches.
                 var pendingCount = availableCellsPos.Count;
+                if (pendingCount == 0)
+                {
+                    UnlockState();
+                    activeState = State.WaitForSwap;
+                }
 
                 foreach (var pos in availableCellsPos)
                 {
@@ -1801,8 +1806,8 @@ public class CellsGrid : MonoBehaviour, StateMachine.IStateMachineOwner, EventSy
         {
             var secondPos = positionToSwap + offsets[data.Direction];
             if (secondPos.WithinBounds(cellsContainer.Size) &&
-                GetCell(positionToSwap).AssignedPiece.State.Capabilities.CanSwap &&
-                GetCell(secondPos).AssignedPiece.State.Capabilities.CanSwap)
+                GetCell(positionToSwap).AssignedPiece?.State.Capabilities.CanSwap == true &&
+                GetCell(secondPos).AssignedPiece?.State.Capabilities.CanSwap == true)
             {
                 SwapPieces(new Swap(positionToSwap, secondPos));
             }
@@ -1892,8 +1897,8 @@ public class CellsGrid : MonoBehaviour, StateMachine.IStateMachineOwner, EventSy
                 else if (
                     ((Mathf.Abs(SelectedCellByClick.Position.Column - clickedCell.Position.Column) +
                       Mathf.Abs(SelectedCellByClick.Position.Row - clickedCell.Position.Row)) == 1) &&
-                    SelectedCellByClick.AssignedPiece.State.Capabilities.CanSwap &&
-                    clickedCell.AssignedPiece.State.Capabilities.CanSwap)
+                    SelectedCellByClick.AssignedPiece?.State.Capabilities.CanSwap == true &&
+                    clickedCell.AssignedPiece?.State.Capabilities.CanSwap == true)
                 {
                     SwapPieces(new Swap(SelectedCellByClick.Position, clickedCell.Position));
                 }

@@ -70,6 +70,7 @@ public class ClickDetector : MonoBehaviour
                 currentClick.End(GetClickPosition(), Time.realtimeSinceStartup, isOverUI());
 
                 OnClick(currentClick);
+                currentClick = null;
             }
         }
     }

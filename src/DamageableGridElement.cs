@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Health counter for grid elements. Damage is subtracted as given with no lower clamp, so health
-/// can go below zero, and IsDestroyed only checks for exactly zero.
+/// can go below zero, and IsDestroyed holds at zero or below.
 /// </summary>
 public class DamageableGridElement : MonoBehaviour, IDamageable
 {
@@ -36,7 +36,7 @@ public class DamageableGridElement : MonoBehaviour, IDamageable
 
     public virtual bool IsDestroyed()
     {
-        return currentHealth == 0;
+        return currentHealth <= 0;
     }
 
     public virtual void TakeDamage(IDamageSource damageSource)

@@ -236,7 +236,7 @@ public class DialogueSceneController : MonoBehaviour
             manager.TriggerSystemsInScene, 
             Helper.FixedTriggerNames.Start, 
             SpeechCharacterData.FixedAnimNames.None)
-                .ForEach(triggerSystem => manager.TriggerSystemsInScene.SetTriggers($"-{Helper.FixedTriggerNames.Loop}")
+                .ForEach(triggerSystem => triggerSystem.SetTrigger($"-{Helper.FixedTriggerNames.Loop}")
                 );
 
         manager.TriggerSystemsInScene.SetTriggers($"-{Helper.FixedTriggerNames.Start}");
@@ -299,12 +299,13 @@ public class DialogueSceneController : MonoBehaviour
         {
             ClearAllUiButtons();
 
-            waitingTriggersCount = manager.TriggerSystemsInScene.Where(
+            var waitingTriggerSystems = manager.TriggerSystemsInScene.Where(
                 triggerSystem =>
                     triggerSystem.TriggerList.FirstOrDefault(
                         triggerAnimation => triggerAnimation.StartAnimationTrigger == $"-{Helper.FixedTriggerNames.End}" && triggerAnimation.AnimationName != $"-{SpeechCharacterData.FixedAnimNames.None}"
                     ) != null
-            ).Count();
+            ).ToList();
+            waitingTriggersCount = waitingTriggerSystems.Count;
 
             Debug.Log("Set waiting " + waitingTriggersCount);
 
@@ -312,7 +313,8 @@ public class DialogueSceneController : MonoBehaviour
             {
                 manager.TriggerSystemsInScene.SetTriggers($"-{Helper.FixedTriggerNames.End}");
 
-                manager.TriggerSystemsInScene.ForEach(triggerSystem =>
+                // Only the systems that play an end animation are waited for.
+                waitingTriggerSystems.ForEach(triggerSystem =>
                     triggerSystem.AnimationState.Complete += CompletedEndAnimation
                 );
             }
@@ -333,7 +335,10 @@ public class DialogueSceneController : MonoBehaviour
     {
         Debug.Log("End animation completa");
         Debug.Log(countCompletedEndAnimation + " / " + waitingTriggersCount);
-        if (!trackEntry.Loop)
+        // Only a completed end animation counts, not a start or another animation that completes
+        // meanwhile.
+        if (!trackEntry.Loop && manager.TriggerSystemsInScene.Any(triggerSystem => triggerSystem.TriggerList.Any(triggerAnimation =>
+                triggerAnimation.StartAnimationTrigger == $"-{Helper.FixedTriggerNames.End}" && triggerAnimation.AnimationName == trackEntry.Animation?.Name)))
         {
             countCompletedEndAnimation++;
             if (countCompletedEndAnimation == waitingTriggersCount)

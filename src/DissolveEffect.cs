@@ -79,7 +79,7 @@ public class DissolveEffect : MonoBehaviour
 			// change and fires the callback once.
 			float delta = Mathf.Sign(targetValue-DissolvePower)*speed*Time.deltaTime;
 			float actualDelta = targetValue - DissolvePower;
-			if (Mathf.Abs(delta) > Mathf.Abs(targetValue-DissolvePower))
+			if (Mathf.Abs(delta) >= Mathf.Abs(targetValue-DissolvePower))
 			{
 				delta = actualDelta;
 				isChanging = false;

@@ -49,12 +49,12 @@ public static class EncodeMP3
     {
         MemoryStream stream = new MemoryStream();
 
-        var rdr = new NAudio.Wave.WaveFileReader(new MemoryStream(wavFile));
-        var wtr = new NAudio.Lame.LameMP3FileWriter(stream, rdr.WaveFormat, bitRate);
-
-        // The writer is never disposed, so final frames may still be buffered when the stream is
-        // read.
-        rdr.CopyTo(wtr);
+        // The writer is disposed before the stream is read, so its final frames are written.
+        using (var rdr = new NAudio.Wave.WaveFileReader(new MemoryStream(wavFile)))
+        using (var wtr = new NAudio.Lame.LameMP3FileWriter(stream, rdr.WaveFormat, bitRate))
+        {
+            rdr.CopyTo(wtr);
+        }
 
         return stream.ToArray();
     }

@@ -40,7 +40,7 @@ public class EventQueuePriorities : ScriptableObject
     {
         for(int i = 0; i < priorities.Length; i++)
         {
-            priorities[i].name = priorities[i].eventType.Type.ToString();
+            priorities[i].name = priorities[i].eventType?.Type?.ToString();
             priorities[i].priority = i;
         }
     }

@@ -53,15 +53,15 @@ public class FireSpirit : Spirit
         int index = 0;
         List<RouteSection> sections = new List<RouteSection>();
         // Shuffling here sets the order in which the fireball visits the targets.
-        results.OrderBy(n => Random.Instance.Next()).ToArray().Take(CellCount).ToList()
-            .ForEach(position =>
+        var targets = results.OrderBy(n => Random.Instance.Next()).ToArray().Take(CellCount).ToList();
+        targets.ForEach(position =>
             {
                 int effectObjectID = 12;
 
                 RouteSection routeSection = new RouteSection(cellsGrid.CellsContainer.CellToWorldPosition(position));
                 // Only the final section unlocks the grid, so moves stay blocked until the last
                 // target is hit.
-                if (index < CellCount - 1)
+                if (index < targets.Count - 1)
                 {
                     routeSection.OnSectionEnded = () =>
                     {

@@ -62,7 +62,7 @@ public class FlasksLevelGoalController : LevelGoalsController
 
             if (animationName == "HidePage")
             {
-                itemDissolveEffect.SetValueOverTime(1f, 0.75f);
+                itemDissolveEffect?.SetValueOverTime(1f, 0.75f);
             }
         });
     }
@@ -209,6 +209,7 @@ public class FlasksLevelGoalController : LevelGoalsController
             await Task.Delay((int)(delay * 1000));
 
             DespawnBackCells(backCells);
+            CheckWin();
         });
 
         t.RunSynchronously();
@@ -218,6 +219,9 @@ public class FlasksLevelGoalController : LevelGoalsController
     {
         foreach (var backCell in backCells)
         {
+            // A cell in two overlapping crosses is despawned by the first one only.
+            if (backgroundCellsGrid.backCellContainer.GetElement(backCell.Position) != backCell)
+                continue;
             destroyedCells.Add(backCell.Position);
             backgroundCellsGrid.DespawnBackCell(backCell);
             // Assumes every cell on the main grid has a partner at the same position in the copy.
@@ -234,8 +238,9 @@ public class FlasksLevelGoalController : LevelGoalsController
     {
         // Win means every slot in the main container is null, including slots the picture never
         // covered.
-        if (backgroundCellsGrid.backCellContainer.items.Cast<BackCell>().All(x => x == null))
+        if (!isGoalCompleted && backgroundCellsGrid.backCellContainer.items.Cast<BackCell>().All(x => x == null))
         {
+            isGoalCompleted = true;
             duplicateGridPreviewImage.sprite = completeSprite;
             duplicateGridPreviewImage.gameObject.SetActive(true);
             duplicateBackCellsGrid.gameObject.SetActive(false);
@@ -399,9 +404,8 @@ public class FlasksLevelGoalController : LevelGoalsController
             // exceeds 1 and the spawn is then certain.
             spawnPercent *= (uncoloredCellsInRow + (uncoloredCellsInAdjacentRows / (float)adjacentRows));
             spawnPercent *= 10000;
-            // With the inclusive comparison, a spawn percent of exactly 0 still passes when the
-            // roll is 0.
-            if (Random.Range(0, 10000) <= spawnPercent)
+            // The comparison is strict, so a spawn percent of exactly 0 never passes.
+            if (Random.Range(0, 10000) < spawnPercent)
             {
                 countFlasks++;
                 return flaskIdsRange[Random.Range(0, flaskIdsRange.Length)];

@@ -15,7 +15,7 @@ public class Fps : MonoBehaviour
         {
             if (Time.timeScale == 1)
             {
-                yield return new WaitForSeconds(0.1f);
+                yield return new WaitForSecondsRealtime(0.1f);
                 // Samples a single frame's delta, so the value is instantaneous, not averaged.
                 count = (1 / Time.deltaTime);
                 label = "FPS :" + Mathf.Round(count);
@@ -24,7 +24,7 @@ public class Fps : MonoBehaviour
             {
                 label = "Pause";
             }
-            yield return new WaitForSeconds(0.5f);
+            yield return new WaitForSecondsRealtime(0.5f);
         }
     }
 

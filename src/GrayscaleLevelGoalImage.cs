@@ -62,9 +62,9 @@ public class GrayscaleLevelGoalImage : MonoBehaviour
     private void Update()
     {
         var sourcePosition = goalSpriteProgressBarMask.transform.localPosition.y;
-        // 0 percent maps to minus half the scaled height and 100 percent to plus half. For
-        // example, height 4 at scale 1 and 75 percent gives 1.
-        var targetPosition = targetFullTextureHeight * (targetPercentage - 0.5f) * Mathf.Abs(goalSpriteProgressBar.transform.localScale.y);
+        // 0 percent maps to minus half the scaled height and 100 percent to plus half, from the
+        // bar's own position. For example, height 4 at scale 1 and 75 percent gives 1 above it.
+        var targetPosition = goalSpriteProgressBar.transform.localPosition.y + targetFullTextureHeight * (targetPercentage - 0.5f) * Mathf.Abs(goalSpriteProgressBar.transform.localScale.y);
         // Lerping by deltaTime times speed eases toward the target each frame and never lands on
         // it exactly.
         goalSpriteProgressBarMask.transform.localPosition = new Vector2(goalSpriteProgressBarMask.transform.localPosition.x, Mathf.Lerp(sourcePosition, targetPosition, Time.deltaTime * speed));

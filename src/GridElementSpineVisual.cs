@@ -57,8 +57,8 @@ public class GridElementSpineVisual : GameElementVisual
 
     /// <summary>
     /// While the timer runs, always reports playing. A check right after a start also reports
-    /// playing once. Otherwise a timer is started for the current clip and track 0 completion
-    /// decides.
+    /// playing once. Otherwise track 0 completion decides, and a track still playing starts a timer
+    /// for its clip.
     /// </summary>
     protected override bool IsPlaying()
     {
@@ -72,9 +72,10 @@ public class GridElementSpineVisual : GameElementVisual
         }
 
         TrackEntry trackEntry = skeletonAnimation.state.GetCurrent(0);
-        // A missing track or animation gives a zero timer, which ends at once.
-        StartCoroutine(Timer(trackEntry?.Animation?.Duration ?? 0f));
-        return trackEntry != null && !trackEntry.IsComplete;
+        if (trackEntry == null || trackEntry.IsComplete) return false;
+        // A missing animation gives a zero timer, which ends at once.
+        StartCoroutine(Timer(trackEntry.Animation?.Duration ?? 0f));
+        return true;
     }
 
     private bool TimerIsComplete

@@ -64,9 +64,9 @@ public class HintController : MonoBehaviour
             arrow.transform.position = Camera.main.WorldToScreenPoint(hintArrowPos.position);
             arrow.transform.rotation = hintArrowPos.rotation;
             
-            // Arrows rotated past 90 degrees would render upside down, so they are mirrored on Y
-            // to keep the art upright.
-            if (arrow.transform.localEulerAngles.z > 90)
+            // Arrows rotated past 90 degrees, and short of 270, would render upside down, so they
+            // are mirrored on Y to keep the art upright.
+            if (arrow.transform.localEulerAngles.z > 90 && arrow.transform.localEulerAngles.z < 270)
             {
                 var localScale = arrow.transform.localScale;
                 localScale.y *= -1;

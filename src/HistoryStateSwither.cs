@@ -4,11 +4,11 @@ using StateMachine;
 
 public class HistoryStateSwither : StateSwitcherImplementation
 {
-    public HashSet<IState> SuspendedStates = new HashSet<IState>();
+    public List<IState> SuspendedStates = new List<IState>();
 
     public SceneState ActiveState => activeState as SceneState;
     /// <summary>
-    /// Most recent suspended state other than the active one, in set insertion order.
+    /// Most recent suspended state other than the active one, in insertion order.
     /// </summary>
     public SceneState PrevState => SuspendedStates.LastOrDefault(state => (state != activeState)) as SceneState;
 
@@ -20,7 +20,8 @@ public class HistoryStateSwither : StateSwitcherImplementation
     public override void MoveToState(IState newState, IStateMachineEvent stateMachineEvent)
     {
         base.MoveToState(newState, stateMachineEvent);
-        SuspendedStates.Add(activeState);
+        if (!SuspendedStates.Contains(activeState))
+            SuspendedStates.Add(activeState);
     }
 
     public void DeletePrevState() => SuspendedStates.Remove(PrevState);

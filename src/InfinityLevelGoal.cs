@@ -81,16 +81,15 @@ public class InfinityLevelGoal : LevelGoalsController
 
     void LevelUp()
     {
-        // The bar is reset and drawn with the old target before the target is raised, so it shows
-        // the old total until the next destroy.
+        // The bar is reset, and drawn with the target once it is raised.
         currentDestroyCount = 0;
         progressController.Reset();
-        progressController.SetGoalProgress(currentDestroyCount, requiredDestroyCount);
 
         // Example with the defaults: target 30 becomes 45 and budget 10 becomes 16 on the first
         // level-up.
         requiredDestroyCount += increaseRequiredDestroyCount;
         currentCartTotal += increaseCartTotal;
+        progressController.SetGoalProgress(currentDestroyCount, requiredDestroyCount);
 
         SpawnAdditionalGameElements();
     }

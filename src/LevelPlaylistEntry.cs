@@ -19,7 +19,7 @@ public class LevelPlaylistEntry
         
         foreach (var trackPath in trackPaths)
         {
-            this.tracks.Add(Addressables.LoadAssetAsync<AudioClip>(trackPath.Replace('2', '1')).WaitForCompletion());
+            this.tracks.Add(Addressables.LoadAssetAsync<AudioClip>(trackPath).WaitForCompletion());
         }
         
         this.shuffle = shuffle;

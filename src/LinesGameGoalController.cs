@@ -100,14 +100,13 @@ public class LinesGameGoalController : LevelGoalsController
     }
     
     /// <summary>
-    /// Expects value[1] to hold at least one line entry; an empty string splits to one empty entry
-    /// and int.Parse throws.
+    /// An empty value[1], saved when no line is left, spawns no line.
     /// </summary>
     public override void SetLevelGoalParameters(string[] value)
     {
         currentDestroyedLinesCount = int.Parse(value[0]);
         
-        string[] backLinesValues = value[1].Split(':');
+        string[] backLinesValues = value[1].Split(new[] { ':' }, System.StringSplitOptions.RemoveEmptyEntries);
         foreach (string backLineValue in backLinesValues)
         {
             string[] paramsValues = backLineValue.Split('-');
@@ -375,7 +374,7 @@ public class LinesGameGoalController : LevelGoalsController
         }
         else if (lineLength > halfCols)
         {
-            offset = Random.Range(0, cols - lineLength);
+            offset = Random.Range(0, cols - lineLength + 1);
         }
 
         // Guarantees the line fits inside the grid when the random ranges allow an overflow.

@@ -29,12 +29,14 @@ public class MusicContentInfo : DownloadableContentInfo
     private bool isPlaying;
     private TextAsset downloadData;
     private bool isMuted;
+    private AudioSource audioSource;
 
     public void Init(MusicContentData musicContentData, AudioSource audioSource, UnityAction playAction)
     {
         titleText.GetComponent<LocalizeStringEvent>().StringReference.TableEntryReference = musicContentData.titleKey;
         downloadData = musicContentData.download;
         audioClipPath = musicContentData.clipPath;
+        this.audioSource = audioSource;
         UpdateSlider(0);
         InitButtons();
 
@@ -52,14 +54,26 @@ public class MusicContentInfo : DownloadableContentInfo
     }
 
     /// <summary>
-    /// Leaving the page resets playback state and the progress fill.
+    /// Leaving the page stops a playing preview and resets playback state and the progress fill.
     /// </summary>
     private void OnDisable()
     {
         ForceStop();
     }
+
+    private void OnDestroy()
+    {
+        if (audioClip != null)
+            Addressables.Release(audioClip);
+    }
+
     public void ForceStop()
     {
+        if (isPlaying)
+        {
+            MusicPlayerController.Instance.SetPause(false);
+            audioSource.Stop();
+        }
         StopAllCoroutines();
         isPlaying = false;
         UpdateSlider(0);
@@ -108,13 +122,16 @@ public class MusicContentInfo : DownloadableContentInfo
         audioSource.Play();
         while (audioSource.isPlaying)
         {
-            // Volume is reapplied each frame so losing focus silences the preview.
-            audioSource.volume = isMuted ? 0 : 1;
+            // Volume is reapplied each frame so losing focus silences the preview; otherwise it
+            // plays at the player's music volume.
+            audioSource.volume = isMuted ? 0 : GlobalPlayerDataProvider.getInstance().globalUserData.gameSettingsData.musicVolume;
             yield return new WaitForEndOfFrame();
             UpdateSlider(audioSource.time / audioSource.clip.length);
         }
         MusicPlayerController.Instance.SetPause(false);
         isPlaying = false;
+        SetActivePlayButton(true);
+        UpdateSlider(0);
     }
 
     private void OnApplicationFocus(bool focus)

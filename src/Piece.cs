@@ -258,9 +258,9 @@ public class Piece : MonoBehaviour, IGridElement, IStateMachineOwner, IEventSend
 			throw new Exception("Trying to process a <" + multipurposeEvent.GetType() + ">message from attachment" + attachment.name + "that isn't attached to " + name);
 		}
 
-		if (attachmentToProcessIndex.Value < attachments.Count - 1)
+		if (attachmentToProcessIndex.Value > 0)
 		{
-			attachments[attachmentToProcessIndex.Value].ReceiveEvent(multipurposeEvent);
+			attachments[attachmentToProcessIndex.Value - 1].ReceiveEvent(multipurposeEvent);
 		}
 		else
 		{

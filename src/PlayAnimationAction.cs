@@ -36,9 +36,13 @@ public class PlayAnimationAction : StateMachine.Operation {
 
                 if (damageable != null)
                 {
-                    // Dropping here means the response callback never runs for that request.
+                    // A dropped request is answered with Cancelled, so waiting callers do not stall.
                     if (animationRequestedEvent.Request.Variation != damageable.RemainingHealth())
+                    {
+                        animationRequestedEvent.ResponseCallback?.Invoke(new GameElementAnimationResponse(animationRequestedEvent.Request,
+                                                                                                          GameElementAnimationResult.Cancelled));
                         return;
+                    }
                 }
             }
             visual.PlayAnimation(animationRequestedEvent.Request, animationRequestedEvent.ResponseCallback);

@@ -8,8 +8,8 @@ public class PlayerActionRecorder : MonoBehaviour
     [SerializeField] private BugReportController bugReportController;
 
     /// <summary>
-    /// Static events are subscribed with no matching unsubscribe, so a destroyed recorder would
-    /// still be referenced.
+    /// The static events are left again when the recorder is destroyed, so a destroyed recorder is
+    /// no longer referenced.
     /// </summary>
     void Awake()
     {
@@ -17,6 +17,14 @@ public class PlayerActionRecorder : MonoBehaviour
         ClickDetector.OnClick += ClickDetector_OnClick;
         ClickDetector.OnDoubleClick += ClickDetector_OnDoubleClick;
         SwipeDetector.OnSwipe += SwipeDetector_OnSwipe;
+    }
+
+    void OnDestroy()
+    {
+        SpiritBonusIndicator.OnAvailableTap -= SpiritBonusIndicator_OnAvailableTap;
+        ClickDetector.OnClick -= ClickDetector_OnClick;
+        ClickDetector.OnDoubleClick -= ClickDetector_OnDoubleClick;
+        SwipeDetector.OnSwipe -= SwipeDetector_OnSwipe;
     }
 
     void SpiritBonusIndicator_OnAvailableTap(ClickSpiritData obj)

@@ -15,12 +15,17 @@ public class PlayerRankConfig : ScriptableObject
     [SerializeField]
     private List<PlayerRankData> playerRankDatas;
 
+    private static PlayerRankConfig instance;
+
     public static PlayerRankConfig Instance
     {
         get
         {
-            // Every access blocks on a synchronous Addressables load of the config asset.
-            return Addressables.LoadAssetAsync<PlayerRankConfig>(configAddressableAssetPath).WaitForCompletion();
+            // The first access blocks on a synchronous Addressables load of the config asset, which
+            // later accesses reuse.
+            if (instance == null)
+                instance = Addressables.LoadAssetAsync<PlayerRankConfig>(configAddressableAssetPath).WaitForCompletion();
+            return instance;
         }
     }
 

@@ -40,12 +40,16 @@ public class SceneLoader
     }
 
     /// <summary>
-    /// Unlike the string overload this does not check for -1, so an unknown name goes straight to
-    /// LoadSceneAsync.
+    /// Like the string overload, an unknown name is logged and loads nothing.
     /// </summary>
     public async static Task<Scene?> AdditiveSceneLoading(SceneName sceneName, bool setActiveScene = true, float sceneDepth = 0f)
     {
         int sceneID = SceneLoader.GetBuildIndexByName(sceneName.ToString());
+        if (sceneID == -1)
+        {
+            Debug.LogError("Scene " + sceneName + " not included in build settings");
+            return null;
+        }
         Scene? scene = await LoadingSceneAsync(sceneID, LoadSceneMode.Additive, sceneDepth);
 
         if (setActiveScene)

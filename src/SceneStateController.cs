@@ -29,6 +29,12 @@ public class SceneStateController : Suspendable, ITransitionEnabledScene, IState
 	[SerializeField]
 	private List<AudioClip> audioClips;
 
+	/// <summary>
+	/// The name of this controller's scene, kept at load so that its unload is known after its
+	/// objects are gone.
+	/// </summary>
+	private string loadedSceneName;
+
 	private MusicPlayerController MusicPlayerController => MusicPlayerController.Instance;
 
 	private SoundsPlayerController SoundsPlayerController => SoundsPlayerController.Instance;
@@ -243,6 +249,7 @@ public class SceneStateController : Suspendable, ITransitionEnabledScene, IState
 		await BeforeLoading();
 		ChangeVisibilitySceneState(value: true, withChangeSuspendState);
 		// Both handlers remove themselves after firing once, so each load subscribes again.
+		loadedSceneName = base.gameObject.scene.name;
 		SceneManager.activeSceneChanged += SceneManager_activeSceneChanged;
 		SceneManager.sceneUnloaded += SceneManager_sceneUnloaded;
 		DialogueSceneController component = GetComponent<DialogueSceneController>();
@@ -284,6 +291,10 @@ public class SceneStateController : Suspendable, ITransitionEnabledScene, IState
 
 	private void SceneManager_sceneUnloaded(Scene arg0)
 	{
+		// Only this controller's own scene is reported; another scene's unload is left to its own
+		// controller.
+		if (arg0.name != loadedSceneName)
+			return;
 		SceneManager.sceneUnloaded -= SceneManager_sceneUnloaded;
 		stateMachine.ReceiveEvent(new SceneUnloadedEvent(arg0.GetDefaultSceneName()));
 	}

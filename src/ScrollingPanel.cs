@@ -67,6 +67,7 @@ public abstract class ScrollingPanel : MonoBehaviour
             }
             else
             {
+                StopAllCoroutines();
                 StartCoroutine(StartAnimPage(CurrentPageNum));
             }
         });

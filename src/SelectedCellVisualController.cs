@@ -10,12 +10,16 @@ public class SelectedCellVisualController : MonoBehaviour
 
     /// <summary>
     /// While the frame is visible, a new selection hides it first and keeps the position as
-    /// pending; UpdatePosition later moves it and shows it again.
+    /// pending; UpdatePosition later moves it and shows it again. Clearing the selection drops it.
     /// </summary>
     public void SetActive(bool value, Vector3 worldPosition = default(Vector3))
     {
          bool lastValue = visual.GetBool(visibleKey);
 
+        if (!value)
+        {
+            pendingPosition = null;
+        }
         if (value)
         {
             if(lastValue)

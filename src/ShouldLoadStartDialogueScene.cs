@@ -51,7 +51,9 @@ public class ShouldLoadStartDialogueScene : StateMachine.Condition
                 // WaitForCompletion blocks the frame until loading ends; a missing key throws and
                 // counts as no dialogue.
                 var handle = Addressables.LoadAssetAsync<DialogueData>(path);
-                return handle.WaitForCompletion() != null;
+                bool hasDialogue = handle.WaitForCompletion() != null;
+                Addressables.Release(handle);
+                return hasDialogue;
             }
             catch
             {

@@ -103,7 +103,7 @@ public class SoundsPlayerController : MonoBehaviour, IEventListener
     private void Awake()
     {
         if (GetComponent<AudioSource>() == null)
-            CreateNewAudioSource();
+            CreateNewAudioSourceObject();
         else
             audioSourceObjects = GetComponentsInChildren<AudioSource>()
                 .Select(x => new AudioSourceObject(x)).ToList();

@@ -19,6 +19,7 @@ public class SpecialHintGameplayController : HintSceneController, EventSystem.IE
     /// </summary>
     int currentStep = 0;
     bool isShowingSpiritHint;
+    bool wasHintShownOnSuspend;
     
     public void ReceiveEvent(EventSystem.IMultipurposeEvent multipurposeEvent)
     {
@@ -533,16 +534,18 @@ public class SpecialHintGameplayController : HintSceneController, EventSystem.IE
         ReceiveEvent(new SkipClickEvent());
     }
     /// <summary>
-    /// Unsuspend requests the hint for the current step again, not the hint that was hidden; a
-    /// hidden spirit hint is not brought back.
+    /// Unsuspend requests the hint for the current step again when a hint was shown at the
+    /// suspend, not the hint that was hidden; a hidden spirit hint is not brought back.
     /// </summary>
     public override void Suspend()
     {
+        wasHintShownOnSuspend = currentLevelHint != null;
         if (currentLevelHint != null)
             currentLevelHint.Hide();
     }
     public override void Unsuspend()
     {
-        SpawnHintByLevelId();
+        if (wasHintShownOnSuspend)
+            SpawnHintByLevelId();
     }
 }

@@ -97,9 +97,10 @@ public abstract class Spirit : MonoBehaviour
     {
         isPlaying = true;
         triggerSystem.SetTrigger($"-{AnimTriggerName.Start}");
-        // Each state change adds a new Complete handler, and the lambdas are never removed, so
-        // handlers pile up across state changes.
-        triggerSystem.AnimationState.Complete += trackEntry => { isPlaying = false; };
+        // Each handler is removed before it is added, so a state change never adds a second copy.
+        triggerSystem.AnimationState.Complete -= StopPlaying;
+        triggerSystem.AnimationState.Complete += StopPlaying;
+        triggerSystem.AnimationState.Complete -=  ActivateIfEnergyFull;
         triggerSystem.AnimationState.Complete +=  ActivateIfEnergyFull;
     }
     
@@ -107,7 +108,13 @@ public abstract class Spirit : MonoBehaviour
     {
         isPlaying = true;
         triggerSystem.SetTrigger($"-{AnimTriggerName.Awake}");
-        triggerSystem.AnimationState.Complete += trackEntry => { isPlaying = false; };
+        triggerSystem.AnimationState.Complete -= StopPlaying;
+        triggerSystem.AnimationState.Complete += StopPlaying;
+    }
+
+    private void StopPlaying(Spine.TrackEntry trackEntry)
+    {
+        isPlaying = false;
     }
 
     public void SetEmptyState()
@@ -119,8 +126,10 @@ public abstract class Spirit : MonoBehaviour
     {
         isPlaying = true;
         triggerSystem.SetTrigger($"-{AnimTriggerName.Exit}");
+        triggerSystem.AnimationState.Complete -=  ShowNextSpirit;
         triggerSystem.AnimationState.Complete +=  ShowNextSpirit;
-        triggerSystem.AnimationState.Complete += trackEntry => { isPlaying = false; };
+        triggerSystem.AnimationState.Complete -= StopPlaying;
+        triggerSystem.AnimationState.Complete += StopPlaying;
     }
     
     /// <summary>
@@ -151,9 +160,7 @@ public abstract class Spirit : MonoBehaviour
         if (this != spirit && trackEntry != null)
         {
             SetActiveState();
-            return;
         }
-        this.SetStartState();
     }
 
     public void ShowSpiritWithData(GameData savedGameData)

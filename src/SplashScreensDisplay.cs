@@ -23,7 +23,8 @@ public class SplashScreensDisplay : MonoBehaviour
     {
         //get files
         DirectoryInfo directoryInfo = new DirectoryInfo(Application.streamingAssetsPath + "/Splash");
-        var files = directoryInfo.GetFiles().OrderBy(f => f.Name);
+        // Without a Splash folder only the inspector sprites show.
+        var files = (directoryInfo.Exists ? directoryInfo.GetFiles() : new FileInfo[0]).OrderBy(f => f.Name);
         foreach (FileInfo file in files)
         {
             // The extension match is case-sensitive, so a file ending ".PNG" is skipped.

@@ -34,7 +34,7 @@ public abstract class Suspendable : MonoBehaviour, ISuspendable
                     break;
             }
         }
-        else
+        else if (requestChangeSuspendStateEvent != null)
         {
             switch (LastSuspendType)
             {

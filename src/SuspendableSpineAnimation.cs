@@ -6,6 +6,11 @@ public class SuspendableSpineAnimation : Suspendable
 {
 	private SkeletonAnimation skeleton;
 
+	private void Awake()
+	{
+		skeleton = GetComponent<SkeletonAnimation>();
+	}
+
 	/// <summary>
 	/// Only popups pause this animation; show and hide suspends leave it running.
 	/// </summary>

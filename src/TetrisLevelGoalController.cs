@@ -69,7 +69,7 @@ public class TetrisLevelGoalController : LevelGoalsController
 		currentDestroyedLinesCount = int.Parse(value[0]);
 		currentMoveCountBetweenRaise = int.Parse(value[1]);
 
-		var encodedPositions = value[2].Split('-');
+		var encodedPositions = value[2].Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
 		var gridPositions = new List<GridPosition>();
 
 		foreach (var encodedPosition in encodedPositions)
@@ -80,8 +80,7 @@ public class TetrisLevelGoalController : LevelGoalsController
 			gridPositions.Add(gridPosition);
 		}
 
-		// An empty third string splits into one empty entry, which int.Parse rejects, so a save
-		// with no cells cannot be restored here.
+		// An empty third string, a save with no cells, restores none.
 		SpawnBackCells(gridPositions.ToArray(), backCellContainer, defaultBackCellId);
 	}
 
@@ -120,7 +119,7 @@ public class TetrisLevelGoalController : LevelGoalsController
 		textGoalController.Init(currentDestroyedLinesCount, targetDestroyedLinesCount);
 
 		// This level index starts from a fixed layout instead of one random raised row.
-		if (GlobalPlayerDataProvider.getInstance().globalUserData.puzzleLevelIndex == 1017)
+		if (savedGameData == null && GlobalPlayerDataProvider.getInstance().globalUserData.puzzleLevelIndex == 1017)
 		{
 			SpawnBackCells(new GridPosition[] {
 				new GridPosition(0, 6),

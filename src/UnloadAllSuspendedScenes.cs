@@ -94,9 +94,8 @@ public class UnloadAllSuspendedScenes : Operation
             Debug.LogError("Has levelScenes");
             foreach (var level in loadedLevels)
             {
-                // Keeps any level whose name contains the current level index as text; note that
-                // index 1 also matches "Level_10" and "Level_12".
-                if (!level.name.Contains(GlobalPlayerDataProvider.getInstance().globalUserData.CurrentLevelIndex.ToString()))
+                // Keeps only the current level's scene, named "Level_" and its index.
+                if (level.name != "Level_" + GlobalPlayerDataProvider.getInstance().globalUserData.CurrentLevelIndex)
                 {
                     // Fire-and-forget: not awaited, so the event below can be sent while these
                     // unloads are still running.

@@ -32,6 +32,7 @@ public class WallpaperGenerator : MonoBehaviour
         texture.Apply();
         RenderTexture.active = currentRT;
         File.WriteAllBytes(savePath, texture.EncodeToJPG());
+        Destroy(texture);
 
         callback?.Invoke();
     }

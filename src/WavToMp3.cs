@@ -37,10 +37,12 @@ public static class WavToMp3
         ms.Write(shortSamplesBytes, 0, shortSamplesBytes.Length);
         SavWav.WriteHeader(ms, clip);
 
-        var rdr = new WaveFileReader(ms);
-        var wtr = new LameMP3FileWriter(mp3, rdr.WaveFormat, bitRate);
-        rdr.CopyTo(wtr);
-        wtr.Flush();
+        using (var rdr = new WaveFileReader(ms))
+        using (var wtr = new LameMP3FileWriter(mp3, rdr.WaveFormat, bitRate))
+        {
+            rdr.CopyTo(wtr);
+            wtr.Flush();
+        }
 
         return mp3.ToArray();
     }

@@ -10,16 +10,20 @@ namespace Program.Tests
         [Fact]
         public void TracksPreviewAndDownloadOnceWallpapersShowFullScreenAndDownloadAndThePagesTurn()
         {
-            string output = Host.AsProfile(player => { }, "click ContentButton", "wait 1", "click MusicContentInfo/PlayButton", "wait 0.3", "show",
+            string output = Host.AsProfile(player => player.gameSettingsData.musicVolume = 0.5f, "click ContentButton", "wait 1",
+                "click MusicContentInfo/PlayButton", "wait 0.3", "show",
                 "wait 1", "show", "click Music/NextButton", "wait 1.5", "show", "click MusicContentInfo/DownloadButton", "wait 0.2", "show",
                 "click MusicContentInfo/DownloadButton", "click FullscreenButton", "wait 0.2", "show", "click CloseFullscreenButton",
                 "click WallpaperContentInfo/DownloadButton", "wait 0.2");
 
             string[][] shows = Host.Shows(output).Select(Host.LastShow).ToArray();
-            // The preview pauses the menu's music while it plays, and the music goes on after it.
-            Assert.Contains("audio Music clip=track01 volume=1 playing", shows[0]);
-            Assert.Contains("audio MusicPlayerController clip=menu01 volume=1", shows[0]);
-            Assert.Contains("audio MusicPlayerController clip=menu01 volume=1 playing", shows[1]);
+            // The preview plays at the player's music volume and pauses the menu's music while it plays; the music
+            // goes on after it, and the entry shows its play button again.
+            Assert.Contains("audio Music clip=track01 volume=0.5 playing", shows[0]);
+            Assert.Contains("audio MusicPlayerController clip=menu01 volume=0.5", shows[0]);
+            Assert.Single(shows[0], line => line.Contains("MusicContentInfo(Clone)/PauseButton"));
+            Assert.Contains("audio MusicPlayerController clip=menu01 volume=0.5 playing", shows[1]);
+            Assert.DoesNotContain(shows[1], line => line.Contains("MusicContentInfo(Clone)/PauseButton"));
             Assert.Equal(new[] { true, false }, shows[2].Where(line => line.StartsWith("DownloadableContentScreen/Canvas/Music/Pagination/"))
                 .Select(line => line.EndsWith(" hidden")));
             string track = Directory.GetFiles(InProcess.DataFolder, "*.mp3", SearchOption.AllDirectories).Single();

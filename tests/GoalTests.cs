@@ -123,24 +123,40 @@ namespace Program.Tests
             string lost = Play(35, "swipe 2 0 down", "wait 4");
             // Level 35 resumed with three moves and only the first two parts changed round: the match
             // at (2,0) falls in the first part's block and selects it, the one at (2,4) in the second's.
-            string won = Host.AsProfile(player =>
-            {
-                player.levelIndex = 35;
-                player.lastUnlockedLevelIndex = 35;
-                player.gameType = UserData.GameType.Adventure;
-                UserDataConfig.Instance.CurrentUserDataId = player.id;
-                Application.streamingAssetsPath = System.IO.Path.Combine(InProcess.DataFolder, "StreamingAssets");
-                System.IO.Directory.CreateDirectory(Application.streamingAssetsPath);
-                var definition = JsonUtility.FromJson<LevelLoader.LevelDefinition>(System.IO.File.ReadAllText(System.IO.Path.Combine(UnityEngine.Assets.Root, "Levels", "Level_35.json")));
-                SavedLevelDataProvider.Instance.SavedLevelData = new SavedLevelData(35,
-                    new GameData { remainingMoveCount = 3, levelGoalParameters = "1:4-1:1-1:7-4:1-4:4-4:7-7:1-7:4-7:7,:" }, definition);
-            }, "click Adventure", "wait 2", "click PlayButton", "click OkButton", "wait 1", "show", "swipe 2 0 down", "wait 1.2", "swipe 2 4 down", "wait 4");
+            string won = Resumed(35, 3, "1:4-1:1-1:7-4:1-4:4-4:7-7:1-7:4-7:7,:", "show", "swipe 2 0 down", "wait 1.2", "swipe 2 4 down", "wait 4");
 
             Assert.Equal(9, BackRows(lost).Sum(row => row.Split(' ').Count(cell => cell == "0")));
             Assert.Contains("LoseScene", lost);
             Assert.Equal("3", Host.Text(Host.Shows(won)[0], "MovesCount"));
             Assert.Contains("WinScene", won);
         }
+
+        [Theory]
+        // Level 33 saved with no back cells left in its stack, level 34 with no line left.
+        [InlineData(33, "0,0,")]
+        [InlineData(34, "0,")]
+        public void ALevelSavedWithNoBackCellsLeftResumesWithNone(int level, string goalParameters)
+        {
+            string output = Resumed(level, 1, goalParameters, "wait 1");
+
+            Assert.DoesNotContain("FormatException", output);
+            Assert.Equal("WaitForSwap", Host.BoardState(output));
+            Assert.All(BackRows(output), row => Assert.DoesNotMatch("[0-9]", row));
+        }
+
+        /// <summary>The level resumed from a saved level with its moves and its goal's saved parameters.</summary>
+        private static string Resumed(int level, int moves, string goalParameters, params string[] commands) => Host.AsProfile(player =>
+        {
+            player.levelIndex = level;
+            player.lastUnlockedLevelIndex = level;
+            player.gameType = UserData.GameType.Adventure;
+            UserDataConfig.Instance.CurrentUserDataId = player.id;
+            Application.streamingAssetsPath = System.IO.Path.Combine(InProcess.DataFolder, "StreamingAssets");
+            System.IO.Directory.CreateDirectory(Application.streamingAssetsPath);
+            var definition = JsonUtility.FromJson<LevelLoader.LevelDefinition>(System.IO.File.ReadAllText(System.IO.Path.Combine(UnityEngine.Assets.Root, "Levels", "Level_" + level + ".json")));
+            SavedLevelDataProvider.Instance.SavedLevelData = new SavedLevelData(level,
+                new GameData { remainingMoveCount = moves, levelGoalParameters = goalParameters }, definition);
+        }, new[] { "click Adventure", "wait 2", "click PlayButton", "click OkButton", "wait 1" }.Concat(commands).ToArray());
 
         [Theory]
         // Levels 40 to 43: the two line bonuses of level 18 and one spirit that two destroyed bonuses charge.

@@ -50,16 +50,19 @@ namespace Program.Tests
             Assert.DoesNotContain(output.Split('\n'), line => line.StartsWith("cover "));
         }
 
-        [Fact]
-        public void CollectedUnlockersRemoveTheBlockersOfTheirGroup()
+        [Theory]
+        // Level 26: a blocker at (4,1) and three unlockers on the pieces of one swap's match;
+        // the group costs three unlockers and the goal asks for the blocker. Level 27: the same
+        // blocker in group 2, with no group 1, so that group 2 is the first step.
+        [InlineData(26, 30)]
+        [InlineData(27, 31)]
+        public void CollectedUnlockersRemoveTheBlockersOfTheirGroup(int level, int blocker)
         {
-            // Level 26: a blocker at (4,1) and three unlockers on the pieces of one swap's match;
-            // the group costs three unlockers and the goal asks for the blocker.
-            string output = Play(26, "swipe 2 3 down", "wait 0.2", "show", "wait 10");
+            string output = Play(level, "swipe 2 3 down", "wait 0.2", "show", "wait 10");
 
             string[] shows = Host.Shows(output);
             string[][] before = Covers(shows[0]);
-            Assert.Equal("30:4", before[1][4]);
+            Assert.Equal(blocker + ":4", before[1][4]);
             Assert.Equal(3, before.SelectMany(row => row).Count(cover => cover == "33"));
             Assert.InRange(Covers(shows[1]).SelectMany(row => row).Count(cover => cover == "33"), 0, 3);
             Assert.Equal("1/1", Host.Text(output, "GoalBar/Count").Replace(" ", ""));

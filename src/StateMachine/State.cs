@@ -67,13 +67,9 @@ namespace StateMachine
             }
         }
 
-        /// <summary>
-        /// This reads the field directly, which is null until ProcessEvent or OnValidate has
-        /// created the implementation.
-        /// </summary>
         public int GetPriority()
         {
-            return implementation.GetPriority();
+            return Implementation.GetPriority();
         }
     }
 }

@@ -38,7 +38,8 @@ namespace StateMachine
 
         private void OnValidate()
         {
-            permanentState = (Object)StateComponent.MaybeExtractStateFromGameobject(permanentState, name);
+            if (permanentState != null)
+                permanentState = (Object)StateComponent.MaybeExtractStateFromGameobject(permanentState, name);
         }
 
         public void ClearState()

@@ -182,4 +182,17 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Waits in unscaled time, so a time scale of 0 does not hold it.</summary>
+    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        private readonly float resumeTime;
+
+        public WaitForSecondsRealtime(float time)
+        {
+            resumeTime = Time.realtimeSinceStartup + time;
+        }
+
+        public override bool keepWaiting => Time.realtimeSinceStartup < resumeTime;
+    }
+
 }
