@@ -119,7 +119,7 @@ public class BlockersController : IEventSender, IEventListener
         {
             // Spawn chance falls as more unlockers are on the grid. With max 4 and 1 on the grid,
             // chance is 3/4, so a roll in 0..9999 at or under 7500 succeeds.
-            float chance = (float)(maxUnlockersOnGrid - unlockersOnGrid) / (float)maxUnlockersOnGrid;
+            float chance = (float)(maxUnlockersOnGrid - unlockersOnGrid) / maxUnlockersOnGrid;
 
             chance *= ChanceMult;
             
@@ -159,7 +159,7 @@ public class BlockersController : IEventSender, IEventListener
             return;
         }
 
-        if (eventArgs.GridElement.GetDefinitionData().DefintionId == 33)
+        if (eventArgs.GridElement.GetDefinitionData().DefintionId == unlockerId)
         {
             unlockersOnGrid--;
             int localUnlockStep = unlockStep;            

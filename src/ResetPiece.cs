@@ -36,7 +36,7 @@ public class ResetPiece : StateMachine.Operation {
         if (damageable != null)
         {
             // Health goes back to its default first, saved health below then overrides it.
-            damageable?.ResetHealth();
+            damageable.ResetHealth();
 
             var resetEvent = (stateMachineEvent as ResetEvent);
 
@@ -47,21 +47,21 @@ public class ResetPiece : StateMachine.Operation {
                 // ignored.
                 if (pieceData.remainingHealth != 0 && gridElement.GetDefinitionData().DefintionId == pieceData.id)
                 {
-                    if (damageable is DamageableGridElement dge)
+                    if (damageable is DamageableGridElement damageableElement)
                     {
-                        dge?.SetHealth(pieceData.remainingHealth);
+                        damageableElement.SetHealth(pieceData.remainingHealth);
                     }
                 }
             }
             // Attachments take their saved health from the first entry whose id matches the
             // definition id.
-            if (gridElement is GridElementAttachment ga)
+            if (gridElement is GridElementAttachment)
             {
                 // find matching attachment data
                 if (resetEvent.attachmentDatas.Length > 0)
                 {
                     var attachmentData = resetEvent.attachmentDatas.FirstOrDefault(x => x.id == gridElement.GetDefinitionData().DefintionId);
-                    if (gridElement.GetDefinitionData().DefintionId == 30)
+                    if (gridElement.GetDefinitionData().DefintionId == GridElement.GRID_BLOCKER_COIN)
                     {
                         Debug.Log("id/" + gridElement.GetDefinitionData().DefintionId  + "/" + attachmentData?.remainingHealth);
                     }
@@ -69,9 +69,9 @@ public class ResetPiece : StateMachine.Operation {
                     // No match or zero saved health keeps the default health from ResetHealth.
                     if (attachmentData != null && attachmentData.remainingHealth != 0)
                     {
-                        if (damageable is DamageableGridElement dge)
+                        if (damageable is DamageableGridElement damageableElement)
                         {
-                            dge?.SetHealth(attachmentData.remainingHealth);
+                            damageableElement.SetHealth(attachmentData.remainingHealth);
                         }
                     }
                 }
