@@ -19,14 +19,13 @@ public class AirSpirit : Spirit
 		// 0, 0.2 and 0.4 s.
 		float maxEffectDelayInSec = DamageEffect.damageSources.Select((LineDamageSourceDefinition source) => source.delayInSec).Max();
 		int index = 0;
-		(from n in pieceCells.ToArray().OrderBy((GridPosition n) => Random.Instance.Next())
-			select n).Take(CellCount).ToList()
+		pieceCells.ToArray().OrderBy((GridPosition n) => Random.Instance.Next()).Take(CellCount).ToList()
 			.ForEach(delegate(GridPosition position)
 			{
-				ApplyDamageEffectEvent evt2 = new ApplyDamageEffectEvent(position, DamageEffect, (float)index++ * maxEffectDelayInSec);
-				cellsGrid.ReceiveEvent(evt2);
+				ApplyDamageEffectEvent damageEvent = new ApplyDamageEffectEvent(position, DamageEffect, index++ * maxEffectDelayInSec);
+				cellsGrid.ReceiveEvent(damageEvent);
 			});
 		// The grid stays locked until the last hit starts: (3 - 1) * 0.2 = 0.4 s.
-		cellsGrid.LockStateForTime((float)(CellCount - 1) * maxEffectDelayInSec);
+		cellsGrid.LockStateForTime((CellCount - 1) * maxEffectDelayInSec);
 	}
 }

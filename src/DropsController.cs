@@ -111,13 +111,13 @@ public class DropsController : EventSystem.IEventSender, EventSystem.IEventListe
     /// </summary>
     public void ReceiveEvent(EventSystem.IMultipurposeEvent multipurposeEvent)
     {
-        GridElementDestroyedEvent @event = multipurposeEvent as GridElementDestroyedEvent;
-        if(@event == null)
+        GridElementDestroyedEvent destroyedEvent = multipurposeEvent as GridElementDestroyedEvent;
+        if(destroyedEvent == null)
         {
             return;
         }
 
-        if(@event.PieceType == itemId)
+        if(destroyedEvent.PieceType == itemId)
         {
             itemsOnGrid--;
         }

@@ -10,25 +10,24 @@ public class Effect : MonoBehaviour, IPoolableGameObject
 	/// </summary>
 	public void OnSpawn()
 	{
-		base.gameObject.SetActive(value: true);
-		Spine.Unity.SkeletonAnimation[] componentsInChildren = base.gameObject.GetComponentsInChildren<Spine.Unity.SkeletonAnimation>(includeInactive: true);
-		foreach (Spine.Unity.SkeletonAnimation skeletonAnimation in componentsInChildren)
+		gameObject.SetActive(true);
+		foreach (Spine.Unity.SkeletonAnimation skeletonAnimation in gameObject.GetComponentsInChildren<Spine.Unity.SkeletonAnimation>(includeInactive: true))
 		{
-			int num = skeletonAnimation.skeleton.Data.Animations.Count - 1;
-			skeletonAnimation.state.SetAnimation(0, skeletonAnimation.skeleton.Data.Animations.Items[num], skeletonAnimation.loop);
+			int lastAnimationIndex = skeletonAnimation.skeleton.Data.Animations.Count - 1;
+			skeletonAnimation.state.SetAnimation(0, skeletonAnimation.skeleton.Data.Animations.Items[lastAnimationIndex], skeletonAnimation.loop);
 		}
 	}
 
 	public void OnDespawn()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 		// The name is reset so pooled copies look the same when idle.
-		base.gameObject.name = "Effect";
+		gameObject.name = "Effect";
 	}
 
 	public void SetPos(Vector3 worldPos)
 	{
-		base.transform.position = worldPos;
+		transform.position = worldPos;
 	}
 
 	public void SetActive()
@@ -38,6 +37,6 @@ public class Effect : MonoBehaviour, IPoolableGameObject
 		{
 			shockwaveController.Reset();
 		}
-		base.gameObject.SetActive(value: true);
+		gameObject.SetActive(true);
 	}
 }

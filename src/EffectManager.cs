@@ -40,8 +40,8 @@ public class EffectManager
 		poolManager = new PoolManager();
 		foreach (EffectObject effectObject in EffectObjectsConfig.effectObjects)
 		{
-			ObjectPool value = new ObjectPool(effectObject.prefab, 1, disableObjectsParent);
-			poolManager.objectPools.Add(effectObject.ID, value);
+			ObjectPool objectPool = new ObjectPool(effectObject.prefab, 1, disableObjectsParent);
+			poolManager.objectPools.Add(effectObject.ID, objectPool);
 		}
 	}
 

@@ -23,29 +23,29 @@ public class FireSpirit : Spirit
         {
             // The strict bounds on the other axis only admit an equal row or column, so diagonal
             // neighbours do not block a cell.
-            GridPosition result =
+            GridPosition pickedNeighbour =
                 results.FirstOrDefault((position => 
                     (position.Column == cell.Position.Column - 1 && cell.Position.Row - 1 < position.Row && position.Row < cell.Position.Row + 1) ||
                     (position.Column == cell.Position.Column + 1 && cell.Position.Row - 1 < position.Row && position.Row < cell.Position.Row + 1) ||
                     (position.Row == cell.Position.Row - 1 && cell.Position.Column - 1 < position.Column && position.Column < cell.Position.Column + 1) ||
                     (position.Row == cell.Position.Row + 1 && cell.Position.Column - 1 < position.Column && position.Column < cell.Position.Column + 1)));
-            bool desiredResult = result == null;
+            bool hasNoPickedNeighbour = pickedNeighbour == null;
             bool isColored = piecesConfig.IsColoredPiece(cell.AssignedPiece?.State.DefinitionData.DefintionId);
-            return desiredResult && isColored;
+            return hasNoPickedNeighbour && isColored;
         });
 
         // If the spread-out pass found too few targets, any other occupied cell is added at random
         // to make up the count.
         if (results.Count < CellCount)
         {
-            List<GridPosition> results2 = new List<GridPosition>();
-            cellsGrid.FindAllCell(results2, cell =>
+            List<GridPosition> otherCells = new List<GridPosition>();
+            cellsGrid.FindAllCell(otherCells, cell =>
             {
                 return cell.AssignedPiece != null && !results.Contains(cell.Position);
             });
-            results2 =
-                results2.OrderBy(n => Random.Instance.Next()).Take(CellCount - results.Count).ToList();
-            results.AddRange(results2);
+            otherCells =
+                otherCells.OrderBy(n => Random.Instance.Next()).Take(CellCount - results.Count).ToList();
+            results.AddRange(otherCells);
         }
         
         var max = DamageEffect.damageSources.Select(source => source.delayInSec).Max();

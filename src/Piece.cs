@@ -215,18 +215,18 @@ public class Piece : MonoBehaviour, IGridElement, IStateMachineOwner, IEventSend
 	{
 		// Copies the list first, because RemoveAttachment changes the list and iterating it
 		// directly would throw.
-		List<GridElementAttachment> rv = new List<GridElementAttachment>();
+		List<GridElementAttachment> removedAttachments = new List<GridElementAttachment>();
 		foreach (var attachment in attachments)
 		{
-			rv.Add(attachment);
+			removedAttachments.Add(attachment);
 		}
 
-		foreach (var attachment in rv)
+		foreach (var attachment in removedAttachments)
 		{
 			RemoveAttachment(attachment);
 		}
 
-		return rv;
+		return removedAttachments;
 	}
 
 	public List<GridElementAttachment> GetAttachments()

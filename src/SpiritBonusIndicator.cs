@@ -123,11 +123,11 @@ public class SpiritBonusIndicator : MonoBehaviour, EventSystem.IEventListener, E
         {
             if (i != id)
             {
-                var spiritTransform2 = SpiritsLevelConfig.SpiritsOnLevel[i].Spirit.transform;
+                var otherSpiritTransform = SpiritsLevelConfig.SpiritsOnLevel[i].Spirit.transform;
                 // Transform slot 0 is reserved for the current spirit, so the spirit at index 0,
                 // when not current, takes the current spirit's slot.
-                spiritTransform2.position = transforms[i == 0 ? id : i].position;
-                spiritTransform2.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+                otherSpiritTransform.position = transforms[i == 0 ? id : i].position;
+                otherSpiritTransform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
             }
         }
     }

@@ -36,13 +36,13 @@ public class StoneSpirit : Spirit
         
         if (obstacleResults.Count < CellCount)
         {
-            List<GridPosition> results2 = new List<GridPosition>();
-            cellsGrid.FindAllCell(results2, cell => 
+            List<GridPosition> coloredResults = new List<GridPosition>();
+            cellsGrid.FindAllCell(coloredResults, cell => 
                 cell.AssignedPiece != null && piecesConfig.IsColoredPiece(cell.AssignedPiece.State.DefinitionData.DefintionId));
-            results2 = results2.OrderBy(n => Random.Instance.Next()).ToList();
+            coloredResults = coloredResults.OrderBy(n => Random.Instance.Next()).ToList();
             // Colored pieces are appended after the obstacles, so obstacles are always chosen
             // before them.
-            obstacleResults.AddRange(results2);
+            obstacleResults.AddRange(coloredResults);
         }
 
         var endResults  = obstacleResults.Where(position => priorityPositions.Contains(position)).ToList();

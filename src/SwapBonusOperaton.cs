@@ -48,15 +48,15 @@ public class SwapBonusOperaton : StateMachine.Operation {
                             
                             // and trigger ourselves.. Also hacky, since we are not doing a lot of the things that a normal
                             // swap would..
-                            var E = stateSwitcher.Owner as EventSystem.IEventListener;
-                            E.ReceiveEvent(new RequestGridElementActivationEvent(ActivationType.Combined));
+                            var ownerListener = stateSwitcher.Owner as EventSystem.IEventListener;
+                            ownerListener.ReceiveEvent(new RequestGridElementActivationEvent(ActivationType.Combined));
                         }
                         else
                         {
-                            var E = stateSwitcher.Owner as EventSystem.IEventListener;
+                            var ownerListener = stateSwitcher.Owner as EventSystem.IEventListener;
                             // Swapping with a plain piece activates only this bonus, as a Swap
                             // activation.
-                            E.ReceiveEvent(new RequestGridElementActivationEvent(ActivationType.Swap));
+                            ownerListener.ReceiveEvent(new RequestGridElementActivationEvent(ActivationType.Swap));
                         }
                         
                     }

@@ -20,8 +20,8 @@ public class TriggerDisableEvent : StateMachine.Operation {
                                  ) {
         // Args come from the override provider first where present, so one asset can target
         // different events per state.
-        var evenTypeArgs = MaybeExtractArgsFromProviders<StateMachineEventTypeArgs>(defaultStateArgsProvider,
-                                                                                    overrideStateArgsProvider);
+        var eventTypeArgs = MaybeExtractArgsFromProviders<StateMachineEventTypeArgs>(defaultStateArgsProvider,
+                                                                                     overrideStateArgsProvider);
 
         // Extracted but unused here.
         var playAnimationRequest =
@@ -29,7 +29,7 @@ public class TriggerDisableEvent : StateMachine.Operation {
                                                                        overrideStateArgsProvider);
         
         // Exact type comparison, a subclass of the configured event type does not match.
-        if (stateMachineEvent.GetType() == evenTypeArgs.eventType.Type) {
+        if (stateMachineEvent.GetType() == eventTypeArgs.eventType.Type) {
             stateSwitcher.ReceiveEvent(new DisableEvent());
         }
     }

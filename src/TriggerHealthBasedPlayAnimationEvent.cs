@@ -18,8 +18,8 @@ public class TriggerHealthBasedPlayAnimationEvent : StateMachine.Operation {
                                   StateMachine.IStateArgsProvider                 defaultStateArgsProvider,
                                   StateMachine.IStateArgsProvider overrideStateArgsProvider
                                  ) {
-        var evenTypeArgs = MaybeExtractArgsFromProviders<StateMachineEventTypeArgs>(defaultStateArgsProvider,
-                                                                                    overrideStateArgsProvider);
+        var eventTypeArgs = MaybeExtractArgsFromProviders<StateMachineEventTypeArgs>(defaultStateArgsProvider,
+                                                                                     overrideStateArgsProvider);
 
         var playAnimationRequest =
             MaybeExtractArgsFromProviders<GameElementAnimationRequest>(defaultStateArgsProvider,
@@ -31,11 +31,11 @@ public class TriggerHealthBasedPlayAnimationEvent : StateMachine.Operation {
         
         // Only the animation is taken from the args, for example a configured Damage request with
         // 2 health left is sent as variation 2.
-        GameElementAnimationRequest r = new GameElementAnimationRequest(playAnimationRequest.Animation, damageable.RemainingHealth());
+        GameElementAnimationRequest healthBasedRequest = new GameElementAnimationRequest(playAnimationRequest.Animation, damageable.RemainingHealth());
         
         // Exact type match, subclasses of the configured event are ignored.
-        if (stateMachineEvent.GetType() == evenTypeArgs.eventType.Type) {
-            stateSwitcher.ReceiveEvent(new PlayAnimationRequestedEvent(r));
+        if (stateMachineEvent.GetType() == eventTypeArgs.eventType.Type) {
+            stateSwitcher.ReceiveEvent(new PlayAnimationRequestedEvent(healthBasedRequest));
         }
     }
 

@@ -18,15 +18,15 @@ public class TriggerPlayAnimationEvent : StateMachine.Operation {
                                   StateMachine.IStateArgsProvider                 defaultStateArgsProvider,
                                   StateMachine.IStateArgsProvider overrideStateArgsProvider
                                  ) {
-        var evenTypeArgs = MaybeExtractArgsFromProviders<StateMachineEventTypeArgs>(defaultStateArgsProvider,
-                                                                                    overrideStateArgsProvider);
+        var eventTypeArgs = MaybeExtractArgsFromProviders<StateMachineEventTypeArgs>(defaultStateArgsProvider,
+                                                                                     overrideStateArgsProvider);
 
         var playAnimationRequest =
             MaybeExtractArgsFromProviders<GameElementAnimationRequest>(defaultStateArgsProvider,
                                                                        overrideStateArgsProvider);
         
         // Exact type comparison, derived event types do not trigger it.
-        if (stateMachineEvent.GetType() == evenTypeArgs.eventType.Type) {
+        if (stateMachineEvent.GetType() == eventTypeArgs.eventType.Type) {
             // No response callback is attached, so no AnimationCompleteEvent follows from this
             // request.
             stateSwitcher.ReceiveEvent(new PlayAnimationRequestedEvent(playAnimationRequest));
