@@ -17,8 +17,7 @@ public class BezierUtils
         Vector3 position = new Vector3();
         for (int i = 0; i < points.Length; i++)
         {
-            var temp = Bernstein(n, i, t) * points[i];
-            position += temp;
+            position += Bernstein(n, i, t) * points[i];
         }
  
         return position;

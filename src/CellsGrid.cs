@@ -597,7 +597,7 @@ public class CellsGrid : MonoBehaviour, StateMachine.IStateMachineOwner, EventSy
                 // Explicit positions are used only if there are at least as many as ids and the
                 // first one is set, one per id. Otherwise, cells matching the predicate are picked at
                 // random, up to one per id.
-                if (eventData.positions != null && eventData.positions.Length >= eventData.ids.Length && eventData.positions[0] != (GridPosition)null)
+                if (eventData.positions != null && eventData.positions.Length >= eventData.ids.Length && eventData.positions[0] != null)
                 {
                     availableCellsPos = eventData.positions.Take(eventData.ids.Length).ToList();
                 }
@@ -2188,7 +2188,6 @@ public class CellsGrid : MonoBehaviour, StateMachine.IStateMachineOwner, EventSy
         try
         {
             Cell cell = GetCell(gridPosition);
-            Piece piece = cell.AssignedPiece;
 
             cellsContainer.IterateItems((c) =>
             {

@@ -11,7 +11,7 @@ public class CellsGridParticle : MonoBehaviour, IPoolableGameObject
     private void Awake()
     {
         particleSystem = GetComponent<ParticleSystem>();
-        gameObject.name = $"CellsGridParticle";
+        gameObject.name = "CellsGridParticle";
     }
 
     public void ChangeParticleColor(Color newColor)

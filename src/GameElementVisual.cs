@@ -47,15 +47,6 @@ public abstract class GameElementVisual : MonoBehaviour
     {
         string path = data.AnimationPath(request.Animation, request.Variation);
 
-        try
-        {
-            var piece = this.transform.GetComponentInParent<Piece>();          
-        } 
-        catch
-        {
-          
-        }
-
         // An empty path means no entry matched, so NotImplemented is reported without forwarding
         // down the chain.
         if (path == string.Empty)

@@ -55,7 +55,6 @@ public class GridElementAnimatorVisual : GameElementVisual
             return true;
         }
 
-        animator.GetCurrentAnimatorStateInfo(0);
         float normTime = animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
         return animator.GetCurrentAnimatorStateInfo(0).loop || normTime <= 1;
     }

@@ -40,7 +40,7 @@ public class UpdateGridElementDefinition : Operation
 	}
 }
 
-[CreateAssetMenuAttribute(fileName = "UpdateCapabilities", menuName = "ScriptableObjects/Gameplay/GridElement/Operations/UpdateCapabilities", order = 1)]
+[CreateAssetMenu(fileName = "UpdateCapabilities", menuName = "ScriptableObjects/Gameplay/GridElement/Operations/UpdateCapabilities", order = 1)]
 public class UpdateGridElementCapabilities : Operation
 {
 	public GridElementType elementType;
@@ -76,7 +76,7 @@ public class UpdateGridElementCapabilities : Operation
 	}
 }
 
-[CreateAssetMenuAttribute(fileName = "UpdateStatus", menuName = "ScriptableObjects/Gameplay/GridElement/Operations/UpdateStatus", order = 1)]
+[CreateAssetMenu(fileName = "UpdateStatus", menuName = "ScriptableObjects/Gameplay/GridElement/Operations/UpdateStatus", order = 1)]
 public class UpdateGridElementStatus : Operation
 {
 	public GridElementType elementType;

@@ -30,7 +30,7 @@ public class GridPosition:System.IComparable
     {
         // Reference checks go through object so this operator does not call itself; two nulls
         // compare equal.
-        return (object)a != null ? a.Equals((object)b) : (object)b == null;
+        return (object)a != null ? a.Equals(b) : (object)b == null;
     }
 
     public static bool operator !=(GridPosition a, GridPosition b)
