@@ -1,44 +1,134 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
+[CreateAssetMenu(fileName = "Data", menuName = "ScriptableObjects/SpawnManagerScriptableObject", order = 1)]
+public class LevelData : ScriptableObject
+{
+
+    [SerializeField]
+    private List<Chapter> chapters = new List<Chapter>();
+
+    public const string KEY_PREFIX = "Level";
+    public const string DATABASE_NAME = "LevelDataDatabase";
+
+
+
+    public Chapter GetChapter(int id)
+    {
+        foreach (var chapter in chapters)
+        {
+            if (chapter.id == id)
+            {
+                return chapter;
+            }
+        }
+        throw new Exception("Chapter with id " + id + " not found");
+    }
+    public int GetNumChapters()
+    {
+        return chapters.Count;
+    }
+
+    /// <summary>
+    /// Chapters are matched by their first and last level ids, so each chapter's levels must be
+    /// stored in ascending id order. Throws if no range contains the level.
+    /// </summary>
+    public int GetChapterIdForLevel(int levelId)
+    {
+        foreach (var chapter in chapters)
+        {
+            if (chapter.MinLevelId <= levelId && chapter.MaxLevelId >= levelId)
+            {
+                return chapter.id;
+            }
+        }
+        throw new Exception("No chapter found for level " + levelId);
+    }
+
+    /// <summary>
+    /// Returns false instead of throwing, unlike GetChapterIdForLevel.
+    /// </summary>
+    public bool isValid(int levelId)
+    {
+        foreach (var chapter in chapters)
+        {
+            if (chapter.MinLevelId <= levelId && chapter.MaxLevelId >= levelId)
+            {
+                return true;
+            }
+        }
+        // Ids 1000 to 1032 count as valid even when no chapter covers them.
+        if (levelId >= 1000 && levelId <= 1032)
+        {
+            //puzzle mode
+            return true;
+        }
+        return false;
+    }
+
+
+
+
+}
+
 [Serializable]
-public class GameLevel
+public class Level
 {
     public int id;
-    public TextAsset jsonFile;
+    public Sprite smallIcon;
+    public Sprite selectedIcon;
+    public Sprite frame;
+    public Sprite largeIcon;
 }
-
-/// <summary>
-/// Snapshot of an in-progress level. The load flag always starts false and must be set explicitly
-/// before the saved data is used.
-/// </summary>
 [Serializable]
-public class SavedLevelData
+public class Chapter
 {
-    public bool loadLevelWithSavedData;
-    public int levelId;
-    public GameData gameData;
-    public LevelLoader.LevelDefinition levelDefinition;
+    [SerializeField]
+    private List<Level> levels = new List<Level>();
+    public int id;
+    public Sprite icon;
 
-	public SavedLevelData(int levelId, GameData gameData, LevelLoader.LevelDefinition levelDefinition)
-	{
-        loadLevelWithSavedData = false;
-        this.levelId = levelId;
-        this.gameData = gameData;
-        this.levelDefinition = levelDefinition;
-	}
-}
 
-[Serializable]
-public class GameData
-{
-    public int remainingMoveCount;
-    public int currentScoreCount;
-    public int currentSpiritId;
-    public int currentSpiritCount;
+    public List<Level> Levels { get { return levels; } }
+
+    public Level GetLevel(int levelId)
+    {
+        foreach (var level in levels)
+        {
+            if (level.id == levelId)
+            {
+                return level;
+            }
+        }
+        throw new Exception("Level with id " + levelId + " not found in chapter " + id);
+    }
+    public int LevelsCount
+    {
+        get
+        {
+            return levels.Count;
+        }
+    }
     /// <summary>
-    /// Goal-specific state as a string; the animated puzzle goal stores element steps joined with
-    /// dashes, such as "2-0-5".
+    /// Reads the first list entry, so an empty chapter throws an exception here.
     /// </summary>
-    public string levelGoalParameters;
+    public int MinLevelId
+    {
+        get
+        {
+            return levels[0].id;
+        }
+    }
+    /// <summary>
+    /// Reads the last entry. Like MinLevelId, this needs a non-empty list sorted by id.
+    /// </summary>
+    public int MaxLevelId
+    {
+        get
+        {
+            return levels[levels.Count - 1].id;
+        }
+    }
+
 }
