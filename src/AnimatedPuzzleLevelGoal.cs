@@ -80,20 +80,20 @@ public class AnimatedPuzzleLevelGoal : LevelGoalsController
     {
         if (multipurposeEvent is MatchMadeEvent)
         {
-            var matchMadedEvent = multipurposeEvent as MatchMadeEvent;
+            var matchMadeEvent = multipurposeEvent as MatchMadeEvent;
             // Elements turn only when the particle for the last matched cell arrives, so each
             // match advances the puzzle once.
             System.Action<GridPosition> callBack = (gridPos) => {
-                if (gridPos == matchMadedEvent.MatchCells.Last())
-                    puzzle.CheckCirclesRotation(matchMadedEvent.Color, matchMadedEvent.CausedBySwap);
+                if (gridPos == matchMadeEvent.MatchCells.Last())
+                    puzzle.CheckCirclesRotation(matchMadeEvent.Color, matchMadeEvent.CausedBySwap);
             };
-            var particlesDestination = puzzle.GetParticlesDestination(matchMadedEvent.Color.Value);
+            var particlesDestination = puzzle.GetParticlesDestination(matchMadeEvent.Color.Value);
             // Particles and rotation happen only for swap matches whose color some element uses.
             // Color must have a value, otherwise reading it throws.
-            if (particlesDestination != null && matchMadedEvent.CausedBySwap)
+            if (particlesDestination != null && matchMadeEvent.CausedBySwap)
             {
-                foreach (var gridPos in matchMadedEvent.MatchCells) {
-                    Color particleColor = PieceUtils.ConvertIdToColor(matchMadedEvent.Color);
+                foreach (var gridPos in matchMadeEvent.MatchCells) {
+                    Color particleColor = PieceUtils.ConvertIdToColor(matchMadeEvent.Color);
                     eventSender.SendEventToListeners(new RequestSpawnParticleEvent(gridPos, particlesDestination.Value, particleId, () =>
                         {
                             callBack(gridPos);

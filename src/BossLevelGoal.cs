@@ -82,9 +82,9 @@ public class BossLevelGoal : LevelGoalsController
 
         // Takes the first camera that has an Animator; without one, cameraAnimator stays null and
         // the shake in TakeDamage would throw.
-        foreach (var f in GameObject.FindObjectsOfType<Camera>())
+        foreach (var camera in GameObject.FindObjectsOfType<Camera>())
         {
-            var animator = f.GetComponent<Animator>();
+            var animator = camera.GetComponent<Animator>();
             if (animator != null)
             {
                 cameraAnimator = animator;
@@ -248,13 +248,13 @@ public class BossLevelGoal : LevelGoalsController
         
         bossAnimated.PlayAttackAnimation(() =>
         {
-            var bigArray = new System.Collections.Generic.List<int>();
+            var elementIds = new System.Collections.Generic.List<int>();
             for (int i = 0; i < elementsCount; i++)
             {
-                bigArray.Add(additionalElementId);
+                elementIds.Add(additionalElementId);
             }
 
-            eventSender.SendEventToListeners(new GridElementSpawnDelayed(particleId, bossAnimated.attackOriginTransform.position, bigArray.ToArray(),
+            eventSender.SendEventToListeners(new GridElementSpawnDelayed(particleId, bossAnimated.attackOriginTransform.position, elementIds.ToArray(),
                 cell =>
                 {
                     // Only occupied, non-hole cells holding a piece with definition id 2 to 8 and

@@ -95,7 +95,6 @@ public class CollectPiecesLevelGoal : LevelGoalsController
                 0.25f,
                 particleColor));
 
-            float progress = collectedCount*1f / requiredCount;
             progressController.SetGoalProgress(collectedCount, requiredCount);
 
             // Sent once; every later matching destruction still spawns particles but never sends

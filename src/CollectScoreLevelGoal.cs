@@ -81,7 +81,6 @@ public class CollectScoreLevelGoal : LevelGoalsController
                 0.25f,
                 particleColor));
 
-            float progress = collectedCount*1f / requiredCount;
             progressController.SetGoalProgress(collectedCount, requiredCount);
 
             if (!isGoalCompleted && collectedCount >= requiredCount)

@@ -133,8 +133,8 @@ public class FlasksLevelGoalController : LevelGoalsController
         
         SpawnImage(backgroundCellsGrid, flasksGoalData, backCellId, true);
 
-        var mostGameFactor = Mathf.Max(flasksGoalData.sizeImage.x, flasksGoalData.sizeImage.y);
-        SpawnDuplicateBackCellsGrid((gridSize.Row, gridSize.Column), (90, 90), new int[] { backCellSmallId }, mostGameFactor);
+        var largerImageSide = Mathf.Max(flasksGoalData.sizeImage.x, flasksGoalData.sizeImage.y);
+        SpawnDuplicateBackCellsGrid((gridSize.Row, gridSize.Column), (90, 90), new int[] { backCellSmallId }, largerImageSide);
         // The copy must be spawned before InitDissolveEffects, which reads its cells.
         SpawnImage(duplicateBackCellsGrid, flasksGoalData, backCellSmallId, false);
         
@@ -160,19 +160,19 @@ public class FlasksLevelGoalController : LevelGoalsController
     {
         if (multipurposeEvent is GridElementDestroyedEvent)
         {
-            var newData = multipurposeEvent as GridElementDestroyedEvent;
+            var destroyedEvent = multipurposeEvent as GridElementDestroyedEvent;
 
             // Only piece types 50..59, the flasks, uncover the picture. Integer division sends all
             // of them to 5.
-            if (newData.PieceType / 10 != 5)
+            if (destroyedEvent.PieceType / 10 != 5)
                 return;
             // Frees a slot under maxCountFlasks so a new flask can spawn.
             countFlasks--;
 
-            var centerPos = newData.GridPosition;
+            var centerPos = destroyedEvent.GridPosition;
 
             DespawnCrossByPos(centerPos, 0.8f);
-            ShowEffectEvent eventData = new ShowEffectEvent(newData.GridPosition, newData.PieceType);
+            ShowEffectEvent eventData = new ShowEffectEvent(destroyedEvent.GridPosition, destroyedEvent.PieceType);
             eventSender.SendEventToListeners(eventData);
         }
 
@@ -226,11 +226,11 @@ public class FlasksLevelGoalController : LevelGoalsController
             backgroundCellsGrid.DespawnBackCell(backCell);
             // Assumes every cell on the main grid has a partner at the same position in the copy.
             // A missing partner throws here.
-            var fondDuplicateBackCell = duplicateBackCellsGrid.backCellContainer.GetElement(backCell.Position);
-            var itemSprite = fondDuplicateBackCell.Sprite;
-            var dTimeEffect = itemSprite.GetComponent<DissolveEffect>();
+            var duplicateBackCell = duplicateBackCellsGrid.backCellContainer.GetElement(backCell.Position);
+            var itemSprite = duplicateBackCell.Sprite;
+            var dissolveEffect = itemSprite.GetComponent<DissolveEffect>();
             // The copy tile fades over 1.5 s and goes back to its pool only when the fade ends.
-            dTimeEffect.SetValueOverTime(0, 1.5f, () => { duplicateBackCellsGrid.DespawnBackCell(fondDuplicateBackCell);});
+            dissolveEffect.SetValueOverTime(0, 1.5f, () => { duplicateBackCellsGrid.DespawnBackCell(duplicateBackCell);});
         }
     }
 
@@ -258,7 +258,7 @@ public class FlasksLevelGoalController : LevelGoalsController
         // in the same order.
         var tiles =  GetPartPicturesByTexture(goalData.backgroundOverlayImage.texture, goalData.sizeImage);
 
-        int cunt = 0;
+        int tileIndex = 0;
         for (int i = 0; i < goalData.sizeImage.x; i++)
         {
             for (int j = 0; j < goalData.sizeImage.y; j++)
@@ -275,10 +275,10 @@ public class FlasksLevelGoalController : LevelGoalsController
                     spriteRenderer.sortingOrder = onGrid ? -3 : 10;
                     spriteRenderer.sprite = Sprite.Create(localSprite.texture, new Rect(0f, 0f, localSprite.texture.width, localSprite.texture.height),new Vector2(0.5f, 0.5f));;
 
-                    backImage.transform.localPosition = (Vector3) gridCont.CellToLocalPosition(new GridPosition(i + (int)goalData.offsetImage.x, j + (int)goalData.offsetImage.y));
+                    backImage.transform.localPosition = gridCont.CellToLocalPosition(new GridPosition(i + (int)goalData.offsetImage.x, j + (int)goalData.offsetImage.y));
                 }
 
-                var texture = tiles[cunt];
+                var texture = tiles[tileIndex];
 
                 Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height),new Vector2(0.5f, 0.5f));
 
@@ -296,7 +296,7 @@ public class FlasksLevelGoalController : LevelGoalsController
                 backCell.Init(pos, imageBackCellDefinitionData);
                 gridCont.SetElement(backCell, pos);
                 
-                cunt++;
+                tileIndex++;
             }
         }
     }
@@ -444,14 +444,14 @@ public class FlasksLevelGoalController : LevelGoalsController
         {
             for (int j = 0; j < goalData.sizeImage.y; j++)
             {
-                var blackCell = duplicateBackCellsGrid.backCellContainer
+                var duplicateBackCell = duplicateBackCellsGrid.backCellContainer
                     .GetElement(new GridPosition(i + (int)goalData.offsetImage.x, j + (int)goalData.offsetImage.y));
-                var itemSprite = blackCell.Sprite;
-                var dTimeEffect = itemSprite.GetComponent<DissolveEffect>();
-                dTimeEffect.Tiling = tilingFactors;
+                var itemSprite = duplicateBackCell.Sprite;
+                var dissolveEffect = itemSprite.GetComponent<DissolveEffect>();
+                dissolveEffect.Tiling = tilingFactors;
                 // The y offset is flipped to match the top-down order of the tiles in
                 // GetPartPicturesByTexture.
-                dTimeEffect.Offset = new Vector2(tilingFactors.x * i,tilingFactors.y *(goalData.sizeImage.y - 1 - j));
+                dissolveEffect.Offset = new Vector2(tilingFactors.x * i,tilingFactors.y *(goalData.sizeImage.y - 1 - j));
             }
         }
     }

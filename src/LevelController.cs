@@ -361,15 +361,15 @@ public class LevelController:Suspendable,EventSystem.IEventListener
     {
         try
         {
-            int num = Int32.Parse(input);
-            if (num< 1000)
+            int levelIndex = Int32.Parse(input);
+            if (levelIndex< 1000)
             {
-                GlobalPlayerDataProvider.getInstance().globalUserData.lastUnlockedLevelIndex = num;
+                GlobalPlayerDataProvider.getInstance().globalUserData.lastUnlockedLevelIndex = levelIndex;
             }
 
             else
             {
-                GlobalPlayerDataProvider.getInstance().globalUserData.UnlockPuzzleLevel(num);
+                GlobalPlayerDataProvider.getInstance().globalUserData.UnlockPuzzleLevel(levelIndex);
             }
             GlobalPlayerDataProvider.getInstance().globalUserData.Save();
         }
@@ -386,17 +386,17 @@ public class LevelController:Suspendable,EventSystem.IEventListener
     {
         try
         {
-            int num = Int32.Parse(input);
-            if (num< 1000)
+            int levelIndex = Int32.Parse(input);
+            if (levelIndex< 1000)
             {
-                GlobalPlayerDataProvider.getInstance().globalUserData.levelIndex = num;
-                GlobalPlayerDataProvider.getInstance().globalUserData.lastUnlockedLevelIndex = num;
+                GlobalPlayerDataProvider.getInstance().globalUserData.levelIndex = levelIndex;
+                GlobalPlayerDataProvider.getInstance().globalUserData.lastUnlockedLevelIndex = levelIndex;
                 GlobalPlayerDataProvider.getInstance().globalUserData.gameType = UserData.GameType.Adventure;
             }
 
             else
             {
-                GlobalPlayerDataProvider.getInstance().globalUserData.puzzleLevelIndex = num;
+                GlobalPlayerDataProvider.getInstance().globalUserData.puzzleLevelIndex = levelIndex;
                 GlobalPlayerDataProvider.getInstance().globalUserData.gameType = UserData.GameType.Puzzle;
             }
             SceneStateMachineObject.Instance.StateMachine.ReceiveEvent(new RequestRestartGameplayEvent());
@@ -410,8 +410,8 @@ public class LevelController:Suspendable,EventSystem.IEventListener
     {
         try
         {
-            int num = Int32.Parse(input);
-            levelGoalsController.ScoreCounterController.AddScore(num);
+            int score = Int32.Parse(input);
+            levelGoalsController.ScoreCounterController.AddScore(score);
         }
         catch (Exception e)
         {

@@ -144,8 +144,8 @@ public abstract class LevelGoalsController : MonoBehaviour, IEventListener, IEve
             // Blocks until the prefab has loaded. The SpriteRenderer is expected on the prefab's
             // first child.
             var gameObject = handler.WaitForCompletion();
-            var dropDown = gameObject.transform.GetChild(0);
-            return dropDown.GetComponent<SpriteRenderer>();
+            var spriteChild = gameObject.transform.GetChild(0);
+            return spriteChild.GetComponent<SpriteRenderer>();
         }
         catch 
         {

@@ -18,8 +18,8 @@ public class LinesGameGoalController : LevelGoalsController
     
     private List<BackCellLine> backCellLines = new List<BackCellLine>();
     
-    private int minLineLeight;
-    private int maxLineLeight;
+    private int minLineLength;
+    private int maxLineLength;
     
     private int[] ids;
     
@@ -134,8 +134,8 @@ public class LinesGameGoalController : LevelGoalsController
         var cellSize = (levelDefinition.tilewidth, levelDefinition.tileheight);
 
         var parameters = levelDefinition.levelGoalParameters;
-        minLineLeight = parameters[0].Value;
-        maxLineLeight = parameters[1].Value;
+        minLineLength = parameters[0].Value;
+        maxLineLength = parameters[1].Value;
         targetDestroyedLinesCount = levelDefinition.levelGoalCounts[0];
         currentDestroyedLinesCount = 0;
         
@@ -329,7 +329,7 @@ public class LinesGameGoalController : LevelGoalsController
             var backCell = backgroundCellsGrid.SpawnBackCell(backCellData.defintionId);
             backCells[i - offset] = backCell;
             var position = new GridPosition(i, row);
-            backCell.transform.localPosition = (Vector3)backCellContainer.CellToLocalPosition(position);
+            backCell.transform.localPosition = backCellContainer.CellToLocalPosition(position);
             backCell.Init(position, backCellData);
             backCellContainer.SetElement(backCell, position);
         }
@@ -343,7 +343,7 @@ public class LinesGameGoalController : LevelGoalsController
     public void SpawnBackCellRandomLine()
     {
         int row = rows - 1;
-        int length = Random.Range(minLineLeight, maxLineLeight + 1);
+        int length = Random.Range(minLineLength, maxLineLength + 1);
         // Lengths above the grid width are cut to cols.
         length = Mathf.Clamp(length, 0, cols);
 

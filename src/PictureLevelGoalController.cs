@@ -92,7 +92,7 @@ public class PictureLevelGoalController : LevelGoalsController
             {
                   // Saved as "col:row" per part joined by "-", in spawn order, e.g. two parts at
                   // (1,4) and (4,1) give "1:4-4:1".
-                  string param1 = string.Join("-", partPictures
+                  string partPositions = string.Join("-", partPictures
                         .Select(x => string.Join(":", new[]
                         {
                               string.Format("{0}", x.centerBackCell.Position.Column),
@@ -101,12 +101,12 @@ public class PictureLevelGoalController : LevelGoalsController
 
                   // With no selection both fields format as empty, giving ":", which the loader
                   // treats as "nothing selected".
-                  string param2 = string.Join(":", new[]
+                  string selectedPosition = string.Join(":", new[]
                   {
                         string.Format("{0}", selectedPartPicture?.centerBackCell.Position.Column),
                         string.Format("{0}", selectedPartPicture?.centerBackCell.Position.Row)
                   });
-                  return new[]{param1, param2};
+                  return new[]{partPositions, selectedPosition};
             }
             set
             {
@@ -257,10 +257,10 @@ public class PictureLevelGoalController : LevelGoalsController
             }
 
 
-            var one = selectedPartPicture.centerBackCell;
-            var two = availablePartPicture.centerBackCell;
+            var selectedBackCell = selectedPartPicture.centerBackCell;
+            var availableBackCell = availablePartPicture.centerBackCell;
 
-            backgroundCellsGrid.SwapBackCells(one, two);
+            backgroundCellsGrid.SwapBackCells(selectedBackCell, availableBackCell);
             selectedPartPicture.SetState(selectedPartPicture.IsGoalPos ? PartPicture.State.Disabled : PartPicture.State.Available);
             availablePartPicture.SetState(availablePartPicture.IsGoalPos ? PartPicture.State.Disabled : PartPicture.State.Available);
       }
@@ -285,9 +285,9 @@ public class PictureLevelGoalController : LevelGoalsController
                         // Unity's texture origin is bottom-left, so row j is counted down from the
                         // top.
                         int newY = texture2D.height - height * (j + 1);
-                        var textColor = texture2D.GetPixels(newX, newY, width, height);
+                        var pixels = texture2D.GetPixels(newX, newY, width, height);
 
-                        newTex.SetPixels(textColor);
+                        newTex.SetPixels(pixels);
                         newTex.Apply();
                         texture2Ds.Add(newTex);
                   }
@@ -333,7 +333,7 @@ public class PictureLevelGoalController : LevelGoalsController
                         // the layout.
                         var spawnPosition = spawnPositions.First();
 
-                        backCell.transform.localPosition = (Vector3) backCellContainer.CellToLocalPosition(spawnPosition);
+                        backCell.transform.localPosition = backCellContainer.CellToLocalPosition(spawnPosition);
 
                         backCell.Init(spawnPosition, backCellData);
                         

@@ -57,10 +57,10 @@ public class PuzzleScoreCounterProgressBar : MonoBehaviour
                 // Any other marker is pushed right of the one before.
                 if (i == goalImages.Count-1)
                 {
-                    var previewVector = goalImages[i - 1].transform.position;
-                    previewVector.x = goalImages[i].transform.position.x - minGoalImageDistance;
+                    var previousVector = goalImages[i - 1].transform.position;
+                    previousVector.x = goalImages[i].transform.position.x - minGoalImageDistance;
 
-                    goalImages[i - 1].transform.position = previewVector;
+                    goalImages[i - 1].transform.position = previousVector;
                 }
                 else
                 {
@@ -81,8 +81,8 @@ public class PuzzleScoreCounterProgressBar : MonoBehaviour
     private void Update()
     {
         // Eases the fill toward the score ratio each frame instead of jumping to it.
-        fillImage.fillAmount = Mathf.Lerp(fillImage.fillAmount, (float)currentScore / (float)targetScore, Time.deltaTime);
+        fillImage.fillAmount = Mathf.Lerp(fillImage.fillAmount, (float)currentScore / targetScore, Time.deltaTime);
         // Flags at most one reached goal per frame, the first in list order.
-        goalImages.FirstOrDefault(x => !x.IsGoalAchieved && (float)x.ScoreGoal / (float)targetScore <= fillImage.fillAmount)?.OnGoalAchieved();
+        goalImages.FirstOrDefault(x => !x.IsGoalAchieved && (float)x.ScoreGoal / targetScore <= fillImage.fillAmount)?.OnGoalAchieved();
     }
 }

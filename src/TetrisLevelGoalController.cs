@@ -14,8 +14,8 @@ public class TetrisLevelGoalController : LevelGoalsController
 	private CellsGrid cellsGrid;
 	private BackgroundCellsGrid backgroundCellsGrid;
 
-	private int minLineLeight;
-	private int maxLineLeight;
+	private int minLineLength;
+	private int maxLineLength;
 
 	private int currentMoveCountBetweenRaise;
 	private int targetMoveCountBetweenRaise;
@@ -91,12 +91,12 @@ public class TetrisLevelGoalController : LevelGoalsController
 		cellsGrid = FindObjectOfType<CellsGrid>();
 		backgroundCellsGrid = FindObjectOfType<BackgroundCellsGrid>();
 
-		var count = new ValueTuple<int, int>(levelDefinition.width, levelDefinition.height);
+		var gridSize = new ValueTuple<int, int>(levelDefinition.width, levelDefinition.height);
 		var tileSize = new ValueTuple<int, int>(levelDefinition.tilewidth, levelDefinition.tileheight);
 
 		var levelGoalParameters = levelDefinition.levelGoalParameters;
-		minLineLeight = levelGoalParameters[0].Value;
-		maxLineLeight = levelGoalParameters[1].Value;
+		minLineLength = levelGoalParameters[0].Value;
+		maxLineLength = levelGoalParameters[1].Value;
 		spawnCellsZoneRowCount = levelGoalParameters[2].Value;
 		targetMoveCountBetweenRaise = levelGoalParameters[3].Value;
 		// Level goal parameters are read by position: min line size, max line size, spawn zone
@@ -105,7 +105,7 @@ public class TetrisLevelGoalController : LevelGoalsController
 
 		currentDestroyedLinesCount = 0;
 
-		backgroundCellsGrid.Init(count, tileSize, colorIds);
+		backgroundCellsGrid.Init(gridSize, tileSize, colorIds);
 		Vector2 itemSize = new Vector2(tileSize.Item1 / 100f, tileSize.Item2 / 100f);
 		// The spawn zone goes into its own container, so its cells never count toward lines or
 		// stack height.
@@ -369,11 +369,11 @@ public class TetrisLevelGoalController : LevelGoalsController
 	private int CalculateNormalFinalPosRow(BackCell dropBackCell)
 	{
 		int foundCol = dropBackCell.Position.Column;
-		var FoundBackCell = backCellContainer.items.Cast<BackCell>().ToArray().Where(x => x != null).FirstOrDefault(x => x.Position.Column == foundCol && x.Position.Row > dropBackCell.Position.Row);
+		var foundBackCell = backCellContainer.items.Cast<BackCell>().ToArray().Where(x => x != null).FirstOrDefault(x => x.Position.Column == foundCol && x.Position.Row > dropBackCell.Position.Row);
 
 		// The cell lands one row above the first occupied cell below it in its column, or on the
 		// bottom row if there is none.
-		int finalRow = (FoundBackCell == null ? rows : FoundBackCell.Position.Row) - 1;
+		int finalRow = (foundBackCell == null ? rows : foundBackCell.Position.Row) - 1;
 
 		return finalRow;
 	}
@@ -489,7 +489,7 @@ public class TetrisLevelGoalController : LevelGoalsController
 	{
 		int spawnBackCellRow = rows - 1;
 		// Range's upper bound is exclusive, hence +1; the count is then clamped to the grid width.
-		int spawnCellCount = UnityEngine.Random.Range(minLineLeight, maxLineLeight + 1);
+		int spawnCellCount = UnityEngine.Random.Range(minLineLength, maxLineLength + 1);
 		spawnCellCount = Mathf.Clamp(spawnCellCount, 0, cols);
 
 		var backCellDataForSpawn = backgroundCellsGrid.config.FindBackCellDataById(defaultBackCellId);
