@@ -23,7 +23,7 @@ public class CanvasRatioUpdater : MonoBehaviour
     {
         // A ratio below 1.5, such as 1024x768 (1.33), sets the match to 0.85. Wider screens, such
         // as 1920x1080 (1.78), match height fully.
-        float ratio = (float)Screen.currentResolution.width / (float)Screen.currentResolution.height;
+        float ratio = (float)Screen.currentResolution.width / Screen.currentResolution.height;
         Debug.Log(ratio);
         if (ratio < 1.5f)
         {

@@ -21,14 +21,14 @@ public class GridISuspendableObject : Suspendable
 	/// </summary>
 	public override void Suspend()
 	{
-		Debug.LogWarning("SUSPEND " + base.name);
+		Debug.LogWarning("SUSPEND " + name);
 		cellsGrid.enabled = false;
 		swipeDetector.enabled = false;
 	}
 
 	public override void Unsuspend()
 	{
-		Debug.LogWarning("UNSUSPEND " + base.name);
+		Debug.LogWarning("UNSUSPEND " + name);
 		cellsGrid.enabled = true;
 		swipeDetector.enabled = true;
 	}

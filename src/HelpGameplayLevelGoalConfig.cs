@@ -69,7 +69,7 @@ public class HelpGameplayLevelGoalConfig : ScriptableObject
                 {
                     if (blockersData != 0)
                     {
-                        typeId = 30;
+                        typeId = GridElement.GRID_BLOCKER_COIN;
                         break;
                     }
                 }

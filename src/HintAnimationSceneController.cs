@@ -33,7 +33,7 @@ public class HintAnimationSceneController : HintSceneController
 		base.Awake();
 
 		animationSceneManager = GetComponent<AnimationSceneManager>();
-		animationSceneManager.DraggableObject.GetComponent<DraggableObjectController>().SuccessfulDragEvent.AddListener(() => DestroySpawnedHit());
+		animationSceneManager.DraggableObject.GetComponent<DraggableObjectController>().SuccessfulDragEvent.AddListener(() => DestroySpawnedHint());
 	}
 
 	private IEnumerator SpawnHintWithDelay(float delaySec)
@@ -48,14 +48,14 @@ public class HintAnimationSceneController : HintSceneController
 		}
 
 		var screenPos = CalculateHintFramePos();
-		var arrowPos = ClaculateDragAreaArrowPos(screenPos);
+		var arrowPos = CalculateDragAreaArrowPos(screenPos);
 		var arrowPositions = new Vector3[] { arrowPos };
 
-		var evemt = new RequestShowHintEvent(0, 0, Vector3.zero, false, 0, (hint) => { spawnedHint = hint; spawnedHint.transform.SetParent(transform); }, Camera.main, screenPos, targetArrowPositions: arrowPositions);
-		hintsSpawner.ReceiveEvent(evemt);
+		var hintEvent = new RequestShowHintEvent(0, 0, Vector3.zero, false, 0, (hint) => { spawnedHint = hint; spawnedHint.transform.SetParent(transform); }, Camera.main, screenPos, targetArrowPositions: arrowPositions);
+		hintsSpawner.ReceiveEvent(hintEvent);
 	}
 
-	private Vector3 ClaculateDragAreaArrowPos(Vector3 hintFramePos)
+	private Vector3 CalculateDragAreaArrowPos(Vector3 hintFramePos)
 	{
 		var dragAreaPos = animationSceneManager.DragArea.transform.position;
 		// The ray starts at the frame centre and points away from the drag area; the hit point on
@@ -92,7 +92,7 @@ public class HintAnimationSceneController : HintSceneController
 		// axes.
 		if(overrideAreaOffset != Vector2.zero)
 		{
-			areaOffset = (Vector2)overrideAreaOffset;
+			areaOffset = overrideAreaOffset;
 		}
 
 		var dragPos = animationSceneManager.DragArea.transform.position;
@@ -160,7 +160,7 @@ public class HintAnimationSceneController : HintSceneController
 		return new Vector3(hintX, hintY, dragPos.z);
 	}
 
-	private void DestroySpawnedHit()
+	private void DestroySpawnedHint()
 	{
 		StopAllCoroutines();
 		if (spawnedHint != null)

@@ -18,13 +18,13 @@ public class HintAnimationSceneISuspendableObject : Suspendable
 	/// </summary>
 	public override void Suspend()
 	{
-		Debug.LogWarning("SUSPEND " + base.name);
+		Debug.LogWarning("SUSPEND " + name);
 		hintAnimationSceneController.enabled = false;
 	}
 
 	public override void Unsuspend()
 	{
-		Debug.LogWarning("UNSUSPEND " + base.name);
+		Debug.LogWarning("UNSUSPEND " + name);
 		hintAnimationSceneController.enabled = true;
 	}
 

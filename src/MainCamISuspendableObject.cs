@@ -16,13 +16,13 @@ public class MainCamISuspendableObject : Suspendable
 	/// </summary>
 	public override void Suspend()
 	{
-		Debug.LogWarning("SUSPEND " + base.name);
+		Debug.LogWarning("SUSPEND " + name);
 		camera.tag = "Untagged";
 	}
 
 	public override void Unsuspend()
 	{
-		Debug.LogWarning("UNSUSPEND " + base.name);
+		Debug.LogWarning("UNSUSPEND " + name);
 		// Restoring the tag makes this the camera found by Camera.main again.
 		camera.tag = "MainCamera";
 	}

@@ -104,7 +104,7 @@ public class SceneStateController : Suspendable, ITransitionEnabledScene, IState
 
 	public void Start()
 	{
-		TriggerSystemsInScene.AddRange(base.gameObject.GetComponentsInChildren<TriggerSystem>(includeInactive: true));
+		TriggerSystemsInScene.AddRange(gameObject.GetComponentsInChildren<TriggerSystem>(includeInactive: true));
 		// The state machine hears every IStateMachineEvent passed through ReceiveEvent on this
 		// controller.
 		SubscribeForEvents(stateMachine, new System.Type[1] { typeof(IStateMachineEvent) });
@@ -201,7 +201,7 @@ public class SceneStateController : Suspendable, ITransitionEnabledScene, IState
 
 	public GameObject GetGameObject()
 	{
-		return base.gameObject;
+		return gameObject;
 	}
 
 	public SceneStateController GetSceneStateController()
@@ -223,8 +223,8 @@ public class SceneStateController : Suspendable, ITransitionEnabledScene, IState
 				// The scene is made active before the resume event goes out, because Unity places
 				// newly created objects in the active scene; its objects are shown first too, so
 				// that a coroutine they start on resuming can run.
-				SceneManager.SetActiveScene(base.gameObject.scene);
-				base.gameObject.SetActive(true);
+				SceneManager.SetActiveScene(gameObject.scene);
+				gameObject.SetActive(true);
 				ReceiveEvent(new RequestChangeSuspendStateEvent(suspend: false, ISuspendable.SuspendType.Show));
 			}
 			else
@@ -234,9 +234,9 @@ public class SceneStateController : Suspendable, ITransitionEnabledScene, IState
 		}
 		// Hiding still happens when withChangeSuspendState is false; only the suspend event is
 		// skipped.
-		if (base.gameObject != null)
+		if (gameObject != null)
 		{
-			base.gameObject.SetActive(value);
+			gameObject.SetActive(value);
 		}
 		else
 		{
@@ -249,16 +249,16 @@ public class SceneStateController : Suspendable, ITransitionEnabledScene, IState
 		await BeforeLoading();
 		ChangeVisibilitySceneState(value: true, withChangeSuspendState);
 		// Both handlers remove themselves after firing once, so each load subscribes again.
-		loadedSceneName = base.gameObject.scene.name;
+		loadedSceneName = gameObject.scene.name;
 		SceneManager.activeSceneChanged += SceneManager_activeSceneChanged;
 		SceneManager.sceneUnloaded += SceneManager_sceneUnloaded;
-		DialogueSceneController component = GetComponent<DialogueSceneController>();
-		if ((bool)component)
+		DialogueSceneController dialogueSceneController = GetComponent<DialogueSceneController>();
+		if (dialogueSceneController)
 		{
-			component.StartDialogueScene();
+			dialogueSceneController.StartDialogueScene();
 		}
 		// The event carries the enum name parsed from the scene name, not the raw name.
-		stateMachine.ReceiveEvent(new SceneLoadedEvent(base.gameObject.scene.GetDefaultSceneName()));
+		stateMachine.ReceiveEvent(new SceneLoadedEvent(gameObject.scene.GetDefaultSceneName()));
 	}
 
 	private async Task BeforeLoading()
@@ -276,34 +276,34 @@ public class SceneStateController : Suspendable, ITransitionEnabledScene, IState
 		await BeforeUnloading();
 		// The state is removed from the suspended set before unloading so it is not resumed later.
 		stateMachine.Implementation.SuspendedStates.Remove(unloadState);
-		return SceneLoader.SceneUnloading(base.gameObject.scene.name, overlayScene, overlaySceneName);
+		return SceneLoader.SceneUnloading(gameObject.scene.name, overlayScene, overlaySceneName);
 	}
 
 	public void UpdateGameplayMusic()
 	{
 		// The player is re-initialised only when this scene has clips and the current set differs
 		// in count or members; an empty list keeps whatever music is playing.
-		if (audioClips.Count != 0 && (MusicPlayerController.AudioClips == null || MusicPlayerController.AudioClips.Count != audioClips.Count || !MusicPlayerController.AudioClips.All((AudioClip X) => audioClips.Contains(X))))
+		if (audioClips.Count != 0 && (MusicPlayerController.AudioClips == null || MusicPlayerController.AudioClips.Count != audioClips.Count || !MusicPlayerController.AudioClips.All((AudioClip clip) => audioClips.Contains(clip))))
 		{
 			MusicPlayerController.Init(audioClips);
 		}
 	}
 
-	private void SceneManager_sceneUnloaded(Scene arg0)
+	private void SceneManager_sceneUnloaded(Scene unloadedScene)
 	{
 		// Only this controller's own scene is reported; another scene's unload is left to its own
 		// controller.
-		if (arg0.name != loadedSceneName)
+		if (unloadedScene.name != loadedSceneName)
 			return;
 		SceneManager.sceneUnloaded -= SceneManager_sceneUnloaded;
-		stateMachine.ReceiveEvent(new SceneUnloadedEvent(arg0.GetDefaultSceneName()));
+		stateMachine.ReceiveEvent(new SceneUnloadedEvent(unloadedScene.GetDefaultSceneName()));
 	}
 
-	private void SceneManager_activeSceneChanged(Scene arg0, Scene arg1)
+	private void SceneManager_activeSceneChanged(Scene previousScene, Scene newScene)
 	{
 		// Only a change away from this scene suspends it; a change into it is ignored and the
 		// handler stays subscribed.
-		if (arg0 == base.gameObject.scene)
+		if (previousScene == gameObject.scene)
 		{
 			SceneManager.activeSceneChanged -= SceneManager_activeSceneChanged;
 			ReceiveEvent(new RequestChangeSuspendStateEvent(suspend: true, ISuspendable.SuspendType.Show));

@@ -8,12 +8,12 @@ public class TestISuspendableObject : Suspendable
 	/// </summary>
 	public override void Suspend()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 	}
 
 	public override void Unsuspend()
 	{
-		base.gameObject.SetActive(value: true);
+		gameObject.SetActive(true);
 	}
 
 	public override void HideSuspend()

@@ -14,11 +14,6 @@ public class TryLoadStartDialogue : Operation
         IStateArgsProvider overrideStateArgsProvider = null)
     {
         var historyStateSwither = stateSwitcher as HistoryStateSwither;
-        // allDialogues and userData are computed but never read; the move below happens
-        // unconditionally.
-        var allDialogues = (stateSwitcher as HistoryStateSwither).SuspendedStates.Select(x => (x as SceneState).GetArgsOfType<SceneStateArgs>().SceneDefaultName);
-        
-        var userData = GlobalPlayerDataProvider.getInstance().globalUserData;
         TryLoadStartDialogueArgs args = defaultStateArgsProvider.GetArgsOfType<TryLoadStartDialogueArgs>();
         
         // Always moves to StartDialogueState with a DemoDialogue load request, whatever dialogues
