@@ -80,8 +80,8 @@ public class AdditiveLoadScene : Operation
         {
             // The overlay goes just below the target depth, so depth 2 gives 1.9; depth 0 keeps
             // the overlay at 0 as well.
-            float expOverlaySceneDepth = loadSceneArgs.OverrideSceneDepth == 0 ? 0 : loadSceneArgs.OverrideSceneDepth - 0.1f;
-            overlayScene = await SceneLoader.AdditiveSceneLoading(overlaySceneName, false, expOverlaySceneDepth);
+            float overlaySceneDepth = loadSceneArgs.OverrideSceneDepth == 0 ? 0 : loadSceneArgs.OverrideSceneDepth - 0.1f;
+            overlayScene = await SceneLoader.AdditiveSceneLoading(overlaySceneName, false, overlaySceneDepth);
         }
             
         // The overlay is awaited first so that overlayScene is set before the completion callback

@@ -40,8 +40,8 @@ public class CameraIndependentScaler : MonoBehaviour
         // layer and sees the object within the viewport.
         if (Camera.main != targetCamera && Camera.main != null)
         {
-            var vector3 = Camera.main.WorldToViewportPoint(transform.position);
-            bool isObjectOnScreen = vector3.z > 0 && vector3.x > 0 && vector3.x < 1.0f && vector3.y > 0 && vector3.y < 1.0f;
+            var viewportPoint = Camera.main.WorldToViewportPoint(transform.position);
+            bool isObjectOnScreen = viewportPoint.z > 0 && viewportPoint.x > 0 && viewportPoint.x < 1.0f && viewportPoint.y > 0 && viewportPoint.y < 1.0f;
             // True only when the object's layer bit is already set in the culling mask.
             bool cameraOnThisLayer = Camera.main.cullingMask == (Camera.main.cullingMask | (1 << gameObject.layer));
             if (Camera.main.enabled & isObjectOnScreen & cameraOnThisLayer)

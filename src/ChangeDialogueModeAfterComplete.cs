@@ -15,14 +15,14 @@ public class ChangeDialogueModeAfterComplete : Operation
     /// </summary>
     public override void Execute(StateSwitcherImplementation stateSwitcher, IStateMachineEvent stateMachineEvent, IStateArgsProvider defaultStateArgsProvider, IStateArgsProvider overrideStateArgsProvider = null)
     {
-        DialogueMode expDialogueMode = DialogueMode.Gameplay;
+        DialogueMode nextDialogueMode = DialogueMode.Gameplay;
         switch(GlobalPlayerDataProvider.getInstance().DialogueMode)
         {
-            case DialogueMode.PreLevel: expDialogueMode = DialogueMode.Gameplay; break;
-            case DialogueMode.PostLevel: expDialogueMode = DialogueMode.PreLevel; break;
+            case DialogueMode.PreLevel: nextDialogueMode = DialogueMode.Gameplay; break;
+            case DialogueMode.PostLevel: nextDialogueMode = DialogueMode.PreLevel; break;
             case DialogueMode.Gameplay: break;
         }
-        GlobalPlayerDataProvider.getInstance().DialogueMode = expDialogueMode;
+        GlobalPlayerDataProvider.getInstance().DialogueMode = nextDialogueMode;
     }
 
     public override System.Collections.Generic.HashSet<System.Type> GetRequiredArgTypes()

@@ -44,10 +44,10 @@ public class SpeechCharacterData
     /// </summary>
     public string[] Animations()
     {
-        var lst = new HashSet<string>();
-        lst.Add($"-{FixedAnimNames.None}");
-        lst.UnionWith(SkeletonDataAsset?.GetSkeletonData(false).Animations.Select(anim => anim.Name) ?? new HashSet<string>());
-        return lst.ToArray();
+        var animationNames = new HashSet<string>();
+        animationNames.Add($"-{FixedAnimNames.None}");
+        animationNames.UnionWith(SkeletonDataAsset?.GetSkeletonData(false).Animations.Select(anim => anim.Name) ?? new HashSet<string>());
+        return animationNames.ToArray();
     }
 
     /// <summary>

@@ -58,11 +58,11 @@ public class HintsSpawner : MonoBehaviour, IEventListener
                 return;
             }
             
-            var spawndedHint = Instantiate(hintData.hintPrefab);
-            spawndedHint.Init(requestEvent.worldPos, requestEvent.autoDestroy, requestEvent.destroyTimeSec, 
+            var spawnedHint = Instantiate(hintData.hintPrefab);
+            spawnedHint.Init(requestEvent.worldPos, requestEvent.autoDestroy, requestEvent.destroyTimeSec, 
                 requestEvent.hintFrameWorldPos, requestEvent.camera, requestEvent.onOkClicked, requestEvent.onSkipClicked, requestEvent.arrowPositions);
             // Callback runs after Init, so it receives a fully placed hint.
-            requestEvent.callback?.Invoke(spawndedHint);
+            requestEvent.callback?.Invoke(spawnedHint);
         }
     }
 }

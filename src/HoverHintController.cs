@@ -36,9 +36,9 @@ public class HoverHintController : MonoBehaviour, IPointerEnterHandler,
         // Always asks for step 0 of hintLevelId, anchored at its prefab position, without
         // auto-hide.
         HintsSpawner.Instance.ReceiveEvent(new RequestShowHintEvent(hintLevelId, 0, Vector3.zero, false, 0, 
-            (HintController h) =>
+            (HintController hint) =>
         {
-            currentHint = h;
+            currentHint = hint;
         }, Camera.main));
     }
 }

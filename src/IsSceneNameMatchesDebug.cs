@@ -20,10 +20,10 @@ public class IsSceneNameMatchesDebug : StateMachine.Condition
     /// </summary>
     public override bool IsSatisfied(StateSwitcherImplementation stateSwitcher, IStateMachineEvent stateMachineEvent, IStateArgsProvider defaultStateArgsProvider, IStateArgsProvider overrideArgsProvider)
     {
-        var SceneLoadingEvent = stateMachineEvent as RequestLoadSceneEvent;
+        var sceneLoadingEvent = stateMachineEvent as RequestLoadSceneEvent;
         LoadingSceneArgs loadingSceneArgs = MaybeExtractArgsFromProviders<LoadingSceneArgs>(defaultStateArgsProvider, overrideArgsProvider);
 
-        if (SceneLoadingEvent.LoadSceneName.ToString().StartsWith(loadingSceneArgs.SceneName.ToString()))
+        if (sceneLoadingEvent.LoadSceneName.ToString().StartsWith(loadingSceneArgs.SceneName.ToString()))
         {
             return true;
         }

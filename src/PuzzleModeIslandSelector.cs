@@ -125,10 +125,10 @@ public class PuzzleModeIslandSelector : MonoBehaviour
 
             // Assumes the current id exists in islands, otherwise this throws.
             var currentIslandObject = FindPuzzleIslandObjectWithId(currentIslandId);
-            var currentMode = currentIslandObject.puzzleModeIsland;
-            var nextMode = nextIsland.puzzleModeIsland;
-            currentMode.Hide(back);
-            nextMode.Show(back);
+            var currentPuzzleIsland = currentIslandObject.puzzleModeIsland;
+            var nextPuzzleIsland = nextIsland.puzzleModeIsland;
+            currentPuzzleIsland.Hide(back);
+            nextPuzzleIsland.Show(back);
 
             currentIslandId = id;
             ChangeSelectedIslandButtonState(currentIslandId, true);
@@ -137,8 +137,8 @@ public class PuzzleModeIslandSelector : MonoBehaviour
 
     private void ChangeSelectedIslandButtonState(int islandId, bool selected)
     {
-        var currentIny = islands.FirstOrDefault(x => x.puzzleModeIsland.id == islandId);
-        currentIny?.islandMenuButton.SetActiveOuline(selected);
+        var selectedIsland = islands.FirstOrDefault(x => x.puzzleModeIsland.id == islandId);
+        selectedIsland?.islandMenuButton.SetActiveOuline(selected);
     }
 
     private IslandObject FindPuzzleIslandObjectWithId(int id)

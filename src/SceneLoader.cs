@@ -212,9 +212,9 @@ public class SceneLoader
     /// Takes the file name without extension from the build path, e.g.
     /// "Assets/Scenes/MainMenu.unity" gives "MainMenu".
     /// </summary>
-    private static string GetSceneNameByIndex(int BuildIndex)
+    private static string GetSceneNameByIndex(int buildIndex)
     {
-        var path = SceneUtility.GetScenePathByBuildIndex(BuildIndex);
+        var path = SceneUtility.GetScenePathByBuildIndex(buildIndex);
         var slash = path.LastIndexOf('/');
         var name = path.Substring(slash + 1);
         var dot = name.LastIndexOf('.');

@@ -94,9 +94,9 @@ public class SceneState : ScriptableObject, IState, IStateInteractionsProvider, 
     /// </summary>
     public virtual HashSet<Type> GetRequiredArgTypes()
     {
-        var args_types = new HashSet<Type>();
-        args_types.Add(typeof(SceneStateArgs));
-        return args_types;
+        var argsTypes = new HashSet<Type>();
+        argsTypes.Add(typeof(SceneStateArgs));
+        return argsTypes;
     }
 
 }

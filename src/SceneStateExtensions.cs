@@ -28,8 +28,8 @@ public static class SceneStateExtensions
 				return null;
 			}
 			SceneName defaultSceneName = activeScene.GetDefaultSceneName();
-			SceneStateArgs argsOfType = sceneState.GetArgsOfType<SceneStateArgs>();
-			SceneStateArgs args = new SceneStateArgs(defaultSceneName, sceneStateController, overlaySceneName, overlayScene, argsOfType.IsConsideringLevel, argsOfType.IsBackgroundState);
+			SceneStateArgs previousArgs = sceneState.GetArgsOfType<SceneStateArgs>();
+			SceneStateArgs args = new SceneStateArgs(defaultSceneName, sceneStateController, overlaySceneName, overlayScene, previousArgs.IsConsideringLevel, previousArgs.IsBackgroundState);
 			sceneState.AddArgsOfType(args);
 			return sceneState.GetArgsOfType<SceneStateArgs>();
 		}
@@ -46,11 +46,11 @@ public static class SceneStateExtensions
 	{
 		// Names with a suffix fall back to the part before the first underscore, so a name like
 		// Forest_2 parses as Forest; if both parses fail the result is the default enum value.
-		if (!Enum.TryParse<SceneName>(activeSceneName, out var Value))
+		if (!Enum.TryParse<SceneName>(activeSceneName, out var sceneName))
 		{
 			_ = GlobalPlayerDataProvider.getInstance().globalUserData;
-			Enum.TryParse<SceneName>(activeSceneName.Split('_')[0], out Value);
+			Enum.TryParse<SceneName>(activeSceneName.Split('_')[0], out sceneName);
 		}
-		return Value;
+		return sceneName;
 	}
 }

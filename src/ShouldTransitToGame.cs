@@ -22,9 +22,9 @@ public class ShouldTransitToGame : StateMachine.Condition
     /// </summary>
     public override bool IsSatisfied(StateSwitcherImplementation stateSwitcher, IStateMachineEvent stateMachineEvent, IStateArgsProvider defaultStateArgsProvider, IStateArgsProvider overrideArgsProvider)
     {
-        var SceneLoadingEvent = stateMachineEvent as RequestLoadSceneEvent;
+        var sceneLoadingEvent = stateMachineEvent as RequestLoadSceneEvent;
         LoadingSceneArgs loadingSceneArgs = MaybeExtractArgsFromProviders<LoadingSceneArgs>(defaultStateArgsProvider, overrideArgsProvider);
-        if (SceneLoadingEvent.LoadSceneName.ToString().StartsWith(loadingSceneArgs.SceneName.ToString()))
+        if (sceneLoadingEvent.LoadSceneName.ToString().StartsWith(loadingSceneArgs.SceneName.ToString()))
         {
             DialogueModeArgs dialogueModeArgs = MaybeExtractArgsFromProviders<DialogueModeArgs>(defaultStateArgsProvider, overrideArgsProvider);
             return GlobalPlayerDataProvider.getInstance().DialogueMode == dialogueModeArgs.dialogueMode;

@@ -27,7 +27,7 @@ public class UnloadAllSuspendedScenes : Operation
         var historyStateSwither = stateSwitcher as HistoryStateSwither;
         // The active state is filtered out so its own scene is never torn down even if it is also
         // listed as suspended.
-        var SuspendedStates = historyStateSwither.SuspendedStates
+        var suspendedStates = historyStateSwither.SuspendedStates
             .Where(state => state != historyStateSwither.ActiveState)
             .ToList();
         // Collects every loaded scene whose name starts with "Level_"; those still in the list at
@@ -54,7 +54,7 @@ public class UnloadAllSuspendedScenes : Operation
         }
         catch { }
 
-        foreach (var state in SuspendedStates)
+        foreach (var state in suspendedStates)
         {
             var sceneStateArgs = (state as SceneState).GetArgsOfType<SceneStateArgs>();         
             if (sceneStateArgs != null)

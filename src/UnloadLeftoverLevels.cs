@@ -20,11 +20,11 @@ public class UnloadLeftoverLevels : Operation
     public override async void Execute(StateSwitcherImplementation stateSwitcher, IStateMachineEvent stateMachineEvent, IStateArgsProvider defaultStateArgsProvider, IStateArgsProvider overrideStateArgsProvider = null)
     {
         var historyStateSwither = stateSwitcher as HistoryStateSwither;
-        var SuspendedStates = historyStateSwither.SuspendedStates
+        var suspendedStates = historyStateSwither.SuspendedStates
             .Where(state => state != historyStateSwither.ActiveState)
             .ToList();
 
-        foreach (var state in SuspendedStates)
+        foreach (var state in suspendedStates)
         {
             var sceneStateArgs = (state as SceneState).GetArgsOfType<SceneStateArgs>();
             if (sceneStateArgs != null)

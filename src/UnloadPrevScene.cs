@@ -18,16 +18,16 @@ public class UnloadPrevScene : Operation
         if (historyStateSwither.PrevState == null)
             return;// at first state
 
-        var prevState = historyStateSwither.PrevState.GetArgsOfType<SceneStateArgs>();
-        var sceneStateController = prevState.SceneStateController;
+        var prevSceneStateArgs = historyStateSwither.PrevState.GetArgsOfType<SceneStateArgs>();
+        var sceneStateController = prevSceneStateArgs.SceneStateController;
 
         // Background states stay loaded under the new scene; only foreground previous scenes are
         // unloaded.
-        bool isOverlayScene = prevState.IsBackgroundState;
+        bool isBackgroundState = prevSceneStateArgs.IsBackgroundState;
 
-        if (!isOverlayScene)
+        if (!isBackgroundState)
         {
-            await await sceneStateController.OnUnloadingScene(historyStateSwither.PrevState, prevState.OverlayScene, prevState.OverlaySceneName);
+            await await sceneStateController.OnUnloadingScene(historyStateSwither.PrevState, prevSceneStateArgs.OverlayScene, prevSceneStateArgs.OverlaySceneName);
         }
     }
 }

@@ -29,9 +29,9 @@ public class UnloadStates : Operation
 
     public override System.Collections.Generic.HashSet<Type> GetRequiredArgTypes()
     {
-        var arg_types = new System.Collections.Generic.HashSet<Type>();       
-        arg_types.Add(typeof(UnloadStateArgs));
-        return arg_types;
+        var argTypes = new System.Collections.Generic.HashSet<Type>();       
+        argTypes.Add(typeof(UnloadStateArgs));
+        return argTypes;
     }
 }
 

@@ -58,11 +58,11 @@ namespace AnimationBetweenLevels
         {
             if (!gameObject.GetComponent<HintAnimationSceneController>())
             {
-                var comp = gameObject.AddComponent<HintAnimationSceneController>();
+                var hintController = gameObject.AddComponent<HintAnimationSceneController>();
                 // For level indexes 0 to 2, the hint spawn delay is set to 3 seconds.
                 if (GlobalPlayerDataProvider.getInstance().globalUserData.CurrentLevelIndex < 3)
                 {
-                    comp.spawnDelaySec = 3;
+                    hintController.spawnDelaySec = 3;
                 }
             }
         }

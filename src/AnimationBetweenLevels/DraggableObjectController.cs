@@ -57,10 +57,10 @@ namespace AnimationBetweenLevels
         private void OnMouseDrag()
         {
             frame.OnDrag();
-            var mousePose = (Vector2)mainCam.ScreenToWorldPoint(Input.mousePosition)
+            var mousePosition = (Vector2)mainCam.ScreenToWorldPoint(Input.mousePosition)
                 - firstTapOffset;
             // Z is kept so that the sorting depth does not change while dragging.
-            transform.position = new Vector3(mousePose.x, mousePose.y, transform.position.z);
+            transform.position = new Vector3(mousePosition.x, mousePosition.y, transform.position.z);
         }
 
         private void OnMouseUp()

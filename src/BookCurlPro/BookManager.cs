@@ -144,10 +144,10 @@ namespace BookCurlPro {
         /// Rotates papers by one so the visible spread stays at 1 and 2. RightToLeft turns
         /// [A,B,C,D] into [B,C,D,A] and lowers currentPaper by 1; LeftToRight does the reverse.
         /// </summary>
-        void ShiftPaperIndexes(FlipMode FlipMode)
+        void ShiftPaperIndexes(FlipMode flipMode)
         {
             int firstIndex, lastIndex, jumpInt;
-            if (FlipMode == FlipMode.RightToLeft)
+            if (flipMode == FlipMode.RightToLeft)
             {
                 firstIndex = 0;
                 lastIndex = bookPro.papers.Length - 1;

@@ -23,9 +23,9 @@ namespace StateMachine
             }
         } 
 
-        public StateImplementation(IStateInteractionsProvider behavoiursProvider, IStateTransitionsProvider transitionsProvider, IStateArgsProvider argsProvider, int priority = 0)
+        public StateImplementation(IStateInteractionsProvider interactionsProvider, IStateTransitionsProvider transitionsProvider, IStateArgsProvider argsProvider, int priority = 0)
         {
-            interactionsProvider = behavoiursProvider;
+            this.interactionsProvider = interactionsProvider;
             this.transitionsProvider = transitionsProvider;
             this.argsProvider = argsProvider;
             this.priority = priority;
@@ -63,9 +63,9 @@ namespace StateMachine
             {
                 interaction.MaybeExecuteAction(trigger, stateSwitcher, stateMachineEvent, argsProvider);
             }
-            foreach (var state in transitionsProvider.Transitions)
+            foreach (var transition in transitionsProvider.Transitions)
             {
-                if (state.MaybeExecuteTransition(trigger, stateSwitcher, stateMachineEvent, argsProvider))
+                if (transition.MaybeExecuteTransition(trigger, stateSwitcher, stateMachineEvent, argsProvider))
                 {
                     return;
                 }
