@@ -1,4 +1,4 @@
-namespace NAudio.Wave.BRIRERA
+namespace NAudio.Wave
 {
     public interface IWaveProvider
     {
