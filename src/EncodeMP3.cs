@@ -33,8 +33,7 @@ public static class EncodeMP3
         {
             // Maps floats in [-1,1] to 16-bit PCM. Example: 0.5 becomes 16383.
             intData[i] = (short)(samples[i] * rescaleFactor);
-            Byte[] byteArr = new Byte[2];
-            byteArr = BitConverter.GetBytes(intData[i]);
+            Byte[] byteArr = BitConverter.GetBytes(intData[i]);
             byteArr.CopyTo(bytesData, i * 2);
         }
 
@@ -50,10 +49,10 @@ public static class EncodeMP3
         MemoryStream stream = new MemoryStream();
 
         // The writer is disposed before the stream is read, so its final frames are written.
-        using (var rdr = new NAudio.Wave.WaveFileReader(new MemoryStream(wavFile)))
-        using (var wtr = new NAudio.Lame.LameMP3FileWriter(stream, rdr.WaveFormat, bitRate))
+        using (var reader = new NAudio.Wave.WaveFileReader(new MemoryStream(wavFile)))
+        using (var writer = new NAudio.Lame.LameMP3FileWriter(stream, reader.WaveFormat, bitRate))
         {
-            rdr.CopyTo(wtr);
+            reader.CopyTo(writer);
         }
 
         return stream.ToArray();

@@ -9,13 +9,13 @@ public class FullScreenController : DefaultGameSetting<FullScreenController>
     /// </summary>
     private static Vector2 maxResolution = new Vector2(1920, 1080);
 
-    private static int ScreenWidth => (int) Mathf.Min(Screen.currentResolution.width, FullScreenController.maxResolution.x);
+    private static int ScreenWidth => (int) Mathf.Min(Screen.currentResolution.width, maxResolution.x);
     /// <summary>
     /// Height comes from the capped width and the monitor ratio. On a 2560x1440 monitor the ratio
     /// is 1.777, so the height is min(1440, 1920/1.777) = 1080.
     /// </summary>
-    private static int ScreenHeight => (int) Mathf.Min(Screen.currentResolution.height, FullScreenController.maxResolution.x / FullScreenController.ScreenRatio);
-    private static float ScreenRatio => ((float) Screen.currentResolution.width / (float) Screen.currentResolution.height);
+    private static int ScreenHeight => (int) Mathf.Min(Screen.currentResolution.height, maxResolution.x / ScreenRatio);
+    private static float ScreenRatio => ((float) Screen.currentResolution.width / Screen.currentResolution.height);
 
     [RuntimeInitializeOnLoadMethod]
     protected new static void OnRuntimeMethodLoad()
@@ -36,11 +36,11 @@ public class FullScreenController : DefaultGameSetting<FullScreenController>
     {
         if (isActive)
         {
-            FullScreenController.ForceFullscreenResolution();
+            ForceFullscreenResolution();
         }
         else
         {
-            FullScreenController.SetWindowedResolution();
+            SetWindowedResolution();
         }
     }
 
@@ -51,16 +51,16 @@ public class FullScreenController : DefaultGameSetting<FullScreenController>
 
     public static void ForceFullscreenResolution()
     {
-        Debug.Log("Full " + FullScreenController.ScreenWidth + " " + FullScreenController.ScreenHeight);
-        Screen.SetResolution(FullScreenController.ScreenWidth, FullScreenController.ScreenHeight, FullScreenMode.FullScreenWindow);
+        Debug.Log("Full " + ScreenWidth + " " + ScreenHeight);
+        Screen.SetResolution(ScreenWidth, ScreenHeight, FullScreenMode.FullScreenWindow);
     }
 
     public static void SetWindowedResolution()
     {
         // This leaves room for a window title bar and taskbar. From 1080, height is 1080-30-40 =
         // 1010, and width is (int)(1010*1.777) = 1795, keeping the monitor ratio.
-        int height = FullScreenController.ScreenHeight - FullScreenController.titleHeight - FullScreenController.taskBarHeight;
-        int width = (int) (height * FullScreenController.ScreenRatio);
+        int height = ScreenHeight - titleHeight - taskBarHeight;
+        int width = (int) (height * ScreenRatio);
         Debug.Log("Windowed " + width + " " + height);
         Screen.SetResolution(width, height, FullScreenMode.Windowed);
     }

@@ -31,20 +31,20 @@ public class GameplayAchievementEventHandler : AchievementEventHandler
     {
         if (multipurposeEvent is CollectScoreEvent)
         {
-            var e = multipurposeEvent as CollectScoreEvent;
+            var collectScoreEvent = multipurposeEvent as CollectScoreEvent;
             // Score counts toward the achievement by the collected amount, not by one.
-            ReceiveAchievement((int) AchievementType.CollectScore, e.score);
+            ReceiveAchievement((int) AchievementType.CollectScore, collectScoreEvent.score);
             return;
         }
 
         if (multipurposeEvent is GridElementDestroyedEvent)
         {
-            var e = multipurposeEvent as GridElementDestroyedEvent;
-            var id = e.PieceDefinitionData.DefintionId;
+            var destroyedEvent = multipurposeEvent as GridElementDestroyedEvent;
+            var id = destroyedEvent.PieceDefinitionData.DefintionId;
 
             // Bonus ids map to achievement types; 11 and 12 both count as area bonuses. Other
             // bonus ids count toward nothing.
-            if (e.PieceDefinitionData.IsBonus)
+            if (destroyedEvent.PieceDefinitionData.IsBonus)
                 switch (id)
                 {
                     case 10:
@@ -62,7 +62,7 @@ public class GameplayAchievementEventHandler : AchievementEventHandler
             // 98 - ink stains
             // default obstacles 20 21 22
             // default glasses 23 24 25 26
-            if (e.PieceDefinitionData.IsObstacle)
+            if (destroyedEvent.PieceDefinitionData.IsObstacle)
                 switch (id)
                 {
                     case >= 20 and <= 22:
@@ -79,9 +79,9 @@ public class GameplayAchievementEventHandler : AchievementEventHandler
         
         if (multipurposeEvent is ClickSpiritData)
         {
-            var e = (multipurposeEvent as ClickSpiritData);
+            var clickSpiritData = multipurposeEvent as ClickSpiritData;
             // Spirit ids 0 to 3 map to click achievements; any other id is ignored.
-            switch (e.spiritId)
+            switch (clickSpiritData.spiritId)
             {
                 case 0:
                     ReceiveAchievement((int) AchievementType.ClickCheburashka);
@@ -101,8 +101,6 @@ public class GameplayAchievementEventHandler : AchievementEventHandler
         if (multipurposeEvent is LevelCompleteEvent)
         {
             var levelCompleteEvent = multipurposeEvent as LevelCompleteEvent;
-            // Local copy shadows the field; both refer to the same object.
-            var userData = this.userData;
 
             // Chapter and puzzle-pack completion is only awarded on a win.
             if (levelCompleteEvent.IsPlayerWin)
@@ -113,7 +111,7 @@ public class GameplayAchievementEventHandler : AchievementEventHandler
                         // ids must stay aligned by that offset. For example, chapter 1 gives
                         // achievement 5.
                         if (IsLastChapterLevel.Item1)
-                            ReceiveAchievement((int) IsLastChapterLevel.Item2.id + 4);
+                            ReceiveAchievement(IsLastChapterLevel.Item2.id + 4);
                         break;
                     case UserData.GameType.Puzzle:
                         // Puzzle level indices start at 1000; 1008, 1016, 1024 and 1032 close each

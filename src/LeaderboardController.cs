@@ -9,9 +9,8 @@ public class LeaderboardController : MonoBehaviour
     
     private void Awake()
     {
-        // Despite the name, this is the list of all local profiles, not a maximum.
-        var max = GlobalPlayerDataProvider.getInstance().UserDataConfig.AllUserDatas;
-        SpawnProfiles(max);
+        var allUserDatas = GlobalPlayerDataProvider.getInstance().UserDataConfig.AllUserDatas;
+        SpawnProfiles(allUserDatas);
     }
 
     private void SpawnProfiles(List<UserData> userDatas)

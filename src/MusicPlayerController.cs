@@ -161,7 +161,7 @@ public class MusicPlayerController : MonoBehaviour
             return;
 
         float currentTime = 0;
-        float curentVolume = audioSource.volume;
+        float startVolume = audioSource.volume;
         while (currentTime <= fadeTime)
         {
             if (cancellationToken.IsCancellationRequested)
@@ -171,7 +171,7 @@ public class MusicPlayerController : MonoBehaviour
             // The component can be destroyed while the fade awaits, so the volume is written only
             // while the source still exists.
             if (audioSource != null)
-                audioSource.volume = curentVolume * (1 - currentTime / fadeTime);
+                audioSource.volume = startVolume * (1 - currentTime / fadeTime);
         }
     }
 

@@ -63,18 +63,18 @@ public class PermanentHotkeyHandler : MonoBehaviour
         // Any mode other than the main game counts as a level in progress, so Escape from settings
         // and help screens goes back to gameplay.
         var hasActiveLevel = userData.gameType != UserData.GameType.Undefined;
-        SceneName? scNameToLoad = null;
+        SceneName? sceneNameToLoad = null;
         switch (scene)
         {
             case SceneName.MainMenu:
-                scNameToLoad = SceneName.ExitScreen;
+                sceneNameToLoad = SceneName.ExitScreen;
                 break;
             case SceneName.GameplayScene:
-                scNameToLoad = SceneName.PopupGameplayMenu;
+                sceneNameToLoad = SceneName.PopupGameplayMenu;
                 break;
             case SceneName.LevelSelection:
             case SceneName.PuzzleFakeLevelSelection:
-                scNameToLoad = SceneName.MainMenu;
+                sceneNameToLoad = SceneName.MainMenu;
                 break;
             case SceneName.PlayerSettingsScreen:
             case SceneName.GameSettingsScreen:
@@ -84,11 +84,11 @@ public class PermanentHotkeyHandler : MonoBehaviour
                 
                 if (hasActiveLevel)
                 {
-                    scNameToLoad = SceneName.GameplayScene;
+                    sceneNameToLoad = SceneName.GameplayScene;
                 }
                 else
                 {
-                    scNameToLoad = SceneName.MainMenu;
+                    sceneNameToLoad = SceneName.MainMenu;
                 }
 
                 break;
@@ -98,12 +98,12 @@ public class PermanentHotkeyHandler : MonoBehaviour
             case SceneName.HelpGameplayScreen:
                 if (hasActiveLevel)
                 {
-                    scNameToLoad = SceneName.GameplayScene;
+                    sceneNameToLoad = SceneName.GameplayScene;
                 }
                 break;
         }
         
-        if (scNameToLoad.HasValue)
-            eventSender.LoadScene(scNameToLoad.Value);
+        if (sceneNameToLoad.HasValue)
+            eventSender.LoadScene(sceneNameToLoad.Value);
     }
 }

@@ -77,7 +77,6 @@ public class PlayerActionRecorder : MonoBehaviour
     {
         // Needs a camera tagged MainCamera. Example: (960,540) on a 1920x1080 screen becomes
         // (0.5,0.5).
-        var result = Camera.main.ScreenToViewportPoint(position);
-        return result;
+        return Camera.main.ScreenToViewportPoint(position);
     }
 }

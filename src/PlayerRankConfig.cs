@@ -34,8 +34,8 @@ public class PlayerRankConfig : ScriptableObject
         // The table is preloaded before the lookup. The rank id, written as text, is the entry
         // key.
         await LocalizationSettings.StringDatabase.PreloadTables(databaseName).Task;
-        var stringVariable = await LocalizationSettings.StringDatabase.GetLocalizedStringAsync(databaseName, $"{id}").Task;
-        return stringVariable;
+        var rankName = await LocalizationSettings.StringDatabase.GetLocalizedStringAsync(databaseName, $"{id}").Task;
+        return rankName;
     }
 
     public PlayerRankData GetPlayerRankDataByScores(int scores)

@@ -58,8 +58,7 @@ public class PlayerStatisticController : MonoBehaviour
     {
         var minutes = (int)timeInSec / 60;
         var secs = (int)timeInSec - minutes * 60;
-        string timeText = string.Format("{0:00}:{1:00}", minutes, secs);
-        return timeText;
+        return string.Format("{0:00}:{1:00}", minutes, secs);
     }
 
     /// <summary>

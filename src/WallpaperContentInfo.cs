@@ -50,10 +50,6 @@ public class WallpaperContentInfo : DownloadableContentInfo
     protected override void Download()
     {
         base.Download();
-        var oldTexture = imageIcon.sprite.texture;
-        var convertTexture = new Texture2D(oldTexture.width, oldTexture.height);
-        convertTexture.SetPixels32(oldTexture.GetPixels32());
-        convertTexture.Apply();
         // The saved image is rendered by the generator from the sprite and logo position.
         wallpaperGenerator.SaveWallpaper(imageIcon.sprite, logoPosition, SavePath, null);
     }

@@ -22,8 +22,7 @@ public static class WavToMp3
             // Scales float samples to 16-bit PCM. For example, 0.5 * 32767 = 16383.5, which the
             // cast truncates to 16383.
             shortSamples[i] = (short)(samples[i] * rescaleFactor);
-            var byteArr = new byte[2];
-            byteArr = BitConverter.GetBytes(shortSamples[i]);
+            var byteArr = BitConverter.GetBytes(shortSamples[i]);
             byteArr.CopyTo(shortSamplesBytes, i * 2);
         }
         var mp3 = new MemoryStream();
@@ -37,11 +36,11 @@ public static class WavToMp3
         ms.Write(shortSamplesBytes, 0, shortSamplesBytes.Length);
         SavWav.WriteHeader(ms, clip);
 
-        using (var rdr = new WaveFileReader(ms))
-        using (var wtr = new LameMP3FileWriter(mp3, rdr.WaveFormat, bitRate))
+        using (var reader = new WaveFileReader(ms))
+        using (var writer = new LameMP3FileWriter(mp3, reader.WaveFormat, bitRate))
         {
-            rdr.CopyTo(wtr);
-            wtr.Flush();
+            reader.CopyTo(writer);
+            writer.Flush();
         }
 
         return mp3.ToArray();
